@@ -1,0 +1,40 @@
+using DG.Tweening;
+using System.Collections.Generic;
+
+public static class DOTweenAnimationExtension
+{
+    public static void DORestartUITweenById(this DOTweenAnimation animation, string id, bool fromHere)
+    {
+        // The start value is reset to the current anchored position, so the restart begins from
+        // where the element is now.
+        if (fromHere)
+        {
+            ReEvaluateRelativeTween(animation, id);
+        }
+        // The true argument makes the restart include the tweens' delay.
+        DOTween.Restart(animation.gameObject, id, true); 
+    }
+
+  
+    private static void ReEvaluateRelativeTween(DOTweenAnimation animation, string id)
+    {
+        List<Tween> tweens = animation.GetTweens();
+        for (int i = 0; i < tweens.Count; i++)
+        {
+            // This cast expects every tween on the animation to be a Tweener.
+            var t = tweens[i] as Tweener;
+            if (t.id.Equals(id))
+            {              
+                t.ChangeStartValue(animation.GetComponent<UnityEngine.RectTransform>().anchoredPosition3D);
+            }
+        }
+    }
+
+    public static void DOPlayBackwardById(this DOTweenAnimation animation, string id, bool fromHere)     {      
+
+        // This affects every tween with this id, not only the tweens of this animation.
+        DOTween.PlayBackwards(id);      
+       
+    }
+
+}
