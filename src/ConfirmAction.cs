@@ -343,7 +343,7 @@ public class ConfirmAction : TAction
             }
             if (gridObject.GridObjectType == GridObjectType.Television)
             {
-                gridObject.GetComponent<ToggableTelevision>().Init(isCustomizable: LastTrackedTarget.IsCustomizable);
+                gridObject.GetComponent<ToggableTelevision>().Init(hasUserDrawing: LastTrackedTarget.IsCustomizable);
             }
             HouseController.Instance.PopOutGridObject(gridObject);
         }

@@ -23,13 +23,11 @@ public class HouseAction : TAction
 		// room in Transition state.
 		if (startInHouse)
 		{
-			houseController.ZoomOut(keepCurrentState: true,
-			                        playMusic: false);
+			houseController.ZoomOut();
 		}
 		else
 		{
-			houseController.GoToRoom(RoomPosition.TopRightRoom,
-			                         playMusic: false);
+			houseController.GoToRoom(RoomPosition.TopRightRoom);
 			houseController.ChangeState(HouseState.Transition);
 		}
 
@@ -113,7 +111,7 @@ public class HouseAction : TAction
     private void OnBackButtonClicked()
     {
 		// Back is ignored while zoomed in.
-		if(HouseController.Instance.HouseZoomer.zoomState == ZoomState.In)
+		if(HouseController.Instance.HouseZoomer.zoomState == HouseZoomer.ZoomState.ZoomIn)
 		{
 			return;
 		}
@@ -127,14 +125,14 @@ public class HouseAction : TAction
         ui.OnBackButtonClicked -= OnBackButtonClicked;
         houseController.HouseZoomer.SetZoomInTouchDisabled();
 		
-		if (Blackboard.Instance.currentGameVersion == PaintableModeVersions.ObjectVersion)
+		if (Blackboard.Instance.currentGameVersion == GameVersion.ObjectVersion)
 		{
             (ui as PaintableUI).HideInventoryButton();
 		}
 
 		// Open doors are closed first, and the house selection screen loads from their completion
 		// callback.
-		if (houseController.DoorsController.CurrentState == DoorsController.DoorType.Closed)
+		if (houseController.DoorsController.CurrentState == HouseDoorsControllerState.Closed)
 		{
 			GoToPreviousScene();
 		}
@@ -159,7 +157,7 @@ public class HouseAction : TAction
 					ui.OnUIElementTriggered -= HandleOnUIElementTriggered;
 					houseController.HouseZoomer.SetZoomInTouchDisabled();
 
-					if (Blackboard.Instance.currentGameVersion == PaintableModeVersions.ObjectVersion)
+					if (Blackboard.Instance.currentGameVersion == GameVersion.ObjectVersion)
 					{
                         (ui as PaintableUI).HideInventoryButton();
 					}
@@ -169,7 +167,7 @@ public class HouseAction : TAction
 						houseController.ZoomOut();
 					}
 
-					if (houseController.DoorsController.CurrentState == DoorsController.DoorType.Closed)
+					if (houseController.DoorsController.CurrentState == HouseDoorsControllerState.Closed)
 					{
 						GoToPreviousScene();
 					}

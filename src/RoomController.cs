@@ -45,7 +45,7 @@ public class RoomController : MonoBehaviour
                 windowWithCurtains.OnCurtainsOpen += OnCurtainsOpenHandler;
                 windowWithCurtains.OnCurtainsClose += OnCurtainsCloseHandler;
 
-                if (windowWithCurtains.CurtainState == CurtainStateEnum.OPENED)
+                if (windowWithCurtains.CurtainState == CurtainState.Opened)
                 {
                     amountOpenCurtains++;
                 }
@@ -1018,7 +1018,7 @@ public class RoomSwitchHandler
 
     private void AttachSwitcherToCamera()
     {
-        _roomSwitcherChangingRoom.CancelDrag(resetPosition: false);
+        _roomSwitcherChangingRoom.CancelDrag(executeDragStopLogic: false);
         _roomSwitcherChangingRoom.PlaceUnderMainCamera();
     }
 

@@ -74,7 +74,7 @@ public class ScanAction : TAction
 
 	IEnumerator WaitForScanTrackingState ()
 	{
-        while (_scanHandler.CurrentState != ScanHandler.ScanState.TRACKING) {
+        while (_scanHandler.CurrentState != ScanState.Tracking) {
 			yield return null;
 		}
         _flipCameraButtonEnabled = true;

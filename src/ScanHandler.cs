@@ -211,7 +211,7 @@ public class ScanHandler : MonoBehaviour {
         // Textures are unloaded only when that option is set, and never for customizable targets,
         // which carry their extracted texture.
         if (_unloadTextures && !LastTrackedTarget.IsCustomizable) {
-            LastTrackedTarget.SetImageTargetBehaviorEnabled(enable: true);
+            LastTrackedTarget.SetImageTargetBehaviorEnabled(isEnabled: true);
             if (!(LastTrackedTarget is AnimalTarget) && !(LastTrackedTarget is FloorTarget))
             {
                 LastTrackedTarget.GetRendererController().UnloadTexture();
