@@ -1,0 +1,10 @@
+/// <summary>
+/// The kind of a printed card: what the confirmed card becomes in the house.
+/// </summary>
+public enum CardType
+{
+    Animal,
+    Furniture,
+    Floor,
+    Wall
+}

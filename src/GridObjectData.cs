@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// A saved grid object: its kind (the prefab it is loaded from), its tile, its scanned texture and
+/// the small objects its holders carry. Furniture adds its toggle state and bath level, animals
+/// their clothe and the furniture they sit in.
+/// </summary>
+[System.Serializable]
+public class GridObjectData
+{
+    public GridObjectType GridObjectType;
+    public Grid.Position Position;
+    /// <summary>
+    /// Whether the object came from a colourable card, whose scanned texture ARTextureId names.
+    /// </summary>
+    public bool IsCustomizable;
+    public string ARTextureId;
+    public List<SmallObjectData> SmallObjectDataList = new List<SmallObjectData>();
+
+    // Furniture
+    public bool Opened;
+    public float BathLevel;
+
+    // Animals
+    /// <summary>
+    /// The clothe worn: 0 is none, -1 a scanned texture (ARTextureId), others the inventory id.
+    /// </summary>
+    public int ClotheTextureId;
+    public InteractiveFurnitureData InteractiveFurnitureData;
+
+    public override string ToString()
+    {
+        return string.Format("[GridObjectData: GridObjectType={0}, Position={1}, ARTextureId={2}, SmallObjects={3}]",
+            GridObjectType, Position, ARTextureId, SmallObjectDataList == null ? 0 : SmallObjectDataList.Count);
+    }
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// States of the house state machine run by HouseController.
+/// </summary>
+public enum HouseState
+{
+    Idle,
+    DraggingObject,
+    Transition,
+    WaitingToDrag,
+    ZoomOut,
+    ZoomingIn
+}

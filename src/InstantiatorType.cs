@@ -1,0 +1,8 @@
+/// <summary>
+/// What a tester instantiator button creates.
+/// </summary>
+public enum InstantiatorType
+{
+    GridObject,
+    SmallObject
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A button of a scene UI: a UIElement whose Button click triggers it.
+/// </summary>
+public class UIButton : UIElement
+{
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether a window is open or closed.
+/// </summary>
+public enum WindowState
+{
+    Closed,
+    Opened
+}

@@ -1,0 +1,18 @@
+// Stand-in for the publisher SDK's game settings (not rebuilt): the player of the "how to" video that the settings
+// screen shows.
+using System;
+
+namespace DRATEREX.Base.GameSettings
+{
+    public interface IHowToVideoPlayer
+    {
+        event Action OnVideoStarted;
+        event Action OnVideoFinished;
+
+        bool IsPlaying();
+
+        void Play();
+
+        void Stop(bool fadeOut);
+    }
+}

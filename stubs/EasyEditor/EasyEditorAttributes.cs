@@ -1,0 +1,70 @@
+// Stand-in for EasyEditor (an inspector plug-in): its attributes only; they do nothing at run time.
+using System;
+using UnityEngine;
+
+namespace EasyEditor
+{
+    public enum MessageType
+    {
+        None = 0,
+        Info = 1,
+        Warning = 2,
+        Error = 3
+    }
+
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = false, Inherited = true)]
+    public class InspectorAttribute : Attribute
+    {
+        public int order;
+        public string group;
+        public string groupDescription;
+        public string rendererType;
+    }
+
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Method | AttributeTargets.Property, AllowMultiple = true, Inherited = true)]
+    public class CommentAttribute : PropertyAttribute
+    {
+        public readonly string comment;
+
+        public CommentAttribute(string comment)
+        {
+            this.comment = comment;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Method | AttributeTargets.Property, AllowMultiple = true, Inherited = true)]
+    public class MessageAttribute : PropertyAttribute
+    {
+        public readonly string text;
+        public MessageType messageType;
+
+        public MessageAttribute(string text)
+        {
+            this.text = text;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
+    public class ReadOnlyAttribute : PropertyAttribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Method | AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
+    public class VisibilityAttribute : PropertyAttribute
+    {
+        public readonly string id;
+        public readonly object value;
+        public readonly string method;
+
+        public VisibilityAttribute(string id, object value)
+        {
+            this.id = id;
+            this.value = value;
+        }
+
+        public VisibilityAttribute(string method)
+        {
+            this.method = method;
+        }
+    }
+}

@@ -1,0 +1,78 @@
+// Part of the engine stand-in (Unity is not rebuilt): what an Animator layer is playing.
+namespace UnityEngine
+{
+    public struct AnimatorStateInfo
+    {
+        private readonly int _fullPathHash;
+        private readonly int _shortNameHash;
+        private readonly float _normalizedTime;
+        private readonly float _length;
+        private readonly float _speed;
+
+        internal AnimatorStateInfo(int fullPathHash, int shortNameHash, float normalizedTime, float length, float speed)
+        {
+            _fullPathHash = fullPathHash;
+            _shortNameHash = shortNameHash;
+            _normalizedTime = normalizedTime;
+            _length = length;
+            _speed = speed;
+        }
+
+        public int fullPathHash
+        {
+            get { return _fullPathHash; }
+        }
+
+        public int nameHash
+        {
+            get { return _fullPathHash; }
+        }
+
+        public int shortNameHash
+        {
+            get { return _shortNameHash; }
+        }
+
+        public float normalizedTime
+        {
+            get { return _normalizedTime; }
+        }
+
+        public float length
+        {
+            get { return _length; }
+        }
+
+        public float speed
+        {
+            get { return _speed; }
+        }
+
+        public float speedMultiplier
+        {
+            get { return 1f; }
+        }
+
+        public bool loop
+        {
+            get { return false; }
+        }
+
+        public int tagHash
+        {
+            get { return 0; }
+        }
+
+        // The short state name or its full path ("Base Layer.Name").
+        public bool IsName(string name)
+        {
+            int h = Animator.StringToHash(name);
+            return h == _fullPathHash || h == _shortNameHash;
+        }
+
+        public bool IsTag(string tag)
+        {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,82 @@
+// Part of the engine stand-in (Unity is not rebuilt): base of the 3-D colliders (enabled, trigger,
+// world bounds, raycast).
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        [SerializeField]
+        private bool _enabled = true;
+        [SerializeField]
+        private bool _isTrigger;
+
+        public bool enabled
+        {
+            get { return _enabled; }
+            set { _enabled = value; }
+        }
+
+        public bool isTrigger
+        {
+            get { return _isTrigger; }
+            set { _isTrigger = value; }
+        }
+
+        // World-space axis-aligned bounds.
+        public virtual Bounds bounds
+        {
+            get { return new Bounds(transform.position, Vector3.zero); }
+        }
+
+        public Rigidbody attachedRigidbody
+        {
+            get { return gameObject.GetComponentInParent<Rigidbody>(); }
+        }
+
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = new RaycastHit();
+            if (!_enabled || ray.direction.sqrMagnitude < 1e-12f)
+                return false;
+            return RaycastInternal(ray.origin, ray.direction.normalized, maxDistance, out hitInfo);
+        }
+
+        public Vector3 ClosestPointOnBounds(Vector3 position)
+        {
+            Bounds b = bounds;
+            return Vector3.Min(Vector3.Max(position, b.center - b.extents), b.center + b.extents);
+        }
+
+        // Ray with a normalized direction; distance is in world units.
+        internal virtual bool RaycastInternal(Vector3 origin, Vector3 direction, float maxDistance, out RaycastHit hit)
+        {
+            hit = new RaycastHit();
+            return false;
+        }
+
+        // Raycast against a box given in this object's local space.
+        internal bool RaycastLocalBox(Vector3 origin, Vector3 direction, float maxDistance, Vector3 center, Vector3 size, out RaycastHit hit)
+        {
+            hit = new RaycastHit();
+            Transform t = transform;
+            Vector3 lo = t.InverseTransformPoint(origin);
+            Vector3 ld = t.InverseTransformPoint(origin + direction) - lo;
+            Vector3 e = new Vector3(Mathf.Abs(size.x), Mathf.Abs(size.y), Mathf.Abs(size.z)) * 0.5f;
+            Vector3 min = center - e;
+            Vector3 max = center + e;
+            float dist;
+            int axis;
+            float sign;
+            if (!PhysicsGeometry.RayBox(lo, ld, min, max, out dist, out axis, out sign))
+                return false;
+            if (dist > maxDistance)
+                return false;
+            Vector3 localPoint = lo + ld * dist;
+            hit._distance = dist;
+            hit._point = origin + direction * dist;
+            hit._normal = t.TransformDirection(PhysicsGeometry.Axis(axis, sign)).normalized;
+            hit._collider = this;
+            hit._textureCoord = PhysicsGeometry.FaceCoord(localPoint, min, max, axis);
+            return true;
+        }
+    }
+}

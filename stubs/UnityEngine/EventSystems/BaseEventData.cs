@@ -1,0 +1,43 @@
+// Part of the engine stand-in (Unity is not rebuilt): the data passed with UI events.
+namespace UnityEngine.EventSystems
+{
+    public abstract class AbstractEventData
+    {
+        protected bool m_Used;
+
+        public virtual bool used
+        {
+            get { return m_Used; }
+        }
+
+        public virtual void Use()
+        {
+            m_Used = true;
+        }
+
+        public virtual void Reset()
+        {
+            m_Used = false;
+        }
+    }
+
+    public class BaseEventData : AbstractEventData
+    {
+        private readonly EventSystem _eventSystem;
+
+        public BaseEventData(EventSystem eventSystem)
+        {
+            _eventSystem = eventSystem;
+        }
+
+        public GameObject selectedObject
+        {
+            get { return _eventSystem == null ? null : _eventSystem.currentSelectedGameObject; }
+            set
+            {
+                if (_eventSystem != null)
+                    _eventSystem.SetSelectedGameObject(value);
+            }
+        }
+    }
+}

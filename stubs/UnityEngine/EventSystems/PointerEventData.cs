@@ -1,0 +1,101 @@
+// Part of the engine stand-in (Unity is not rebuilt): one pointer (a finger) as the EventSystem tracks it.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton
+        {
+            Left = 0,
+            Right = 1,
+            Middle = 2
+        }
+
+        public List<GameObject> hovered = new List<GameObject>();
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        {
+            eligibleForClick = false;
+            pointerId = -1;
+            position = Vector2.zero;
+            delta = Vector2.zero;
+            pressPosition = Vector2.zero;
+            clickTime = 0f;
+            clickCount = 0;
+            scrollDelta = Vector2.zero;
+            useDragThreshold = true;
+            dragging = false;
+            button = InputButton.Left;
+        }
+
+        public GameObject pointerEnter { get; set; }
+
+        public GameObject lastPress { get; private set; }
+
+        public GameObject rawPointerPress { get; set; }
+
+        public GameObject pointerDrag { get; set; }
+
+        public RaycastResult pointerCurrentRaycast { get; set; }
+
+        public RaycastResult pointerPressRaycast { get; set; }
+
+        public bool eligibleForClick { get; set; }
+
+        public int pointerId { get; set; }
+
+        public Vector2 position { get; set; }
+
+        public Vector2 delta { get; set; }
+
+        public Vector2 pressPosition { get; set; }
+
+        public float clickTime { get; set; }
+
+        public int clickCount { get; set; }
+
+        public Vector2 scrollDelta { get; set; }
+
+        public bool useDragThreshold { get; set; }
+
+        public bool dragging { get; set; }
+
+        public InputButton button { get; set; }
+
+        private GameObject _pointerPress;
+
+        public GameObject pointerPress
+        {
+            get { return _pointerPress; }
+            set
+            {
+                if (_pointerPress == value)
+                    return;
+                lastPress = _pointerPress;
+                _pointerPress = value;
+            }
+        }
+
+        public Camera enterEventCamera
+        {
+            get { return null; }
+        }
+
+        public Camera pressEventCamera
+        {
+            get { return null; }
+        }
+
+        public bool IsPointerMoving()
+        {
+            return delta.sqrMagnitude > 0f;
+        }
+
+        public override string ToString()
+        {
+            return "<b>Position</b>: " + position + "\n<b>delta</b>: " + delta + "\n<b>pointerId</b>: " + pointerId
+                + "\n<b>pointerEnter</b>: " + pointerEnter + "\n<b>pointerPress</b>: " + pointerPress;
+        }
+    }
+}

@@ -1,0 +1,46 @@
+// Part of the engine stand-in (Unity is not rebuilt): a UI element under a pointer.
+namespace UnityEngine.EventSystems
+{
+    public struct RaycastResult
+    {
+        private GameObject _gameObject;
+
+        public GameObject gameObject
+        {
+            get { return _gameObject; }
+            set { _gameObject = value; }
+        }
+
+        public float distance;
+        public float index;
+        public int depth;
+        public int sortingLayer;
+        public int sortingOrder;
+        public Vector3 worldPosition;
+        public Vector3 worldNormal;
+        public Vector2 screenPosition;
+
+        public bool isValid
+        {
+            get { return _gameObject != null; }
+        }
+
+        public void Clear()
+        {
+            _gameObject = null;
+            distance = 0f;
+            index = 0f;
+            depth = 0;
+            sortingLayer = 0;
+            sortingOrder = 0;
+            worldPosition = Vector3.zero;
+            worldNormal = Vector3.up;
+            screenPosition = Vector2.zero;
+        }
+
+        public override string ToString()
+        {
+            return isValid ? "Name: " + _gameObject + "\nscreenPosition: " + screenPosition : "";
+        }
+    }
+}

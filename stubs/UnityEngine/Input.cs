@@ -1,0 +1,234 @@
+// Part of the engine stand-in (Unity is not rebuilt): input as the host sets it. EngineHost.SetTouches
+// gives what Input reports during the next frame; the mouse follows the first touch.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum TouchPhase
+    {
+        Began = 0,
+        Moved = 1,
+        Stationary = 2,
+        Ended = 3,
+        Canceled = 4
+    }
+
+    public enum TouchType
+    {
+        Direct = 0,
+        Indirect = 1,
+        Stylus = 2
+    }
+
+    // Subset of Unity's key codes (same values).
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        Alpha0 = 48,
+        Alpha1 = 49,
+        Alpha2 = 50,
+        Alpha3 = 51,
+        Alpha4 = 52,
+        Alpha5 = 53,
+        Alpha6 = 54,
+        Alpha7 = 55,
+        Alpha8 = 56,
+        Alpha9 = 57,
+        A = 97,
+        D = 100,
+        S = 115,
+        W = 119,
+        UpArrow = 273,
+        DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276,
+        Mouse0 = 323,
+        Mouse1 = 324,
+        Mouse2 = 325
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 rawPosition { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+        public TouchType type { get; set; }
+        public float pressure { get; set; }
+
+        public Touch(int fingerId, Vector2 position, TouchPhase phase) : this()
+        {
+            this.fingerId = fingerId;
+            this.position = position;
+            rawPosition = position;
+            this.phase = phase;
+            tapCount = 1;
+            pressure = 1f;
+        }
+
+        public Touch(int fingerId, Vector2 position, Vector2 deltaPosition, TouchPhase phase) : this(fingerId, position, phase)
+        {
+            this.deltaPosition = deltaPosition;
+        }
+    }
+
+    public static class Input
+    {
+        private static Touch[] s_pending;
+        private static Touch[] s_current = new Touch[0];
+        private static bool s_mouseHeld;
+        private static bool s_mouseDown;
+        private static bool s_mouseUp;
+        private static Vector3 s_mousePosition;
+        private static List<KeyCode> s_pendingKeys;
+        private static List<KeyCode> s_keys = new List<KeyCode>();
+        private static List<KeyCode> s_keysUp = new List<KeyCode>();
+
+        public static bool multiTouchEnabled { get; set; } = true;
+
+        public static bool simulateMouseWithTouches { get; set; } = true;
+
+        public static bool touchSupported
+        {
+            get { return true; }
+        }
+
+        public static bool mousePresent
+        {
+            get { return false; }
+        }
+
+        public static int touchCount
+        {
+            get { return s_current.Length; }
+        }
+
+        public static Touch[] touches
+        {
+            get { return (Touch[])s_current.Clone(); }
+        }
+
+        public static Touch GetTouch(int index)
+        {
+            if (index < 0 || index >= s_current.Length)
+                throw new UnityException("Index out of bounds.");
+            return s_current[index];
+        }
+
+        public static Vector3 mousePosition
+        {
+            get { return s_mousePosition; }
+        }
+
+        public static bool anyKey
+        {
+            get { return s_current.Length > 0; }
+        }
+
+        public static bool anyKeyDown
+        {
+            get { return s_mouseDown; }
+        }
+
+        public static bool GetMouseButton(int button)
+        {
+            return button == 0 && s_mouseHeld;
+        }
+
+        public static bool GetMouseButtonDown(int button)
+        {
+            return button == 0 && s_mouseDown;
+        }
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            return button == 0 && s_mouseUp;
+        }
+
+        // Keys: pressed for one frame when set through SetPendingKeys (the Android back button is Escape).
+        public static bool GetKey(KeyCode key)
+        {
+            return s_keys.Contains(key);
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return s_keys.Contains(key);
+        }
+
+        public static bool GetKeyUp(KeyCode key)
+        {
+            return s_keysUp.Contains(key);
+        }
+
+        internal static void SetPendingKeys(params KeyCode[] keys)
+        {
+            s_pendingKeys = new List<KeyCode>(keys ?? new KeyCode[0]);
+        }
+
+        internal static void SetPending(Touch[] touches)
+        {
+            s_pending = touches == null ? new Touch[0] : (Touch[])touches.Clone();
+        }
+
+        // Start of a frame: the touches that the host set become current (none if it set none).
+        internal static void BeginFrame()
+        {
+            s_current = s_pending ?? new Touch[0];
+            s_pending = null;
+            List<KeyCode> previous = s_keys;
+            s_keys = s_pendingKeys ?? new List<KeyCode>();
+            s_pendingKeys = null;
+            s_keysUp = previous.FindAll(k => !s_keys.Contains(k));
+            s_mouseDown = false;
+            s_mouseUp = false;
+            if (s_current.Length > 0)
+            {
+                Touch t = s_current[0];
+                s_mousePosition = new Vector3(t.position.x, t.position.y, 0f);
+                switch (t.phase)
+                {
+                    case TouchPhase.Began:
+                        s_mouseDown = true;
+                        s_mouseHeld = true;
+                        break;
+                    case TouchPhase.Moved:
+                    case TouchPhase.Stationary:
+                        s_mouseHeld = true;
+                        break;
+                    default:
+                        if (s_mouseHeld)
+                            s_mouseUp = true;
+                        s_mouseHeld = false;
+                        break;
+                }
+            }
+            else if (s_mouseHeld)
+            {
+                s_mouseHeld = false;
+                s_mouseUp = true;
+            }
+        }
+
+        internal static void Reset()
+        {
+            s_pending = null;
+            s_current = new Touch[0];
+            s_mouseHeld = false;
+            s_mouseDown = false;
+            s_mouseUp = false;
+            s_mousePosition = Vector3.zero;
+            s_pendingKeys = null;
+            s_keys = new List<KeyCode>();
+            s_keysUp = new List<KeyCode>();
+        }
+    }
+}

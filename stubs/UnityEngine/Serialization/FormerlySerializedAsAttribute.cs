@@ -1,0 +1,22 @@
+// Part of the engine stand-in (Unity is not rebuilt): the attribute that names a field's old serialized
+// name; nothing reads it here.
+using System;
+
+namespace UnityEngine.Serialization
+{
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true, Inherited = false)]
+    public class FormerlySerializedAsAttribute : Attribute
+    {
+        private readonly string _oldName;
+
+        public FormerlySerializedAsAttribute(string oldName)
+        {
+            _oldName = oldName;
+        }
+
+        public string oldName
+        {
+            get { return _oldName; }
+        }
+    }
+}

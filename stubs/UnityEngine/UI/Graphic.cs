@@ -1,0 +1,143 @@
+// Part of the engine stand-in (Unity is not rebuilt): base of the UI graphics (colour, raycast target,
+// material, cross-fades of the canvas renderer's alpha and colour over frames). Nothing is drawn.
+using System.Collections;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    [RequireComponent(typeof(CanvasRenderer))]
+    public abstract class Graphic : UIBehaviour
+    {
+        [SerializeField]
+        private Color _color = Color.white;
+        [SerializeField]
+        private bool _raycastTarget = true;
+        [SerializeField]
+        private Material _material;
+        private Coroutine _alphaFade;
+        private Coroutine _colorFade;
+
+        public virtual Color color
+        {
+            get { return _color; }
+            set { _color = value; }
+        }
+
+        public virtual bool raycastTarget
+        {
+            get { return _raycastTarget; }
+            set { _raycastTarget = value; }
+        }
+
+        public virtual Material material
+        {
+            get { return _material; }
+            set { _material = value; }
+        }
+
+        public virtual Material materialForRendering
+        {
+            get { return material; }
+        }
+
+        public virtual Texture mainTexture
+        {
+            get { return null; }
+        }
+
+        public RectTransform rectTransform
+        {
+            get { return transform as RectTransform; }
+        }
+
+        public Canvas canvas
+        {
+            get { return gameObject.GetComponentInParent<Canvas>(true); }
+        }
+
+        public CanvasRenderer canvasRenderer
+        {
+            get
+            {
+                CanvasRenderer r = GetComponent<CanvasRenderer>();
+                return r != null ? r : gameObject.AddComponent<CanvasRenderer>();
+            }
+        }
+
+        public int depth
+        {
+            get { return canvas == null ? -1 : 0; }
+        }
+
+        public virtual void SetAllDirty()
+        {
+        }
+
+        public virtual void SetLayoutDirty()
+        {
+        }
+
+        public virtual void SetVerticesDirty()
+        {
+        }
+
+        public virtual void SetMaterialDirty()
+        {
+        }
+
+        public virtual void SetNativeSize()
+        {
+        }
+
+        public virtual bool Raycast(Vector2 sp, Camera eventCamera)
+        {
+            return isActiveAndEnabled;
+        }
+
+        // Fades the canvas renderer's alpha to `alpha` over `duration` seconds of frames (at once when
+        // the duration is 0 or the object is inactive).
+        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
+        {
+            CanvasRenderer r = canvasRenderer;
+            if (_alphaFade != null)
+                StopCoroutine(_alphaFade);
+            _alphaFade = null;
+            if (duration <= 0f || !gameObject.activeInHierarchy)
+            {
+                r.SetAlpha(alpha);
+                return;
+            }
+            _alphaFade = StartCoroutine(Fade(r.GetAlpha(), alpha, duration, ignoreTimeScale, a => r.SetAlpha(a)));
+        }
+
+        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
+        {
+            CanvasRenderer r = canvasRenderer;
+            if (_colorFade != null)
+                StopCoroutine(_colorFade);
+            _colorFade = null;
+            Color start = r.GetColor();
+            if (!useAlpha)
+                targetColor.a = start.a;
+            if (duration <= 0f || !gameObject.activeInHierarchy)
+            {
+                r.SetColor(targetColor);
+                return;
+            }
+            _colorFade = StartCoroutine(Fade(0f, 1f, duration, ignoreTimeScale, t => r.SetColor(Color.Lerp(start, targetColor, t))));
+        }
+
+        private static IEnumerator Fade(float from, float to, float duration, bool ignoreTimeScale, System.Action<float> apply)
+        {
+            float elapsed = 0f;
+            while (elapsed < duration)
+            {
+                elapsed += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+                apply(Mathf.Lerp(from, to, Mathf.Clamp01(elapsed / duration)));
+                yield return null;
+            }
+            apply(to);
+        }
+    }
+}

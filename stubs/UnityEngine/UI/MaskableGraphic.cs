@@ -1,0 +1,15 @@
+// Part of the engine stand-in (Unity is not rebuilt): a graphic that a mask can clip (no clipping here).
+namespace UnityEngine.UI
+{
+    public abstract class MaskableGraphic : Graphic
+    {
+        [SerializeField]
+        private bool _maskable = true;
+
+        public bool maskable
+        {
+            get { return _maskable; }
+            set { _maskable = value; }
+        }
+    }
+}

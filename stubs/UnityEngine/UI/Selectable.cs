@@ -1,0 +1,60 @@
+// Part of the engine stand-in (Unity is not rebuilt): base of the interactive UI controls (interactable,
+// target graphic). No transition visuals.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+    {
+        [SerializeField]
+        private bool _interactable = true;
+        [SerializeField]
+        private Graphic _targetGraphic;
+
+        public bool interactable
+        {
+            get { return _interactable; }
+            set { _interactable = value; }
+        }
+
+        public Graphic targetGraphic
+        {
+            get { return _targetGraphic; }
+            set { _targetGraphic = value; }
+        }
+
+        public Image image
+        {
+            get { return _targetGraphic as Image; }
+            set { _targetGraphic = value; }
+        }
+
+        // Interactable, and no enclosing CanvasGroup forbids it.
+        public virtual bool IsInteractable()
+        {
+            return _interactable && CanvasGroup.AllowsInteraction(transform);
+        }
+
+        public virtual void Select()
+        {
+            if (EventSystem.current != null)
+                EventSystem.current.SetSelectedGameObject(gameObject);
+        }
+
+        public virtual void OnPointerDown(PointerEventData eventData)
+        {
+        }
+
+        public virtual void OnPointerUp(PointerEventData eventData)
+        {
+        }
+
+        public virtual void OnPointerEnter(PointerEventData eventData)
+        {
+        }
+
+        public virtual void OnPointerExit(PointerEventData eventData)
+        {
+        }
+    }
+}

@@ -1,0 +1,104 @@
+// Part of the engine stand-in (Unity is not rebuilt): the device cameras as a list the host sets (one
+// back camera by default) and a webcam texture that only keeps its play state.
+namespace UnityEngine
+{
+    public struct WebCamDevice
+    {
+        private readonly string _name;
+        private readonly bool _isFrontFacing;
+
+        public WebCamDevice(string name, bool isFrontFacing)
+        {
+            _name = name;
+            _isFrontFacing = isFrontFacing;
+        }
+
+        public string name
+        {
+            get { return _name; }
+        }
+
+        public bool isFrontFacing
+        {
+            get { return _isFrontFacing; }
+        }
+    }
+
+    public sealed class WebCamTexture : Texture
+    {
+        private static WebCamDevice[] s_devices = DefaultDevices();
+        private bool _playing;
+
+        public WebCamTexture() : this("", 640, 480)
+        {
+        }
+
+        public WebCamTexture(string deviceName) : this(deviceName, 640, 480)
+        {
+        }
+
+        public WebCamTexture(int requestedWidth, int requestedHeight) : this("", requestedWidth, requestedHeight)
+        {
+        }
+
+        public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight)
+        {
+            this.deviceName = deviceName;
+            width = requestedWidth > 0 ? requestedWidth : 640;
+            height = requestedHeight > 0 ? requestedHeight : 480;
+        }
+
+        public static WebCamDevice[] devices
+        {
+            get { return (WebCamDevice[])s_devices.Clone(); }
+        }
+
+        // Host call: the cameras the device has.
+        public static void SetDevices(params WebCamDevice[] devices)
+        {
+            s_devices = devices == null ? new WebCamDevice[0] : (WebCamDevice[])devices.Clone();
+        }
+
+        private static WebCamDevice[] DefaultDevices()
+        {
+            return new WebCamDevice[] { new WebCamDevice("Back Camera", false) };
+        }
+
+        public string deviceName { get; set; }
+
+        public bool isPlaying
+        {
+            get { return _playing; }
+        }
+
+        public bool didUpdateThisFrame
+        {
+            get { return _playing; }
+        }
+
+        public int videoRotationAngle
+        {
+            get { return 0; }
+        }
+
+        public bool videoVerticallyMirrored
+        {
+            get { return false; }
+        }
+
+        public void Play()
+        {
+            _playing = true;
+        }
+
+        public void Pause()
+        {
+            _playing = false;
+        }
+
+        public void Stop()
+        {
+            _playing = false;
+        }
+    }
+}
