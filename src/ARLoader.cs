@@ -48,6 +48,12 @@ public static class ARLoader
         SceneManager.sceneLoaded -= HandleOnSceneLoaded;
         _waitingForSceneLoaded = false;
 
+        // A load that was not this loader's (the pending one was dropped) leaves the scene alone.
+        if (scene.name != CurrentScene.ToString())
+        {
+            return;
+        }
+
         SceneController sceneController = SceneController.GetCurrentSceneController();
         if (sceneController == null)
         {

@@ -11,9 +11,9 @@ public class GridObjectData
     public GridObjectType GridObjectType;
     public Grid.Position Position;
     /// <summary>
-    /// Whether the object came from a colourable card, whose scanned texture ARTextureId names.
+    /// The scanned texture of a colourable card (or an animal's scanned clothe), stored in the
+    /// house's arTextures folder; null for none.
     /// </summary>
-    public bool IsCustomizable;
     public string ARTextureId;
     public List<SmallObjectData> SmallObjectDataList = new List<SmallObjectData>();
 

@@ -280,7 +280,7 @@ public class GridObjectDragger : MonoBehaviour
         }
 
         DPTouch touch = drag.CurrentTouch != null ? drag.CurrentTouch : (_touchPending ? _pendingHit.touch : null);
-        StartDrag(touch, _touchPending ? _pendingHit.camera : null);
+        StartDrag(touch, _touchPending ? _pendingHit.camera : _dragCamera);
     }
 
     private void HandleOnDPDragStop(DPDrag drag)
@@ -359,29 +359,11 @@ public class GridObjectDragger : MonoBehaviour
             return;
         }
 
-        // The drag component is held still until the finger is lifted or the drag is taken up.
         if (_drag != null)
         {
-            _drag.enabled = false;
-            if (DPInput.Instance != null)
-            {
-                DPInput.Instance.OnTouchUp -= HandleOnCancelledTouchUp;
-                DPInput.Instance.OnTouchUp += HandleOnCancelledTouchUp;
-            }
+            _drag.CancelDrag(false);
         }
         StopDrag();
-    }
-
-    private void HandleOnCancelledTouchUp(DPTouch touch)
-    {
-        if (touch.fingerId == _draggingFingerId)
-        {
-            DPInput.Instance.OnTouchUp -= HandleOnCancelledTouchUp;
-            if (_drag != null)
-            {
-                _drag.enabled = true;
-            }
-        }
     }
 
     /// <summary>
@@ -389,13 +371,17 @@ public class GridObjectDragger : MonoBehaviour
     /// </summary>
     public void ReactivateDragAfterCancel()
     {
-        if (_drag != null)
+        DPTouch touch = DPInput.GetTouch(_draggingFingerId);
+        if (touch == null || _dragging)
         {
-            _drag.enabled = true;
+            return;
         }
 
-        DPTouch touch = DPInput.GetTouch(_draggingFingerId);
-        if (touch != null && !_dragging)
+        if (_drag != null)
+        {
+            _drag.ForceStartDragging(new DPRaycastHit(_dragCamera, touch, transform.position));
+        }
+        if (!_dragging)
         {
             StartDrag(touch, _dragCamera);
         }
@@ -556,7 +542,6 @@ public class GridObjectDragger : MonoBehaviour
         if (DPInput.Instance != null)
         {
             DPInput.Instance.OnTouchUp -= HandleOnDragTouchUp;
-            DPInput.Instance.OnTouchUp -= HandleOnCancelledTouchUp;
         }
         if (_screenSideDetector != null)
         {

@@ -4,23 +4,18 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the scene UIs. The enabled one is the current UI, reached through GetCurrentUI. It
-/// listens to its child UIElements and reports each triggered element; the device back key
-/// (Escape on the engine's input) is reported as OnBackButtonClicked.
+/// listens to its child UIElements and reports each triggered element; the "BackButton" element is
+/// also reported as OnBackButtonClicked.
 /// </summary>
 public class InGameUI : MonoBehaviour
 {
     private static InGameUI _currentUI;
 
     private readonly Dictionary<string, UIElement> _elementsById = new Dictionary<string, UIElement>();
-    private UIElement[] _elements = new UIElement[0];
     private bool _uiElementsInitialized;
 
     public event Action<UIElement> OnUIElementTriggered;
 
-    /// <summary>
-    /// The device back key. The on-screen back button arrives through OnUIElementTriggered with
-    /// the id "BackButton"; screens that honour both subscribe to both.
-    /// </summary>
     public event Action OnBackButtonClicked;
 
     /// <summary>
@@ -62,14 +57,6 @@ public class InGameUI : MonoBehaviour
         }
     }
 
-    protected void Update()
-    {
-        if (Input.GetKeyDown(KeyCode.Escape) && OnBackButtonClicked != null)
-        {
-            OnBackButtonClicked();
-        }
-    }
-
     private void EnsureUIElementsInitialized()
     {
         if (!_uiElementsInitialized)
@@ -85,35 +72,45 @@ public class InGameUI : MonoBehaviour
     /// </summary>
     protected virtual void InitializeUIElements()
     {
-        for (int i = 0; i < _elements.Length; i++)
-        {
-            if (_elements[i] != null)
-            {
-                _elements[i].OnTriggered -= HandleOnElementTriggered;
-            }
-        }
-        _elementsById.Clear();
+        CollectUIElements();
+    }
 
-        _elements = GetComponentsInChildren<UIElement>(true);
-        for (int i = 0; i < _elements.Length; i++)
+    /// <summary>
+    /// Called by an element as it awakes, so that elements added after this UI are heard too.
+    /// </summary>
+    internal void AddUIElement(UIElement element)
+    {
+        element.OnTriggered -= HandleOnElementTriggered;
+        element.OnTriggered += HandleOnElementTriggered;
+        if (!_elementsById.ContainsKey(element.ElementID))
         {
-            UIElement element = _elements[i];
-            element.OnTriggered += HandleOnElementTriggered;
-            if (!_elementsById.ContainsKey(element.ElementID))
-            {
-                _elementsById.Add(element.ElementID, element);
-            }
+            _elementsById.Add(element.ElementID, element);
+        }
+    }
+
+    private void CollectUIElements()
+    {
+        UIElement[] elements = GetComponentsInChildren<UIElement>(true);
+        for (int i = 0; i < elements.Length; i++)
+        {
+            AddUIElement(elements[i]);
         }
     }
 
     /// <summary>
-    /// The child element with that id, or null.
+    /// The child element with that id, or null. An id not known yet makes the UI look through its
+    /// children again.
     /// </summary>
     protected UIElement GetUIElement(string elementId)
     {
         EnsureUIElementsInitialized();
         UIElement element;
-        _elementsById.TryGetValue(elementId, out element);
+        if (!_elementsById.TryGetValue(elementId, out element) || element == null)
+        {
+            _elementsById.Remove(elementId);
+            CollectUIElements();
+            _elementsById.TryGetValue(elementId, out element);
+        }
         return element;
     }
 
@@ -139,6 +136,10 @@ public class InGameUI : MonoBehaviour
         if (OnUIElementTriggered != null)
         {
             OnUIElementTriggered(element);
+        }
+        if (element.ElementID == "BackButton" && OnBackButtonClicked != null)
+        {
+            OnBackButtonClicked();
         }
     }
 }

@@ -91,7 +91,7 @@ public class SmallObjectDragger
     }
 
     /// <summary>
-    /// Ends the drag at once; the plane drag is switched off so it no longer moves the object.
+    /// Ends the drag at once (the object is carried to another room); the finger stays known.
     /// </summary>
     public void CancelDrag()
     {
@@ -104,7 +104,8 @@ public class SmallObjectDragger
         _dragging = false;
         if (_drag != null)
         {
-            _drag.enabled = false;
+            // The plane drag ends without its stop event, so it no longer moves the object.
+            _drag.CancelDrag(false);
         }
         StopScreenSideDetection();
         _smallObject.DoDragStop();
@@ -127,8 +128,7 @@ public class SmallObjectDragger
             _drag.ForceStartDragging(new DPRaycastHit(Camera.main, touch, _smallObject.transform.position));
         }
 
-        // The plane drag may still be following this finger, in which case it does not start
-        // again: the drag goes on from here.
+        // Without a plane drag the drag goes on from here.
         if (!_dragging)
         {
             StartDrag(touch.fingerId);
@@ -186,11 +186,6 @@ public class SmallObjectDragger
     {
         if (!_dragging)
         {
-            // The release of a drag that was cancelled: the plane drag may move the object again.
-            if (_drag != null && _enabled)
-            {
-                _drag.enabled = true;
-            }
             return;
         }
 

@@ -33,6 +33,12 @@ public class UIElement : MonoBehaviour
         {
             _button.onClick.AddListener(Trigger);
         }
+
+        InGameUI ownerUI = GetComponentInParent<InGameUI>();
+        if (ownerUI != null)
+        {
+            ownerUI.AddUIElement(this);
+        }
     }
 
     public virtual void Trigger()

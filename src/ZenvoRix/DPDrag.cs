@@ -7,7 +7,8 @@ namespace ZenvoRix
     /// DPRaycastReceivers on it and its children) starts the drag, unless automatic drag is off,
     /// in which case only ForceStartDragging starts it. The drag follows that finger until it is
     /// lifted. Subclasses move the object in the ApplySpecificBehaviour hooks, which run every frame
-    /// (while dragged or not) and on touch and release; ApplyClamping keeps the object on screen.
+    /// (while dragged or not) and on touch and release; while dragged, ApplyClamping keeps the
+    /// object on screen.
     /// </summary>
     public class DPDrag : MonoBehaviour
     {
@@ -80,12 +81,12 @@ namespace ZenvoRix
             if (currentTouch != null)
             {
                 ApplySpecificBehaviourOnUpdateWhileDragging();
+                ApplyClamping();
             }
             else
             {
                 ApplySpecificBehaviourOnUpdateWhenNotDragged();
             }
-            ApplyClamping();
         }
 
         protected void FixedUpdate()
@@ -159,8 +160,8 @@ namespace ZenvoRix
         }
 
         /// <summary>
-        /// Moves the object back inside the viewport when clampIntoScreen is on; true when it had
-        /// to move.
+        /// Moves the object back inside the dragging camera's viewport when clampIntoScreen is on;
+        /// true when it had to move. Runs each frame while dragged.
         /// </summary>
         protected virtual bool ApplyClamping()
         {
@@ -243,6 +244,7 @@ namespace ZenvoRix
                 OnDragStop(this);
             }
             currentTouch = null;
+            raycastCamera = null;
         }
 
         private void ListenToReceivers(bool listen)

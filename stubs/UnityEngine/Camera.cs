@@ -40,22 +40,26 @@ namespace UnityEngine
         private RenderTexture _targetTexture;
         private float _aspect = -1f;
 
-        // The first enabled camera tagged MainCamera, else the first enabled camera.
+        // The first enabled camera tagged MainCamera, else the first enabled camera, else the first
+        // camera (on an active object).
         public static Camera main
         {
             get
             {
+                Camera firstEnabled = null;
                 Camera first = null;
                 foreach (Camera c in Object.FindObjectsOfType<Camera>())
                 {
+                    if (first == null)
+                        first = c;
                     if (!c.isActiveAndEnabled)
                         continue;
                     if (c.CompareTag("MainCamera"))
                         return c;
-                    if (first == null)
-                        first = c;
+                    if (firstEnabled == null)
+                        firstEnabled = c;
                 }
-                return first;
+                return firstEnabled != null ? firstEnabled : first;
             }
         }
 

@@ -34,6 +34,12 @@ namespace UnityEngine
             CopyPropertiesFromMaterial(source);
         }
 
+        // Resources.Load placeholder: a material of the standard shader.
+        internal static Material CreatePlaceholder(string path)
+        {
+            return new Material(Shader.Find("Standard"));
+        }
+
         public Shader shader
         {
             get { return _shader; }

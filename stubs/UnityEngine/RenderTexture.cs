@@ -27,6 +27,15 @@ namespace UnityEngine
         private bool _created;
         internal Color ContentColor = new Color(0f, 0f, 0f, 0f);
 
+        static RenderTexture()
+        {
+            EngineHost.AfterReset += () =>
+            {
+                s_active = null;
+                s_temporary.Clear();
+            };
+        }
+
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
         {
         }

@@ -28,6 +28,12 @@ namespace UnityEngine
             return s;
         }
 
+        // Resources.Load placeholder: a shader named after the asset.
+        internal static Shader CreatePlaceholder(string path)
+        {
+            return new Shader(path);
+        }
+
         public bool isSupported
         {
             get { return true; }

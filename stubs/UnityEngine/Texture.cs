@@ -21,6 +21,12 @@ namespace UnityEngine
         private int _width;
         private int _height;
 
+        // Resources.Load<Texture> placeholder: a blank Texture2D.
+        internal static Texture CreatePlaceholder(string path)
+        {
+            return new Texture2D();
+        }
+
         public virtual int width
         {
             get { return _width; }

@@ -1,7 +1,6 @@
 // Part of the engine stand-in (Unity is not rebuilt): UnityEvent and UnityAction (runtime listeners
-// only; there are no persistent listeners from scene files).
+// only; there are no persistent listeners from scene files, and Instantiate does not copy listeners).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
@@ -18,15 +17,20 @@ namespace UnityEngine.Events
         public abstract int GetListenerCount();
 
         // Listener exceptions are logged and the other listeners still run, as in Unity.
-        internal static void Call(Action a)
+        internal static void InvokeEach(Delegate calls, Action<Delegate> invoke)
         {
-            try
+            if (calls == null)
+                return;
+            foreach (Delegate d in calls.GetInvocationList())
             {
-                a();
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
+                try
+                {
+                    invoke(d);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
         }
     }
@@ -34,78 +38,64 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        [NonSerialized]
-        private List<UnityAction> _listeners = new List<UnityAction>();
-
-        private List<UnityAction> Listeners
-        {
-            get { return _listeners ?? (_listeners = new List<UnityAction>()); }
-        }
+        // A delegate field: the engine's copy of a component leaves it out, so copies start with none.
+        private UnityAction _calls;
 
         public void AddListener(UnityAction call)
         {
-            if (call != null)
-                Listeners.Add(call);
+            _calls += call;
         }
 
         public void RemoveListener(UnityAction call)
         {
-            Listeners.Remove(call);
+            _calls -= call;
         }
 
         public override void RemoveAllListeners()
         {
-            Listeners.Clear();
+            _calls = null;
         }
 
         public override int GetListenerCount()
         {
-            return Listeners.Count;
+            return _calls == null ? 0 : _calls.GetInvocationList().Length;
         }
 
         public void Invoke()
         {
-            foreach (UnityAction a in Listeners.ToArray())
-                Call(() => a());
+            InvokeEach(_calls, d => ((UnityAction)d)());
         }
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        [NonSerialized]
-        private List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
-
-        private List<UnityAction<T0>> Listeners
-        {
-            get { return _listeners ?? (_listeners = new List<UnityAction<T0>>()); }
-        }
+        // A delegate field: the engine's copy of a component leaves it out, so copies start with none.
+        private UnityAction<T0> _calls;
 
         public void AddListener(UnityAction<T0> call)
         {
-            if (call != null)
-                Listeners.Add(call);
+            _calls += call;
         }
 
         public void RemoveListener(UnityAction<T0> call)
         {
-            Listeners.Remove(call);
+            _calls -= call;
         }
 
         public override void RemoveAllListeners()
         {
-            Listeners.Clear();
+            _calls = null;
         }
 
         public override int GetListenerCount()
         {
-            return Listeners.Count;
+            return _calls == null ? 0 : _calls.GetInvocationList().Length;
         }
 
         public void Invoke(T0 arg0)
         {
-            foreach (UnityAction<T0> a in Listeners.ToArray())
-                Call(() => a(arg0));
+            InvokeEach(_calls, d => ((UnityAction<T0>)d)(arg0));
         }
     }
 }

@@ -1,0 +1,9 @@
+namespace Example
+{
+    public static class HouseSelectionScene
+    {
+        public static void Register()
+        {
+        }
+    }
+}
