@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Each test gets a fresh engine, a fresh save folder and the game's static state as at start.
+    /// </summary>
+    public abstract class GameTest : IDisposable
+    {
+        protected readonly string DataPath;
+
+        protected GameTest()
+        {
+            DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataPath);
+            EngineHost.Reset();
+            ARLoader.CurrentScene = SceneType.None;
+            SetStatic(typeof(ARLoader), "<PreviousScene>k__BackingField", SceneType.None);
+            SetStatic(typeof(ARLoader), "_waitingForSceneLoaded", false);
+            SetStatic(typeof(SaverManager), "_instance", null);
+            VersionManager.CleanInstance();
+            Vuforia.VuforiaHost.Reset();
+            ZenvoRix.DPRaycaster.EnableRaycast();
+        }
+
+        /// <summary>Starts the program on a scene, as the example does.</summary>
+        protected void StartScene(string sceneName)
+        {
+            Example.Driver.Start(sceneName, DataPath);
+        }
+
+        protected string SavedHousesPath
+        {
+            get { return Path.Combine(DataPath, "savedGames", "Houses"); }
+        }
+
+        private static void SetStatic(Type type, string field, object value)
+        {
+            type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
+        }
+
+        public void Dispose()
+        {
+            EngineHost.Reset();
+            try
+            {
+                Directory.Delete(DataPath, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+    }
+}
