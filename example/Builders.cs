@@ -9,6 +9,10 @@ namespace Example
         public static void RegisterAll()
         {
             HouseSelectionScene.Register();
+            HouseScene.Register();
+            QuestScene.Register();
+            StartScene.Register();
+            PaintingScenes.Register();
         }
     }
 }

@@ -1,0 +1,9 @@
+namespace Example
+{
+    public static class HouseScene
+    {
+        public static void Register()
+        {
+        }
+    }
+}

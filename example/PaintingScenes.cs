@@ -1,0 +1,9 @@
+namespace Example
+{
+    public static class PaintingScenes
+    {
+        public static void Register()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Example
+{
+    public static class QuestScene
+    {
+        public static void Register()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Example
+{
+    public static class StartScene
+    {
+        public static void Register()
+        {
+        }
+    }
+}
