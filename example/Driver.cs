@@ -61,13 +61,12 @@ namespace Example
                     UnityEngine.UI.Button button = element.GetComponent<UnityEngine.UI.Button>();
                     if (button != null)
                     {
-                        button.onClick.Invoke();
+                        EngineHost.RunFrame(button.onClick.Invoke);
                     }
                     else
                     {
-                        element.Trigger();
+                        EngineHost.RunFrame(element.Trigger);
                     }
-                    EngineHost.RunFrames(1);
                     return true;
                 }
             }

@@ -135,7 +135,7 @@ public class HouseSelectionSceneController : SceneController {
         if (uiElement.ElementID == "TrashButton" && !inDeletingProcess) {
             deleting = !deleting;
             SetHousesDeletable(deleting);
-            SetAddHouseButtonEnabled(!deleting);
+            SetAddHouseButtonEnabled(!deleting && selectionHouses.Count < maxNumHouses);
         }
     }
 

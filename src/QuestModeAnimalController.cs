@@ -190,6 +190,18 @@ public class QuestModeAnimalController : MonoBehaviour
         animalVoiceController.PlayHighFiveVoice();
     }
 
+    /// <summary>
+    /// An idle arm move (QuestionAnimalController's "movearms" trigger) can cut the raised hand
+    /// short before its end is reported; the animal then raises it again until the high five.
+    /// </summary>
+    private void Update()
+    {
+        if (_highFiveRequested && !questionAnimalController.bodyAnimator.GetCurrentAnimatorStateInfo(0).IsName("HighFive"))
+        {
+            questionAnimalController.bodyAnimator.CrossFade("HighFive", 0.2f);
+        }
+    }
+
     private void HandleOnAskHighFive()
     {
         if (_highFiveRequested && OnHighFiveAsked != null)

@@ -18,7 +18,8 @@ namespace ZenvoRix
         }
         public static bool IsLockedId(int id)
         {
-            return lockedIds.ContainsKey(id);
+            // A drawer destroyed while holding an id (its scene was left mid-stroke) holds it no more.
+            return lockedIds.ContainsKey(id) && lockedIds[id] != null;
         }
         /// <summary>
         /// A held id can be taken over only by a drawer listed earlier in the target's
@@ -27,7 +28,7 @@ namespace ZenvoRix
         /// </summary>
         public static bool TryLockId(int id, PaintingDrawer locker, Painting target)
         {
-            if (lockedIds.ContainsKey(id))
+            if (IsLockedId(id))
             {
                 int indexLocked = target.PaintingDrawers.IndexOf(locker);
                 int indexTaken = target.PaintingDrawers.IndexOf(lockedIds[id]);
@@ -38,7 +39,7 @@ namespace ZenvoRix
                 }
                 return false;
             }
-            lockedIds.Add(id, locker);
+            lockedIds[id] = locker;
             return true;
         }
         /// <summary>

@@ -102,6 +102,18 @@ namespace UnityEngine
                 RunFrame();
         }
 
+        /// <summary>
+        /// Runs one frame in which the host's input (a UI click, say) happens after Update, as a
+        /// player's would, so a scene load it asks for waits for the end of the frame.
+        /// </summary>
+        public static void RunFrame(Action hostInput)
+        {
+            Action once = null;
+            once = () => { AfterUpdate -= once; hostInput(); };
+            AfterUpdate += once;
+            RunFrame();
+        }
+
         public static void RegisterScene(string name, Action build)
         {
             s_scenes[name] = build;

@@ -550,11 +550,28 @@ namespace UnityEngine
         {
             if (_destroyed)
                 return;
+            // As in Unity, an object's components stay readable (GetComponent) while their OnDestroy
+            // messages run; they count as destroyed once all of them have run.
+            List<Component> ending = new List<Component>();
             foreach (Component c in ComponentsSnapshot())
             {
                 if (!c._destroyed && !(c is Transform))
-                    c.DestroyComponentInternal();
+                    ending.Add(c);
             }
+            foreach (Component c in ending)
+            {
+                try
+                {
+                    if (!c._destroyed)
+                        c.OnEngineDestroy();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+            foreach (Component c in ending)
+                c._destroyed = true;
             foreach (Transform child in _transform._children.ToArray())
                 child.gameObject.DestroyTreeInner();
             _transform.DestroyComponentInternal();

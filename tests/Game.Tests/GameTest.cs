@@ -20,6 +20,10 @@ namespace Game.Tests
             DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataPath);
             EngineHost.Reset();
+            EngineHost.SetPersistentDataPath(DataPath);
+            // FilesParserV1 keeps the path it read first, as persistentDataPath never changes in a game run.
+            SetStatic(typeof(FilesParserV1), "filesLocation", DataPath + "/savedGames");
+            SetStatic(typeof(FilesParserV1), "versionFileLocation", DataPath + "/savedGames/version.json");
             ARLoader.CurrentScene = SceneType.None;
             SetStatic(typeof(ARLoader), "<PreviousScene>k__BackingField", SceneType.None);
             SetStatic(typeof(ARLoader), "_waitingForSceneLoaded", false);

@@ -1,6 +1,10 @@
-// Part of the engine stand-in (Unity is not rebuilt): UnityEvent and UnityAction (runtime listeners
-// only; there are no persistent listeners from scene files, and Instantiate does not copy listeners).
+// Part of the engine stand-in (Unity is not rebuilt): UnityEvent and UnityAction. Runtime listeners
+// (AddListener) are not copied by Instantiate; the persistent listeners of a scene or prefab file (a target
+// object and a method name, added by UnityEditor.Events.UnityEventTools) are serialized, so a copy calls the
+// copy of its target.
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -35,11 +39,48 @@ namespace UnityEngine.Events
         }
     }
 
+    // A listener set in the editor: the method (no parameter) of the target object.
+    [Serializable]
+    internal class PersistentCall
+    {
+        public Object target;
+        public string methodName;
+
+        internal void Invoke()
+        {
+            if (Object.IsNull(target))
+                return;
+            MethodInfo method = target.GetType().GetMethod(methodName,
+                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            if (method == null)
+            {
+                Debug.LogError("No method " + methodName + " on " + target.name);
+                return;
+            }
+            try
+            {
+                method.Invoke(target, null);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException ?? e);
+            }
+        }
+    }
+
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         // A delegate field: the engine's copy of a component leaves it out, so copies start with none.
         private UnityAction _calls;
+
+        [SerializeField]
+        private List<PersistentCall> _persistentCalls = new List<PersistentCall>();
+
+        internal void AddPersistentCall(Object target, string methodName)
+        {
+            _persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+        }
 
         public void AddListener(UnityAction call)
         {
@@ -61,8 +102,11 @@ namespace UnityEngine.Events
             return _calls == null ? 0 : _calls.GetInvocationList().Length;
         }
 
+        // The persistent listeners first, then the runtime ones, as in Unity.
         public void Invoke()
         {
+            foreach (PersistentCall call in _persistentCalls.ToArray())
+                call.Invoke();
             InvokeEach(_calls, d => ((UnityAction)d)());
         }
     }
