@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Vuforia;
 
 namespace Example
@@ -51,22 +52,15 @@ namespace Example
             EngineHost.RunFrames(2);
         }
 
-        /// <summary>Clicks the Button of the active UI element with this id; false when there is none.</summary>
+        /// <summary>Clicks the active UI element with this id, as a finger would; false when there is none.</summary>
         public static bool Press(string elementId)
         {
             foreach (UIElement element in UnityEngine.Object.FindObjectsOfType<UIElement>())
             {
                 if (element.ElementID == elementId)
                 {
-                    UnityEngine.UI.Button button = element.GetComponent<UnityEngine.UI.Button>();
-                    if (button != null)
-                    {
-                        EngineHost.RunFrame(button.onClick.Invoke);
-                    }
-                    else
-                    {
-                        EngineHost.RunFrame(element.Trigger);
-                    }
+                    EngineHost.RunFrame(() => ExecuteEvents.Execute(element.gameObject,
+                        new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler));
                     return true;
                 }
             }

@@ -396,6 +396,12 @@ namespace Example
             doorsCollider.enabled = false;
 
             RoomController room = AddRoom(houseObject.transform, cameraObject.transform);
+            List<EffectsManager.EffectPrefab> effects = new List<EffectsManager.EffectPrefab>();
+            foreach (EffectsType type in Enum.GetValues(typeof(EffectsType)))
+            {
+                effects.Add(new EffectsManager.EffectPrefab { type = type, prefab = HousePrefabs.Get(HousePrefabs.EffectsPath + type) });
+            }
+            SceneKit.Set(houseObject.GetComponent<EffectsManager>(), "effectPrefabs", effects);
 
             HouseController house = houseObject.AddComponent<HouseController>();
             SceneKit.Set(house, "_roomsList", new List<RoomController> { room });
@@ -449,7 +455,7 @@ namespace Example
         /// picture in the bubble, 1 and 2 by its name, 3 with a letter missing), level 4 for any
         /// piece whose name starts ("b") or ends ("_d") with a letter.
         /// </summary>
-        public static QuestionsInfo BuildQuestions()
+        private static QuestionsInfo BuildQuestions()
         {
             QuestionsInfo info = ScriptableObject.CreateInstance<QuestionsInfo>();
             info.questionsLevel0 = OneCardQuestions();
@@ -496,7 +502,7 @@ namespace Example
         /// The animal's lines: per level a question said as a phrase followed by the piece of
         /// furniture (or the letter) asked for; the furniture names, letters and feedback lines.
         /// </summary>
-        public static QuestVoiceInfo BuildVoices()
+        private static QuestVoiceInfo BuildVoices()
         {
             QuestVoiceInfo info = ScriptableObject.CreateInstance<QuestVoiceInfo>();
             info.questionsLevel0 = VoiceSequences("QM_FindA", VoiceType.FURNITURE_QUEST);

@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the scene UIs. The enabled one is the current UI, reached through GetCurrentUI. It
-/// listens to its child UIElements and reports each triggered element; the "BackButton" element is
-/// also reported as OnBackButtonClicked.
+/// listens to its child UIElements and reports each triggered element; the device's back key is
+/// reported as OnBackButtonClicked.
 /// </summary>
 public class InGameUI : MonoBehaviour
 {
@@ -137,7 +137,15 @@ public class InGameUI : MonoBehaviour
         {
             OnUIElementTriggered(element);
         }
-        if (element.ElementID == "BackButton" && OnBackButtonClicked != null)
+    }
+
+    /// <summary>
+    /// The device's back key. The BackButton element is reported as a triggered element only:
+    /// the actions listen to both and must not handle one press twice.
+    /// </summary>
+    protected void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Escape) && OnBackButtonClicked != null)
         {
             OnBackButtonClicked();
         }

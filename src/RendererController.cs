@@ -23,9 +23,12 @@ public class RendererController : MonoBehaviour
     /// </summary>
     public Texture2D CustomTexture { get; private set; }
 
+    /// <summary>
+    /// Hidden parts count too: a card target hides its model before it takes its renderers.
+    /// </summary>
     public void InitRenderers()
     {
-        _renderers = GetComponentsInChildren<Renderer>();
+        _renderers = GetComponentsInChildren<Renderer>(true);
     }
 
     private Renderer[] Renderers

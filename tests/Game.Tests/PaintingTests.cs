@@ -90,9 +90,9 @@ namespace Game.Tests
             Transform boardTransform = Find("Board").transform;
             Driver.Press("Rotate");
             EngineHost.RunFrames(15);
+            Driver.Press("Rotate");
             float turned = boardTransform.eulerAngles.y;
             Assert.True(turned > 10f);
-            Driver.Press("Rotate");
             EngineHost.RunFrames(15);
             Assert.Equal(turned, boardTransform.eulerAngles.y, 2);
 

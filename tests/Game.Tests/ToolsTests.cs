@@ -50,7 +50,6 @@ namespace Game.Tests
         [InlineData(true)]
         public void TesterPanelsShowAndActOnlyWhenTestersAreEnabled(bool enabled)
         {
-            EngineHost.SetPersistentDataPath(DataPath);
             string house = Path.Combine(SavedHousesPath, "House_0");
             Directory.CreateDirectory(house);
             File.WriteAllText(Path.Combine(house, "content.json"), "{\"HouseSkinID\":2}");

@@ -1,0 +1,425 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Drives a house scene as the player does: taps and drags at the screen points of the scene's
+    /// objects, seen through the main camera.
+    /// </summary>
+    public abstract class HouseSceneTest : GameTest, IDisposable
+    {
+        protected readonly List<string> Errors = new List<string>();
+
+        protected HouseSceneTest()
+        {
+            EngineHost.LogMessage += OnLog;
+        }
+
+        private void OnLog(string level, string text)
+        {
+            if (level.IndexOf("rror", StringComparison.Ordinal) >= 0 || level.IndexOf("xception", StringComparison.Ordinal) >= 0)
+            {
+                Errors.Add(text);
+            }
+        }
+
+        protected static HouseController House
+        {
+            get { return HouseController.Instance; }
+        }
+
+        protected static RoomController Room
+        {
+            get { return House.CurrentRoom; }
+        }
+
+        protected string HouseFolder
+        {
+            get { return Path.Combine(SavedHousesPath, "House_0"); }
+        }
+
+        protected static Vector2 OnScreen(Vector3 world)
+        {
+            Vector3 point = Camera.main.WorldToScreenPoint(world);
+            return new Vector2(point.x, point.y);
+        }
+
+        /// <summary>
+        /// The middle of a grid object's footprint on the floor (the ray meets the object's collider
+        /// first); a drag taken there moves the object's tile with the finger's tile.
+        /// </summary>
+        protected static Vector2 OnScreen(GridObject gridObject)
+        {
+            return OnScreen(gridObject.transform.position + new Vector3(gridObject.Size * 0.5f, 0f, -0.5f));
+        }
+
+        /// <summary>The middle of a tile of the current room, on the floor.</summary>
+        protected static Vector2 TileOnScreen(int x, int y)
+        {
+            return OnScreen(HouseScene.RoomCorner(Room.RoomPosition) + new Vector3(x + 0.5f, 0f, -y - 0.5f));
+        }
+
+        protected static void Tap(Vector2 point)
+        {
+            Driver.Tap(point.x, point.y);
+        }
+
+        protected static void Drag(Vector2 from, Vector2 to, int frames = 20)
+        {
+            Driver.Drag(from.x, from.y, to.x, to.y, frames);
+            EngineHost.RunFrames(20);
+        }
+
+        /// <summary>
+        /// A drag that stays a while on its last point before the finger is lifted, so that a small
+        /// object (which follows the finger on its dragging plane) catches up with it.
+        /// </summary>
+        protected static void DragAndHold(Vector2 from, Vector2 to, int frames = 30, int holdFrames = 20)
+        {
+            EngineHost.SetTouches(new Touch(0, from, TouchPhase.Began));
+            EngineHost.RunFrames(1);
+            Vector2 previous = from;
+            for (int i = 1; i <= frames + holdFrames; i++)
+            {
+                Vector2 point = Vector2.Lerp(from, to, Mathf.Min(1f, (float)i / frames));
+                EngineHost.SetTouches(new Touch(0, point, point - previous, i > frames ? TouchPhase.Stationary : TouchPhase.Moved));
+                EngineHost.RunFrames(1);
+                previous = point;
+            }
+            EngineHost.SetTouches(new Touch(0, to, TouchPhase.Ended));
+            EngineHost.RunFrames(20);
+        }
+
+        /// <summary>Runs frames until the condition holds; false when it never did.</summary>
+        protected static bool Within(int frames, Func<bool> condition)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                if (condition())
+                {
+                    return true;
+                }
+                EngineHost.RunFrames(1);
+            }
+            return condition();
+        }
+
+        /// <summary>Taps the doors; the rooms take taps half a second later.</summary>
+        protected static void OpenDoors()
+        {
+            Tap(OnScreen(GameObject.Find("Doors").transform.position));
+            EngineHost.RunFrames(60);
+        }
+
+        protected static void ZoomInto(RoomPosition room)
+        {
+            Tap(OnScreen(GameObject.Find(room + "ZoomIn").transform.position));
+            EngineHost.RunFrames(40);
+        }
+
+        protected static T InRoom<T>(GridObjectType type) where T : GridObject
+        {
+            return (T)Room.GridObjects.First(g => g.GridObjectType == type);
+        }
+
+        protected static RoomController RoomHolding(GridObjectType type)
+        {
+            foreach (RoomPosition position in Enum.GetValues(typeof(RoomPosition)))
+            {
+                RoomController room = position == RoomPosition.None ? null : House.GetRoomByPosition(position);
+                if (room != null && room.GridObjects.Any(g => g.GridObjectType == type))
+                {
+                    return room;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>Each room's grid objects and loose small objects, as "Room: Type (x, y) ...".</summary>
+        protected static string DescribeHouse()
+        {
+            List<string> rooms = new List<string>();
+            foreach (RoomPosition position in new[] { RoomPosition.BottomLeftRoom, RoomPosition.TopLeftRoom, RoomPosition.BottomRightRoom, RoomPosition.TopRightRoom })
+            {
+                RoomController room = House.GetRoomByPosition(position);
+                IEnumerable<string> grid = room.GridObjects.Select(g => g.GridObjectType + " " + g.Position).OrderBy(s => s);
+                IEnumerable<string> small = room.SmallObjects.Select(s => s.SmallObjectType + " " + s.transform.localPosition).OrderBy(s => s);
+                rooms.Add(position + ": " + string.Join(", ", grid.Concat(small)));
+            }
+            return string.Join("\n", rooms);
+        }
+
+        protected HouseData SavedHouse()
+        {
+            return (HouseData)DataStorage.LoadObjectFromFile(Path.Combine(HouseFolder, "content.json"), typeof(HouseData));
+        }
+
+        public new void Dispose()
+        {
+            EngineHost.LogMessage -= OnLog;
+            base.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// DesignerModeScreen, started directly as a full-version player does. The first start of house 0
+    /// loads default house 5 (the seed of the default house is the time, 0 at start): bottom left
+    /// Table (2, 0) and Fridge (5, 3) with a Juice; top right Lamp (0, 0), Television (1, 0), Ziggy
+    /// (1, 4) and an Apple.
+    /// </summary>
+    public class DesignerTests : HouseSceneTest
+    {
+        private void StartDesigner()
+        {
+            StartScene("DesignerModeScreen");
+            Blackboard.Instance.currentGameVersion = GameVersion.FullVersion;
+        }
+
+        [Fact]
+        public void ANewHouseIsFilledFromADefaultHouse()
+        {
+            StartDesigner();
+
+            HouseData house5 = (HouseData)DataStorage.LoadObjectFromString(
+                File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "defaultHouses", "house_5.json")), typeof(HouseData));
+            foreach (RoomData roomData in house5.RoomDataList)
+            {
+                RoomController room = House.GetRoomByPosition(roomData.RoomPosition);
+                Assert.Equal(roomData.GridObjectDataList.Select(g => g.GridObjectType + " " + g.Position).OrderBy(s => s),
+                    room.GridObjects.Select(g => g.GridObjectType + " " + g.Position).OrderBy(s => s));
+                Assert.Equal(roomData.SmallObjectDataList.Select(s => s.SmallObjectType).OrderBy(s => s),
+                    room.SmallObjects.Select(s => s.SmallObjectType).OrderBy(s => s));
+                Assert.Equal(roomData.FloorData.FloorId.ToString(), room.GetFloorTexture().name);
+                Assert.Equal(roomData.WallData.WallId.ToString(), room.GetWallsTexture().name);
+            }
+            // Each object stands on its tile of its room's grid.
+            GridObject fridge = RoomHolding(GridObjectType.Fridge).GridObjects.First(g => g.GridObjectType == GridObjectType.Fridge);
+            Assert.Equal(new Vector3(5f, 0f, -3f), fridge.transform.position);
+            Assert.Same(fridge, RoomHolding(GridObjectType.Fridge).GridController.Grid.GetTileAtPos(new Grid.Position(5, 3)).GridObject);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void EnteringTheHouseOpensTheDoorsZoomsIntoRoomsAndOutAgain()
+        {
+            StartDesigner();
+            Animal ziggy = RoomHolding(GridObjectType.Ziggy).GridObjects.First(g => g.GridObjectType == GridObjectType.Ziggy).GetComponent<Animal>();
+
+            Tap(OnScreen(GameObject.Find("Doors").transform.position));
+            Assert.True(Within(60, () => ziggy.GetComponent<HouseObjectSoundPlayer>().IsPlaying("HiZiggy")));
+            EngineHost.RunFrames(30);
+            Assert.Equal(HouseDoorsControllerState.Opened, House.DoorsController.CurrentState);
+
+            ZoomInto(RoomPosition.BottomLeftRoom);
+            Assert.Equal(RoomPosition.BottomLeftRoom, Room.RoomPosition);
+            Assert.Equal(HouseState.Idle, House.CurrentHouseState);
+            Assert.Equal(new Vector3(3f, 4.5f, -11.5f), Camera.main.transform.position);
+
+            Assert.True(Driver.Press("RightArrow"));
+            EngineHost.RunFrames(40);
+            Assert.Equal(RoomPosition.BottomRightRoom, Room.RoomPosition);
+
+            // A dragged object held at the top of the screen takes the house up to the room above.
+            FurnitureOnGrid bathtub = InRoom<FurnitureOnGrid>(GridObjectType.Bathtub);
+            Drag(OnScreen(bathtub), new Vector2(960f, 1075f), 30);
+            EngineHost.RunFrames(30);
+            Assert.Equal(RoomPosition.TopRightRoom, Room.RoomPosition);
+            Assert.Contains(bathtub, Room.GridObjects);
+            Assert.False(bathtub.IsNotPlacedOnGrid());
+
+            Assert.True(Driver.Press("ZoomOutButton"));
+            EngineHost.RunFrames(40);
+            Assert.Equal(HouseZoomer.ZoomState.ZoomOut, House.HouseZoomer.zoomState);
+            Assert.Equal(new Vector3(8f, 5f, -18f), Camera.main.transform.position);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void FurnitureAndAnimalsAreDraggedFromTileToTile()
+        {
+            StartDesigner();
+            OpenDoors();
+            ZoomInto(RoomPosition.TopRightRoom);
+
+            FurnitureOnGrid lamp = InRoom<FurnitureOnGrid>(GridObjectType.Lamp);
+            Drag(OnScreen(lamp), TileOnScreen(4, 2));
+            Assert.Equal(new Grid.Position(4, 2), lamp.Position);
+            Assert.Equal(HouseScene.RoomCorner(RoomPosition.TopRightRoom) + new Vector3(4f, 0f, -2f), lamp.transform.position);
+            Assert.Null(Room.GridController.Grid.GetTileAtPos(new Grid.Position(0, 0)).GridObject);
+
+            AnimalOnGrid ziggy = InRoom<AnimalOnGrid>(GridObjectType.Ziggy);
+            Drag(OnScreen(ziggy), TileOnScreen(5, 5));
+            Assert.Equal(new Grid.Position(5, 5), ziggy.Position);
+            Assert.Same(ziggy, Room.GridController.Grid.GetTileAtPos(new Grid.Position(5, 5)).GridObject);
+            Assert.Equal(HouseState.Idle, House.CurrentHouseState);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void ADropOnATakenTileGoesToTheNearestFreeOne()
+        {
+            StartDesigner();
+            OpenDoors();
+            ZoomInto(RoomPosition.BottomLeftRoom);
+
+            // The table (two tiles wide) dropped on the fridge at (5, 3) cannot reach past the
+            // grid's edge: its raycaster stops on (4, 3), which the fridge holds, so the nearest
+            // free place is found along the row or the column.
+            FurnitureOnGrid table = InRoom<FurnitureOnGrid>(GridObjectType.Table);
+            FurnitureOnGrid fridge = InRoom<FurnitureOnGrid>(GridObjectType.Fridge);
+            Drag(OnScreen(table), TileOnScreen(5, 3));
+            Grid grid = Room.GridController.Grid;
+            Assert.Equal(new Grid.Position(5, 3), fridge.Position);
+            Assert.NotEqual(table.Position, new Grid.Position(4, 3));
+            Assert.Same(table, grid.GetTileAtPos(table.Position).GridObject);
+            Assert.Same(table, grid.GetTileAtPos(table.Position + new Grid.Position(1, 0)).GridObject);
+            Assert.Same(fridge, grid.GetTileAtPos(new Grid.Position(5, 3)).GridObject);
+        }
+
+        [Fact]
+        public void SmallObjectsAreDroppedOnTheFloorAndGivenToAnimals()
+        {
+            StartDesigner();
+            OpenDoors();
+            ZoomInto(RoomPosition.TopRightRoom);
+
+            SmallObject apple = Room.SmallObjects.First(s => s.SmallObjectType == SmallObjectType.Apple);
+            Vector3 before = apple.transform.position;
+            DragAndHold(OnScreen(apple.transform.position), TileOnScreen(4, 1));
+            Assert.True(Vector3.Distance(before, apple.transform.position) > 1f);
+            Assert.InRange(apple.transform.position.y, 5.05f, 5.2f);
+            Assert.Contains(apple, Room.SmallObjects);
+
+            // Dropped on Ziggy, the apple goes to its mouth and is eaten.
+            AnimalOnGrid ziggy = InRoom<AnimalOnGrid>(GridObjectType.Ziggy);
+            DragAndHold(OnScreen(apple.transform.position), OnScreen(ziggy.GetAnimal().MouthPoint.position));
+            Assert.True(apple == null);
+            Assert.DoesNotContain(Room.SmallObjects, s => s == null || s.SmallObjectType == SmallObjectType.Apple);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void TappedFurnitureToggles()
+        {
+            StartDesigner();
+            OpenDoors();
+            ZoomInto(RoomPosition.TopRightRoom);
+
+            ToggableLamp lamp = InRoom<FurnitureOnGrid>(GridObjectType.Lamp).GetComponent<ToggableLamp>();
+            Tap(OnScreen(lamp.GetComponent<GridObject>()));
+            Assert.True(lamp.Opened);
+            Tap(OnScreen(lamp.GetComponent<GridObject>()));
+            Assert.False(lamp.Opened);
+
+            // The television steps through its four states, on and off in turn.
+            ToggableTelevision tv = InRoom<FurnitureOnGrid>(GridObjectType.Television).GetComponent<ToggableTelevision>();
+            List<string> states = new List<string>();
+            for (int i = 0; i < 4; i++)
+            {
+                Tap(OnScreen(tv.GetComponent<GridObject>()));
+                states.Add(tv.CurrentState + (tv.IsOn ? " on" : " off"));
+            }
+            Assert.Equal(new[] { "FrontTwo on", "BackOne on", "BackTwo off", "FrontOne off" }, states);
+            Assert.Equal(new Grid.Position(1, 0), tv.GetComponent<GridObject>().Position);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void ObjectsDroppedOnTheTrashBinAreDeletedAndNoLongerSaved()
+        {
+            StartDesigner();
+            OpenDoors();
+            ZoomInto(RoomPosition.TopRightRoom);
+
+            AnimalOnGrid ziggy = InRoom<AnimalOnGrid>(GridObjectType.Ziggy);
+            SmallObject apple = Room.SmallObjects.First(s => s.SmallObjectType == SmallObjectType.Apple);
+            Drag(OnScreen(ziggy), new Vector2(1800f, 120f));
+            EngineHost.RunFrames(30);
+            Drag(OnScreen(apple.transform.position), new Vector2(1800f, 120f));
+            EngineHost.RunFrames(30);
+
+            Assert.True(ziggy == null);
+            Assert.True(apple == null);
+            Assert.Equal(new[] { GridObjectType.Lamp, GridObjectType.Television }, Room.GridObjects.Select(g => g.GridObjectType).OrderBy(t => t));
+            Assert.Empty(Room.SmallObjects);
+            Assert.Null(Room.GridController.Grid.GetTileAtPos(new Grid.Position(1, 4)).GridObject);
+            Assert.False(GameObject.Find("TrashButton") != null);
+
+            EngineHost.ApplicationQuit();
+            RoomData saved = SavedHouse().RoomDataList.First(r => r.RoomPosition == RoomPosition.TopRightRoom);
+            Assert.Equal(2, saved.GridObjectDataList.Count);
+            Assert.Empty(saved.SmallObjectDataList);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void BackSavesTheHouseAndReturnsToTheHouseSelection()
+        {
+            StartDesigner();
+            OpenDoors();
+            ZoomInto(RoomPosition.BottomLeftRoom);
+            Drag(OnScreen(InRoom<FurnitureOnGrid>(GridObjectType.Table)), TileOnScreen(1, 4));
+            Assert.True(Driver.Press("ZoomOutButton"));
+            EngineHost.RunFrames(40);
+            string house = DescribeHouse();
+
+            Tap(new Vector2(100f, 980f));
+            EngineHost.RunFrames(2);
+
+            Assert.Equal("HouseSelectionScreen", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal(0, SaverManager.Instance.GetLastCreatedID());
+            HouseData saved = SavedHouse();
+            RoomData bottomLeft = saved.RoomDataList.First(r => r.RoomPosition == RoomPosition.BottomLeftRoom);
+            Assert.Contains(bottomLeft.GridObjectDataList, g => g.GridObjectType == GridObjectType.Table && g.Position == new Grid.Position(1, 4));
+            Assert.Equal(4, saved.RoomDataList.Count);
+            Texture2D picture = DataStorage.LoadTexture(Path.Combine(HouseFolder, "picture.png"));
+            Assert.NotNull(picture);
+            Assert.True(picture.width > 100 && picture.height > 100);
+            Assert.Empty(Errors);
+
+            // The saved content loads back the same house.
+            StartDesigner();
+            Assert.Equal(house, DescribeHouse());
+        }
+
+        [Fact]
+        public void AFloorTextureOutsideTheInventoryIsSavedAsAnARTextureAndLoadsBack()
+        {
+            StartDesigner();
+            OpenDoors();
+            ZoomInto(RoomPosition.BottomLeftRoom);
+            Texture2D scanned = new Texture2D(8, 8);
+            scanned.SetPixel(1, 1, Color.red);
+            scanned.Apply();
+            Room.SetFloorTexture(scanned);
+            EngineHost.ApplicationQuit();
+
+            FloorData floor = SavedHouse().RoomDataList.First(r => r.RoomPosition == RoomPosition.BottomLeftRoom).FloorData;
+            Assert.False(string.IsNullOrEmpty(floor.ARFloorId));
+            Assert.True(File.Exists(Path.Combine(HouseFolder, "arTextures", floor.ARFloorId + ".jpg")));
+
+            StartDesigner();
+            RoomController room = House.GetRoomByPosition(RoomPosition.BottomLeftRoom);
+            Assert.Equal(8, room.GetFloorTexture().width);
+            Assert.Equal(floor.ARFloorId, room.GetComponent<SavableFloor>().Data.ARFloorId);
+        }
+
+        [Fact]
+        public void ABrokenSaveIsLoggedAndLeavesTheHouseEmpty()
+        {
+            Directory.CreateDirectory(HouseFolder);
+            File.WriteAllText(Path.Combine(HouseFolder, "content.json"), "{ \"HouseSkinID\": 0, \"RoomDataList\": [ { \"RoomPosition\": ");
+            StartDesigner();
+
+            Assert.Contains(Errors, e => e.StartsWith("Failed loading saved house state", StringComparison.Ordinal));
+            Assert.DoesNotContain("(", DescribeHouse());
+            Assert.Equal(HouseState.ZoomOut, House.CurrentHouseState);
+        }
+    }
+}
