@@ -10,6 +10,7 @@ namespace Example
         {
             HouseSelectionScene.Register();
             HouseScene.Register();
+            ScanParts.Register();
             QuestScene.Register();
             StartScene.Register();
             PaintingScenes.Register();

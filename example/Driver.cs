@@ -20,6 +20,8 @@ namespace Example
             EngineHost.Reset();
             EngineHost.SetScreenSize(ScreenWidth, ScreenHeight);
             EngineHost.SetPersistentDataPath(dataPath);
+            // The device of a run has a back and a front camera, so the camera can be flipped.
+            WebCamTexture.SetDevices(new WebCamDevice("Back Camera", false), new WebCamDevice("Front Camera", true));
             Builders.RegisterAll();
             UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName);
             EngineHost.RunFrames(2);
@@ -93,6 +95,14 @@ namespace Example
                     break;
                 case "hide":
                     VuforiaHost.HideTarget(words[1]);
+                    EngineHost.RunFrames(1);
+                    break;
+                case "back":
+                    EngineHost.SetKeys(KeyCode.Escape);
+                    EngineHost.RunFrames(2);
+                    break;
+                case "camera-denied":
+                    VuforiaHost.TriggerInitError(VuforiaUnity.InitError.INIT_NO_CAMERA_ACCESS);
                     EngineHost.RunFrames(1);
                     break;
                 case "frames":

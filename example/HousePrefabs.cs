@@ -15,7 +15,10 @@ namespace Example
         public const string TilePath = "HouseScene/Tile";
         public const string EffectsPath = "HouseScene/Effects/";
 
-        /// <summary>Furniture kinds: type, width in tiles, height, toggle component (or null).</summary>
+        /// <summary>
+        /// Furniture kinds of the default houses: type, width in tiles, height, toggle component (or
+        /// null). Every other furniture (a scanned card can bring any) is a plain one-tile piece.
+        /// </summary>
         private static readonly object[][] Furnitures =
         {
             new object[] { GridObjectType.Bathtub, 2, 0.8f, null },
@@ -45,6 +48,14 @@ namespace Example
 
         public static void Register()
         {
+            foreach (GridObjectType furniture in Enum.GetValues(typeof(GridObjectType)))
+            {
+                if (!GridObjectDataConverter.IsAnimal(furniture))
+                {
+                    GridObjectType type = furniture;
+                    EngineHost.RegisterPrefab(GridObjectDataConverter.GetPrefabPath(type), () => Furniture(type, 1, 1f, null));
+                }
+            }
             foreach (object[] f in Furnitures)
             {
                 object[] kind = f;

@@ -11,8 +11,8 @@ namespace Example
     /// The house scenes: DesignerModeScreen and PaintableModeScreen. Both hold the house (four rooms of
     /// 6x6 one-unit tiles, grid corners at x 0 or 10 and y 0 or 5, tiles going +x and -z), its camera,
     /// the house UI and the house action; the designer adds the scan parts, the paintable mode the
-    /// inventory. The scene controller is on "SceneRoot", made after the rest so that everything it
-    /// starts is awake.
+    /// inventory. The scene controller is on "SceneRoot", made after the house's parts so that they
+    /// are awake when the controller starts them.
     /// </summary>
     public static class HouseScene
     {

@@ -92,11 +92,8 @@ namespace Example
             return new[] { words[0], string.Join(" ", words.GetRange(1, words.Count - 1)) };
         }
 
-        private static bool _registered;
-
         public static void Register()
         {
-            _registered = true;
             foreach (CardId cardId in Enum.GetValues(typeof(CardId)))
             {
                 if (cardId != CardId.None)
@@ -120,14 +117,6 @@ namespace Example
         /// </summary>
         public static void AddTo(GameObject sceneRoot)
         {
-            if (!_registered)
-            {
-                Register();
-            }
-
-            // The device of this run has a back and a front camera, so the camera can be flipped.
-            WebCamTexture.SetDevices(new WebCamDevice("Back Camera", false), new WebCamDevice("Front Camera", true));
-
             DesignerUI ui = UnityEngine.Object.FindObjectOfType<DesignerUI>();
             if (ui == null)
             {
@@ -138,6 +127,12 @@ namespace Example
 
             ExtractTexturePanelUI extractPanel = AddExtractTexturePanel(ui);
             AddFlipCameraButton(ui);
+            // The full-screen fade stays on top of the UI.
+            Transform fade = ui.transform.Find("Fade");
+            if (fade != null)
+            {
+                fade.SetAsLastSibling();
+            }
 
             ScanAction scanAction = AddScan(sceneRoot.transform, extractPanel);
             ConfirmAction confirmAction = AddConfirm(sceneRoot.transform);
@@ -217,8 +212,6 @@ namespace Example
             ScanHandler scanHandler = scanObject.AddComponent<ScanHandler>();
             SceneKit.Set(scanHandler, "_vuforiaManager", manager);
             SceneKit.Set(scanHandler, "_textureExtractor", extractor);
-            SceneKit.Set(scanHandler, "_hideTargetWhenLost", false);
-            SceneKit.Set(scanHandler, "_unloadTextures", true);
             ScanAction scanAction = scanObject.AddComponent<ScanAction>();
             SceneKit.Set(scanAction, "_scanParticles", particles);
             SceneKit.Set(scanAction, "_rotatorTarget", rotatorTarget.transform);
@@ -335,10 +328,13 @@ namespace Example
             return panel;
         }
 
-        /// <summary>The DesignerUI's button that flips the camera, hidden until the scan runs.</summary>
+        /// <summary>
+        /// The DesignerUI's button that flips the camera (top right of the screen, at 1820 980),
+        /// hidden until the scan runs.
+        /// </summary>
         private static void AddFlipCameraButton(DesignerUI ui)
         {
-            GameObject button = SceneKit.Object("FlipCameraButton", ui.transform, new Vector3(860f, -440f, 0f),
+            GameObject button = SceneKit.Object("FlipCameraButton", ui.transform, new Vector3(860f, 440f, 0f),
                 typeof(RectTransform), typeof(Image), typeof(Button));
             ((RectTransform)button.transform).sizeDelta = new Vector2(120f, 120f);
             button.AddComponent<UIButton>();

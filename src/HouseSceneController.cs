@@ -28,7 +28,6 @@ public class HouseSceneController : SceneController
     private bool _uiReady;
     private bool _houseActionListeningToUI;
     private bool _gameQuitting;
-    private bool _leavingSaved;
     private InGameUI _listenedUI;
 
     public Camera MainCamera
@@ -234,7 +233,7 @@ public class HouseSceneController : SceneController
 
         if (uiElement.ElementID == BackButtonID && IsInHouseAction())
         {
-            SaveLeavingHouse();
+            SaveHouse(false);
         }
     }
 
@@ -246,19 +245,6 @@ public class HouseSceneController : SceneController
         if (IsInHouseAction() && HouseController.Instance.HouseZoomer != null
             && HouseController.Instance.HouseZoomer.zoomState != HouseZoomer.ZoomState.ZoomIn)
         {
-            SaveLeavingHouse();
-        }
-    }
-
-    /// <summary>
-    /// The BackButton element is reported both as a triggered element and as the back button, so
-    /// one press reaches both handlers above: the house is saved once when it is left.
-    /// </summary>
-    private void SaveLeavingHouse()
-    {
-        if (!_leavingSaved)
-        {
-            _leavingSaved = true;
             SaveHouse(false);
         }
     }

@@ -42,6 +42,8 @@ public class InventoryAction : TAction
     protected override void ActionEndImplementation()
     {
         StopCurrentSubAction();
+        // Left from the selection too (back), the inventory's panel and background go with it.
+        InGameUI.GetCurrentUI<PaintableUI>().HideBackground();
     }
 
     protected override void InterruptActionImplementation()

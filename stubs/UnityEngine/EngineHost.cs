@@ -140,6 +140,12 @@ namespace UnityEngine
             Input.SetPending(touches);
         }
 
+        /// <summary>Keys (the device's back key is Escape) pressed during the next frame.</summary>
+        public static void SetKeys(params KeyCode[] keys)
+        {
+            Input.SetPendingKeys(keys);
+        }
+
         public static void ApplicationPause(bool paused)
         {
             foreach (MonoBehaviour mb in AwokenBehaviours())

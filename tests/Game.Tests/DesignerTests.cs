@@ -59,6 +59,12 @@ namespace Game.Tests
             return OnScreen(gridObject.transform.position + new Vector3(gridObject.Size * 0.5f, 0f, -0.5f));
         }
 
+        /// <summary>Where a grid object's middle is when it stands on the tile (x, y) of the current room.</summary>
+        protected static Vector2 PlaceOnScreen(GridObject gridObject, float x, float y)
+        {
+            return OnScreen(HouseScene.RoomCorner(Room.RoomPosition) + new Vector3(x + gridObject.Size * 0.5f, 0f, -y - 0.5f));
+        }
+
         /// <summary>The middle of a tile of the current room, on the floor.</summary>
         protected static Vector2 TileOnScreen(int x, int y)
         {
@@ -77,23 +83,34 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A drag that stays a while on its last point before the finger is lifted, so that a small
-        /// object (which follows the finger on its dragging plane) catches up with it.
+        /// A drag as a player makes it: the finger first moves a little (a grid object follows the
+        /// finger from there), goes to the target shifted by that first move, and stays there a
+        /// while, so that a small object (which trails the finger on its dragging plane) catches up.
         /// </summary>
         protected static void DragAndHold(Vector2 from, Vector2 to, int frames = 30, int holdFrames = 20)
         {
+            Vector2 lead = new Vector2(0f, 20f);
             EngineHost.SetTouches(new Touch(0, from, TouchPhase.Began));
             EngineHost.RunFrames(1);
-            Vector2 previous = from;
+            EngineHost.SetTouches(new Touch(0, from + lead, lead, TouchPhase.Moved));
+            EngineHost.RunFrames(1);
+            Vector2 previous = from + lead;
             for (int i = 1; i <= frames + holdFrames; i++)
             {
-                Vector2 point = Vector2.Lerp(from, to, Mathf.Min(1f, (float)i / frames));
+                Vector2 point = Vector2.Lerp(from, to, Mathf.Min(1f, (float)i / frames)) + lead;
                 EngineHost.SetTouches(new Touch(0, point, point - previous, i > frames ? TouchPhase.Stationary : TouchPhase.Moved));
                 EngineHost.RunFrames(1);
                 previous = point;
             }
-            EngineHost.SetTouches(new Touch(0, to, TouchPhase.Ended));
+            EngineHost.SetTouches(new Touch(0, previous, TouchPhase.Ended));
             EngineHost.RunFrames(20);
+        }
+
+        /// <summary>The program starts again on the scene (the save folder stays).</summary>
+        protected void Restart(string sceneName)
+        {
+            ARLoader.CurrentScene = SceneType.None;
+            StartScene(sceneName);
         }
 
         /// <summary>Runs frames until the condition holds; false when it never did.</summary>
@@ -248,13 +265,13 @@ namespace Game.Tests
             ZoomInto(RoomPosition.TopRightRoom);
 
             FurnitureOnGrid lamp = InRoom<FurnitureOnGrid>(GridObjectType.Lamp);
-            Drag(OnScreen(lamp), TileOnScreen(4, 2));
+            DragAndHold(OnScreen(lamp), PlaceOnScreen(lamp, 4, 2));
             Assert.Equal(new Grid.Position(4, 2), lamp.Position);
             Assert.Equal(HouseScene.RoomCorner(RoomPosition.TopRightRoom) + new Vector3(4f, 0f, -2f), lamp.transform.position);
             Assert.Null(Room.GridController.Grid.GetTileAtPos(new Grid.Position(0, 0)).GridObject);
 
             AnimalOnGrid ziggy = InRoom<AnimalOnGrid>(GridObjectType.Ziggy);
-            Drag(OnScreen(ziggy), TileOnScreen(5, 5));
+            DragAndHold(OnScreen(ziggy), PlaceOnScreen(ziggy, 5, 5));
             Assert.Equal(new Grid.Position(5, 5), ziggy.Position);
             Assert.Same(ziggy, Room.GridController.Grid.GetTileAtPos(new Grid.Position(5, 5)).GridObject);
             Assert.Equal(HouseState.Idle, House.CurrentHouseState);
@@ -268,15 +285,15 @@ namespace Game.Tests
             OpenDoors();
             ZoomInto(RoomPosition.BottomLeftRoom);
 
-            // The table (two tiles wide) dropped on the fridge at (5, 3) cannot reach past the
-            // grid's edge: its raycaster stops on (4, 3), which the fridge holds, so the nearest
-            // free place is found along the row or the column.
+            // The table (two tiles wide) dropped on (4, 3) would cover the fridge's (5, 3). The free
+            // places one step away are (3, 3) along the row and (4, 2), (4, 4) along the column:
+            // the column wins ties, and the finger in the lower half of its tile picks (4, 4).
             FurnitureOnGrid table = InRoom<FurnitureOnGrid>(GridObjectType.Table);
             FurnitureOnGrid fridge = InRoom<FurnitureOnGrid>(GridObjectType.Fridge);
-            Drag(OnScreen(table), TileOnScreen(5, 3));
+            DragAndHold(OnScreen(table), PlaceOnScreen(table, 4, 3.25f));
             Grid grid = Room.GridController.Grid;
             Assert.Equal(new Grid.Position(5, 3), fridge.Position);
-            Assert.NotEqual(table.Position, new Grid.Position(4, 3));
+            Assert.Equal(new Grid.Position(4, 4), table.Position);
             Assert.Same(table, grid.GetTileAtPos(table.Position).GridObject);
             Assert.Same(table, grid.GetTileAtPos(table.Position + new Grid.Position(1, 0)).GridObject);
             Assert.Same(fridge, grid.GetTileAtPos(new Grid.Position(5, 3)).GridObject);
@@ -301,6 +318,38 @@ namespace Game.Tests
             DragAndHold(OnScreen(apple.transform.position), OnScreen(ziggy.GetAnimal().MouthPoint.position));
             Assert.True(apple == null);
             Assert.DoesNotContain(Room.SmallObjects, s => s == null || s.SmallObjectType == SmallObjectType.Apple);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void ASmallObjectHeldByAnAnimalIsSavedWithItAndHeldAgainOnLoad()
+        {
+            StartDesigner();
+            OpenDoors();
+            ZoomInto(RoomPosition.BottomRightRoom);
+
+            // A book is not eaten: it goes to the hand nearest to where it is dropped.
+            AnimalOnGrid meiMei = InRoom<AnimalOnGrid>(GridObjectType.MeiMeiJr);
+            SmallObject book = Room.SmallObjects.First(s => s.SmallObjectType == SmallObjectType.Book);
+            Transform rightHand = meiMei.transform.Find("Dragger/Model/Skin/RightHand");
+            DragAndHold(OnScreen(book.transform.position), OnScreen(rightHand.position));
+            Assert.Same(rightHand, book.transform.parent);
+            Assert.True(book.Holded);
+            EngineHost.ApplicationQuit();
+
+            RoomData saved = SavedHouse().RoomDataList.First(r => r.RoomPosition == RoomPosition.BottomRightRoom);
+            Assert.Empty(saved.SmallObjectDataList);
+            SmallObjectData held = saved.GridObjectDataList.First(g => g.GridObjectType == GridObjectType.MeiMeiJr).SmallObjectDataList.Single();
+            Assert.Equal(SmallObjectType.Book, held.SmallObjectType);
+            Assert.Equal((int)SmallObjectHolder.HolderIdEnum.Animal, held.HolderId);
+            Assert.Equal(1, held.TransformParentId);
+
+            Restart("DesignerModeScreen");
+            RoomController room = House.GetRoomByPosition(RoomPosition.BottomRightRoom);
+            GridObject loaded = room.GridObjects.First(g => g.GridObjectType == GridObjectType.MeiMeiJr);
+            SmallObject loadedBook = loaded.GetHoldSmallObjects().Single();
+            Assert.Equal("RightHand", loadedBook.transform.parent.name);
+            Assert.Contains(loadedBook, room.SmallObjects);
             Assert.Empty(Errors);
         }
 
@@ -364,13 +413,15 @@ namespace Game.Tests
             StartDesigner();
             OpenDoors();
             ZoomInto(RoomPosition.BottomLeftRoom);
-            Drag(OnScreen(InRoom<FurnitureOnGrid>(GridObjectType.Table)), TileOnScreen(1, 4));
+            FurnitureOnGrid table = InRoom<FurnitureOnGrid>(GridObjectType.Table);
+            DragAndHold(OnScreen(table), PlaceOnScreen(table, 1, 4));
             Assert.True(Driver.Press("ZoomOutButton"));
             EngineHost.RunFrames(40);
             string house = DescribeHouse();
 
-            Tap(new Vector2(100f, 980f));
-            EngineHost.RunFrames(2);
+            // The doors close, then the house selection loads.
+            Assert.True(Driver.Press("BackButton"));
+            EngineHost.RunFrames(60);
 
             Assert.Equal("HouseSelectionScreen", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.Equal(0, SaverManager.Instance.GetLastCreatedID());
@@ -384,7 +435,7 @@ namespace Game.Tests
             Assert.Empty(Errors);
 
             // The saved content loads back the same house.
-            StartDesigner();
+            Restart("DesignerModeScreen");
             Assert.Equal(house, DescribeHouse());
         }
 
@@ -404,7 +455,7 @@ namespace Game.Tests
             Assert.False(string.IsNullOrEmpty(floor.ARFloorId));
             Assert.True(File.Exists(Path.Combine(HouseFolder, "arTextures", floor.ARFloorId + ".jpg")));
 
-            StartDesigner();
+            Restart("DesignerModeScreen");
             RoomController room = House.GetRoomByPosition(RoomPosition.BottomLeftRoom);
             Assert.Equal(8, room.GetFloorTexture().width);
             Assert.Equal(floor.ARFloorId, room.GetComponent<SavableFloor>().Data.ARFloorId);
