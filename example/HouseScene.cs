@@ -160,10 +160,11 @@ namespace Example
             RoomController controller = room.GetComponent<RoomController>();
             controller.RoomPosition = position;
             controller.MusicController = new RoomController.RoomMusicController();
+            WindowWithCurtainsBase window = BuildWindow(room.transform, position);
             RoomController.LightningController lightning = new RoomController.LightningController();
-            SceneKit.Set(lightning, "_windowsWithCurtains", new List<WindowWithCurtainsBase>());
+            SceneKit.Set(lightning, "_windowsWithCurtains", new List<WindowWithCurtainsBase> { window });
             SceneKit.Set(controller, "_lightningController", lightning);
-            SceneKit.Set(controller, "_windows", new List<WindowBase>());
+            SceneKit.Set(controller, "_windows", new List<WindowBase> { window });
             SceneKit.Set(controller, "_gridCreator", creator);
             SceneKit.Set(controller, "_smallObjectStartPoint", SceneKit.Object("SmallObjectStartPoint", room.transform, new Vector3(3f, 1f, -3f)).transform);
             SceneKit.Set(controller, "_wallsParent", walls.transform);
@@ -171,6 +172,54 @@ namespace Example
             room.GetComponent<SavableFloor>().wallFloorInventory = wallFloorInventory;
             room.GetComponent<SavableWall>().wallFloorInventory = wallFloorInventory;
             return controller;
+        }
+
+        /// <summary>
+        /// The window with curtains on a room's back wall (the kitchen's is a KitchenWindow): the
+        /// window's clips and touched pane, the curtains' clips and the two touched curtains, its
+        /// sound player, and its save component, whose id (the room's number) the saved state names.
+        /// </summary>
+        private static WindowWithCurtainsBase BuildWindow(Transform room, RoomPosition position)
+        {
+            Type windowType = position == RoomPosition.BottomLeftRoom ? typeof(KitchenWindow) : typeof(WindowWithCurtainsBase);
+            GameObject windowObject = SceneKit.Object("Window", room, new Vector3(3f, 3f, -0.05f),
+                windowType, typeof(Animation), typeof(SavableWindow), typeof(SoundPlayer));
+            windowObject.GetComponent<SavableWindow>().id = (int)position;
+            Animation windowAnimation = windowObject.GetComponent<Animation>();
+            windowAnimation.AddClip(new AnimationClip(), "OpenWindow");
+            windowAnimation.AddClip(new AnimationClip(), "CloseWindow");
+            GameObject pane = SceneKit.Object("Pane", windowObject.transform, Vector3.zero, typeof(DPRaycastReceiver));
+            HousePrefabs.Look(pane, "Window");
+            SceneKit.Box(pane, new Vector3(1.6f, 1.6f, 0.1f));
+
+            GameObject curtains = SceneKit.Object("Curtains", windowObject.transform, new Vector3(0f, 0f, -0.1f), typeof(Animation));
+            Animation curtainsAnimation = curtains.GetComponent<Animation>();
+            curtainsAnimation.AddClip(new AnimationClip(), "OpenCurtains");
+            curtainsAnimation.AddClip(new AnimationClip(), "CloseCurtains");
+            List<DPRaycastReceiver> curtainReceivers = new List<DPRaycastReceiver>();
+            foreach (float side in new[] { -1f, 1f })
+            {
+                GameObject curtain = SceneKit.Object(side < 0f ? "LeftCurtain" : "RightCurtain", curtains.transform,
+                    new Vector3(side * 1.2f, -0.1f, 0f), typeof(DPRaycastReceiver));
+                HousePrefabs.Look(curtain, "Curtain");
+                SceneKit.Box(curtain, new Vector3(0.8f, 2f, 0.1f));
+                curtainReceivers.Add(curtain.GetComponent<DPRaycastReceiver>());
+            }
+
+            WindowWithCurtainsBase window = (WindowWithCurtainsBase)windowObject.GetComponent(windowType);
+            SceneKit.Set(window, "windowReceiver", pane.GetComponent<DPRaycastReceiver>());
+            SceneKit.Set(window, "openWindowStr", "OpenWindow");
+            SceneKit.Set(window, "closeWindowStr", "CloseWindow");
+            SceneKit.Set(window, "openWindowSound", "SO_House@OpenWindow");
+            SceneKit.Set(window, "closeWindowSound", "SO_House@CloseWindow");
+            SceneKit.Set(window, "soundPlayer", windowObject.GetComponent<SoundPlayer>());
+            SceneKit.Set(window, "curtainReceivers", curtainReceivers);
+            SceneKit.Set(window, "curtainsAnimation", curtainsAnimation);
+            SceneKit.Set(window, "openCurtainsStr", "OpenCurtains");
+            SceneKit.Set(window, "closeCurtainsStr", "CloseCurtains");
+            SceneKit.Set(window, "openCurtainsSound", "SO_House@OpenCurtains");
+            SceneKit.Set(window, "closeCurtainsSound", "SO_House@CloseCurtains");
+            return window;
         }
 
         /// <summary>The floor and wall textures that saved houses name by id.</summary>
