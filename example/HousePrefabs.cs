@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using ZenvoRix;
 
@@ -84,6 +85,17 @@ namespace Example
         public static GameObject Get(string path)
         {
             return (GameObject)Resources.Load(path);
+        }
+
+        /// <summary>The effect prefab of each effect type, as a house's EffectsManager lists them.</summary>
+        public static List<EffectsManager.EffectPrefab> Effects()
+        {
+            List<EffectsManager.EffectPrefab> effects = new List<EffectsManager.EffectPrefab>();
+            foreach (EffectsType type in Enum.GetValues(typeof(EffectsType)))
+            {
+                effects.Add(new EffectsManager.EffectPrefab { type = type, prefab = Get(EffectsPath + type) });
+            }
+            return effects;
         }
 
         /// <summary>A renderer with its own placeholder material (the name tells the code which part it is).</summary>

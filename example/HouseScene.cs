@@ -111,12 +111,7 @@ namespace Example
             BoxCollider doorsCollider = SceneKit.Box(doors, new Vector3(3f, 4f, 0.2f));
 
             GameObject effects = SceneKit.Object("EffectsManager", house.transform, Vector3.zero, typeof(EffectsManager));
-            List<EffectsManager.EffectPrefab> effectPrefabs = new List<EffectsManager.EffectPrefab>();
-            foreach (EffectsType type in Enum.GetValues(typeof(EffectsType)))
-            {
-                effectPrefabs.Add(new EffectsManager.EffectPrefab { type = type, prefab = HousePrefabs.Get(HousePrefabs.EffectsPath + type) });
-            }
-            SceneKit.Set(effects.GetComponent<EffectsManager>(), "effectPrefabs", effectPrefabs);
+            SceneKit.Set(effects.GetComponent<EffectsManager>(), "effectPrefabs", HousePrefabs.Effects());
 
             SceneKit.Set(houseController, "_gamePictureSaver", BuildPictureSaver(rooms));
             SceneKit.Set(houseController, "_roomsList", rooms);
@@ -135,7 +130,7 @@ namespace Example
         /// grid creator with the grid's corner, the grid visualizer with the room's camera point, and
         /// the room's save components.
         /// </summary>
-        private static RoomController BuildRoom(Transform house, RoomPosition position, WallFloorInventory wallFloorInventory)
+        public static RoomController BuildRoom(Transform house, RoomPosition position, WallFloorInventory wallFloorInventory)
         {
             GameObject room = SceneKit.Object(position.ToString(), house, RoomCorner(position),
                 typeof(RoomController), typeof(GridCreator), typeof(SavableFloor), typeof(SavableWall));
@@ -223,7 +218,7 @@ namespace Example
         }
 
         /// <summary>The floor and wall textures that saved houses name by id.</summary>
-        private static WallFloorInventory BuildWallFloorInventory()
+        public static WallFloorInventory BuildWallFloorInventory()
         {
             WallFloorInventory inventory = ScriptableObject.CreateInstance<WallFloorInventory>();
             inventory.name = "WallFloorInventory";

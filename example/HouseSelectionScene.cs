@@ -74,14 +74,10 @@ namespace Example
             SceneKit.Set(tierIndicators, "tierOffPrefab", Resources.Load(TierOffPrefabPath));
 
             GameObject canvas = SceneKit.Object("Canvas", null, Vector3.zero, typeof(RectTransform), typeof(Canvas));
-            GameObject uiObject = SceneKit.Object("HouseSelectionUI", canvas.transform, Vector3.zero, typeof(RectTransform));
-            RectTransform uiRect = (RectTransform)uiObject.transform;
-            uiRect.anchorMin = Vector2.zero;
-            uiRect.anchorMax = Vector2.one;
-            uiRect.sizeDelta = Vector2.zero;
+            GameObject uiObject = SceneKit.FullScreen("HouseSelectionUI", canvas.transform);
             HouseSelectionUI ui = uiObject.AddComponent<HouseSelectionUI>();
-            SceneKit.Set(ui, "backButton", BuildButton("BackButton", uiObject.transform, new Vector3(-860f, 440f, 0f)));
-            SceneKit.Set(ui, "trashButton", BuildButton("TrashButton", uiObject.transform, new Vector3(860f, 440f, 0f)));
+            SceneKit.Set(ui, "backButton", SceneKit.Button("BackButton", uiObject.transform, new Vector3(-860f, 440f, 0f), typeof(Image), typeof(Button), typeof(UIButton)));
+            SceneKit.Set(ui, "trashButton", SceneKit.Button("TrashButton", uiObject.transform, new Vector3(860f, 440f, 0f), typeof(Image), typeof(Button), typeof(UIButton)));
 
             GameObject controllerObject = SceneKit.Object("HouseSelectionSceneController", null, Vector3.zero,
                 typeof(HousesLoader), typeof(SoundPlayer));
@@ -111,14 +107,6 @@ namespace Example
             SceneKit.Set(tier, "firstHouseDummy", firstHouseDummy.transform);
             SceneKit.Set(tier, "cameraDummy", cameraDummy.transform);
             return tier;
-        }
-
-        private static GameObject BuildButton(string id, Transform parent, Vector3 localPosition)
-        {
-            GameObject button = SceneKit.Object(id, parent, localPosition, typeof(RectTransform), typeof(Image), typeof(Button));
-            ((RectTransform)button.transform).sizeDelta = new Vector2(120f, 120f);
-            button.AddComponent<UIButton>();
-            return button;
         }
 
         /// <summary>

@@ -33,6 +33,11 @@ namespace Example
         public static void Register()
         {
             EngineHost.RegisterScene(SceneType.QuestModeScreen.ToString(), Build);
+            // The truck's count of furniture still asked for: 4 or 5 down to 0.
+            for (int num = 0; num <= 5; num++)
+            {
+                EngineHost.RegisterAsset("QuestMode/Num/QuestModeScreen_" + num, typeof(SVGAsset));
+            }
         }
 
         private static void Build()
@@ -47,7 +52,7 @@ namespace Example
 
             GameObject canvas = SceneKit.Object("Canvas", null, Vector3.zero, typeof(RectTransform), typeof(Canvas));
             SceneKit.Object("FadeInOut", canvas.transform, Vector3.zero, typeof(RectTransform), typeof(Image), typeof(FadeInOut));
-            ExtractTexturePanelUI extractPanel = AddExtractTexturePanel(canvas.transform);
+            ExtractTexturePanelUI extractPanel = ScanParts.AddExtractTexturePanel(canvas.transform);
             SceneKit.Set(scanHandler.GetComponentInChildren<TextureExtractor>(true), "extractTexturePanelUI", extractPanel);
 
             GameObject questWorld = SceneKit.Object("QuestWorld", null, Vector3.zero);
@@ -103,11 +108,7 @@ namespace Example
                 {
                     continue;
                 }
-                CardType type = card <= CardId.Ziggy ? CardType.Animal
-                    : card <= CardId.WashingMachine ? CardType.Furniture
-                    : card <= CardId.BedRoomFloor ? CardType.Floor
-                    : CardType.Wall;
-                container.cardsLists[(int)type].cardsList.Add(card);
+                container.cardsLists[(int)ScanParts.GetCardType(card)].cardsList.Add(card);
             }
             GameObject manager = SceneKit.Object("CardsManager", null, Vector3.zero, typeof(CardsManager));
             SceneKit.Set(manager.GetComponent<CardsManager>(), "cardsInfoContainer", container);
@@ -177,41 +178,6 @@ namespace Example
             SceneKit.Set(arTarget, "model", model.transform);
             SceneKit.Set(arTarget, "cardId", card);
             SceneKit.Set(arTarget, "customizable", true);
-        }
-
-        private static ExtractTexturePanelUI AddExtractTexturePanel(Transform canvas)
-        {
-            GameObject panelUI = SceneKit.Object("ExtractTexturePanel", canvas, Vector3.zero, typeof(RectTransform), typeof(ExtractTexturePanelUI));
-            ExtractTexturePanelUI ui = panelUI.GetComponent<ExtractTexturePanelUI>();
-            SceneKit.Set(ui, "horizontalBackCamera", AddExtractPanel(panelUI.transform, "HorizontalBackCamera", new Vector2(800f, 500f)));
-            SceneKit.Set(ui, "verticalBackCamera", AddExtractPanel(panelUI.transform, "VerticalBackCamera", new Vector2(500f, 800f)));
-            return ui;
-        }
-
-        private static ExtractTexturePanel AddExtractPanel(Transform parent, string name, Vector2 size)
-        {
-            GameObject panel = SceneKit.Object(name, parent, Vector3.zero, typeof(RectTransform), typeof(ExtractTexturePanel));
-            GameObject frame = SceneKit.Object("Frame", panel.transform, Vector3.zero, typeof(RectTransform), typeof(SVGImage));
-            ((RectTransform)frame.transform).sizeDelta = size;
-            GameObject image = SceneKit.Object("TargetImage", panel.transform, Vector3.zero, typeof(RectTransform), typeof(Image));
-            ((RectTransform)image.transform).sizeDelta = size;
-            GameObject particles = SceneKit.Object("Particles", panel.transform, Vector3.zero, typeof(ParticleSystem));
-
-            GameObject bar = SceneKit.Object("ProgressBar", panel.transform, new Vector3(0f, -size.y * 0.5f - 40f, 0f), typeof(RectTransform));
-            GameObject barReference = SceneKit.Object("BarReference", bar.transform, Vector3.zero, typeof(RectTransform), typeof(SVGImage));
-            ((RectTransform)barReference.transform).sizeDelta = new Vector2(size.x, 30f);
-            GameObject barTransform = SceneKit.Object("BarTransform", bar.transform, Vector3.zero, typeof(RectTransform), typeof(SVGImage));
-            UIProgressBar progressBar = bar.AddComponent<UIProgressBar>();
-            progressBar.barReference = (RectTransform)barReference.transform;
-            progressBar.barTransform = (RectTransform)barTransform.transform;
-
-            ExtractTexturePanel extractPanel = panel.GetComponent<ExtractTexturePanel>();
-            SceneKit.Set(extractPanel, "frame", frame.GetComponent<SVGImage>());
-            SceneKit.Set(extractPanel, "progressBar", progressBar);
-            SceneKit.Set(extractPanel, "targetImage", image.GetComponent<Image>());
-            SceneKit.Set(extractPanel, "particlesParent", particles);
-            panel.SetActive(false);
-            return extractPanel;
         }
 
         // ---- the truck and the animal ----
@@ -327,19 +293,15 @@ namespace Example
 
         private static QuestModeUI AddQuestModeUI(Transform canvas, ExtractTexturePanelUI extractPanel, QuestionController questionController)
         {
-            GameObject uiObject = SceneKit.Object("QuestModeUI", canvas, Vector3.zero, typeof(RectTransform));
-            RectTransform uiRect = (RectTransform)uiObject.transform;
-            uiRect.anchorMin = Vector2.zero;
-            uiRect.anchorMax = Vector2.one;
-            uiRect.sizeDelta = Vector2.zero;
+            GameObject uiObject = SceneKit.FullScreen("QuestModeUI", canvas);
             QuestModeUI ui = uiObject.AddComponent<QuestModeUI>();
 
-            GameObject back = AddButton("BackButton", uiObject.transform, new Vector3(-860f, 440f, 0f), typeof(Image), typeof(Animation));
-            back.AddComponent<UIButton>();
-            GameObject flip = AddButton("FlipCameraButton", uiObject.transform, new Vector3(860f, 440f, 0f), typeof(Image), typeof(Animation));
-            flip.AddComponent<UIButton>();
+            GameObject back = SceneKit.Button("BackButton", uiObject.transform, new Vector3(-860f, 440f, 0f),
+                typeof(Image), typeof(Animation), typeof(Button), typeof(UIButton));
+            GameObject flip = SceneKit.Button("FlipCameraButton", uiObject.transform, new Vector3(860f, 440f, 0f),
+                typeof(Image), typeof(Animation), typeof(Button), typeof(UIButton));
             flip.SetActive(false);
-            GameObject skip = AddButton("SkipButton", uiObject.transform, new Vector3(860f, -440f, 0f), typeof(SVGImage));
+            GameObject skip = SceneKit.Button("SkipButton", uiObject.transform, new Vector3(860f, -440f, 0f), typeof(SVGImage), typeof(Button));
             SceneKit.Set(skip.AddComponent<SkipButtonController>(), "questionController", questionController);
 
             GameObject banner = SceneKit.Object("TopCenter", uiObject.transform, new Vector3(0f, 460f, 0f), typeof(RectTransform), typeof(Animation));
@@ -365,43 +327,28 @@ namespace Example
             return ui;
         }
 
-        private static GameObject AddButton(string id, Transform parent, Vector3 localPosition, params Type[] components)
-        {
-            GameObject button = SceneKit.Object(id, parent, localPosition, typeof(RectTransform));
-            foreach (Type component in components)
-            {
-                button.AddComponent(component);
-            }
-            button.AddComponent<Button>();
-            ((RectTransform)button.transform).sizeDelta = new Vector2(120f, 120f);
-            return button;
-        }
-
         // ---- the house round ----
 
         /// <summary>
-        /// The house round's scene: its camera and a house of one room, into which the truck's
-        /// furniture pops.
+        /// The house round's scene: a house of one room (a house scene's room, in the top right
+        /// position, where a popped piece goes when no room is current), into which the truck's
+        /// furniture pops, and its camera at the room's camera point.
         /// </summary>
         private static HouseController AddHouse(Transform houseScene)
         {
-            GameObject cameraObject = SceneKit.Object("HouseCamera", houseScene, new Vector3(0f, 6f, -8f), typeof(Camera), typeof(DPRaycastCamera));
-            cameraObject.tag = "MainCamera";
-            cameraObject.transform.rotation = Quaternion.Euler(35f, 0f, 0f);
-
             GameObject houseObject = SceneKit.Object("House", houseScene, Vector3.zero, typeof(SoundPlayer), typeof(EffectsManager));
             GameObject elements = SceneKit.Object("ElementsInHouse", houseObject.transform, Vector3.zero);
             GameObject doors = SceneKit.Object("Doors", houseObject.transform, new Vector3(0f, 1f, -3.5f));
             BoxCollider doorsCollider = SceneKit.Box(doors, new Vector3(2f, 2f, 0.2f));
             doorsCollider.enabled = false;
 
-            RoomController room = AddRoom(houseObject.transform, cameraObject.transform);
-            List<EffectsManager.EffectPrefab> effects = new List<EffectsManager.EffectPrefab>();
-            foreach (EffectsType type in Enum.GetValues(typeof(EffectsType)))
-            {
-                effects.Add(new EffectsManager.EffectPrefab { type = type, prefab = HousePrefabs.Get(HousePrefabs.EffectsPath + type) });
-            }
-            SceneKit.Set(houseObject.GetComponent<EffectsManager>(), "effectPrefabs", effects);
+            RoomController room = HouseScene.BuildRoom(houseObject.transform, RoomPosition.TopRightRoom, HouseScene.BuildWallFloorInventory());
+            Transform cameraPoint = room.GetComponentInChildren<GridVisualizer>().CameraPoint;
+            GameObject cameraObject = SceneKit.Object("HouseCamera", houseScene, Vector3.zero, typeof(Camera), typeof(DPRaycastCamera));
+            cameraObject.tag = "MainCamera";
+            cameraObject.transform.position = cameraPoint.position;
+            cameraObject.transform.rotation = cameraPoint.rotation;
+            SceneKit.Set(houseObject.GetComponent<EffectsManager>(), "effectPrefabs", HousePrefabs.Effects());
 
             HouseController house = houseObject.AddComponent<HouseController>();
             SceneKit.Set(house, "_roomsList", new List<RoomController> { room });
@@ -409,43 +356,6 @@ namespace Example
             SceneKit.Set(house, "_effectManager", houseObject.GetComponent<EffectsManager>());
             SceneKit.Set(house, "_doorsCollider", doorsCollider);
             return house;
-        }
-
-        /// <summary>
-        /// The house's one room, in the top right position (where a popped piece goes when no room
-        /// is current): a 6 x 6 grid of 1-unit tiles from its top left corner, the point where new
-        /// furniture pops up, the camera point, floor and walls.
-        /// </summary>
-        private static RoomController AddRoom(Transform house, Transform houseCamera)
-        {
-            GameObject roomObject = SceneKit.Object("Room", house, Vector3.zero);
-            GameObject floor = SceneKit.Object("Floor", roomObject.transform, Vector3.zero);
-            HousePrefabs.Look(floor, "Floor_AR");
-            GameObject walls = SceneKit.Object("Walls", roomObject.transform, Vector3.zero);
-            HousePrefabs.Look(walls, "Walls_AR");
-            GameObject anchor = SceneKit.Object("GridAnchor", roomObject.transform, new Vector3(-3f, 0f, 3f));
-            GameObject grid = SceneKit.Object("Grid", roomObject.transform, Vector3.zero, typeof(GridVisualizer), typeof(GridCreator));
-            GameObject newObjectPoint = SceneKit.Object("NewObjectPoint", grid.transform, new Vector3(0f, 0f, -4f));
-            SceneKit.Set(grid.GetComponent<GridVisualizer>(), "cameraPoint", houseCamera);
-            SceneKit.Set(grid.GetComponent<GridVisualizer>(), "newObjectPoint", newObjectPoint.transform);
-            GridCreator gridCreator = grid.GetComponent<GridCreator>();
-            SceneKit.Set(gridCreator, "tilePrefab", HousePrefabs.Get(HousePrefabs.TilePath).GetComponent<TileVisualizer>());
-            SceneKit.Set(gridCreator, "gridAnchor", anchor.transform);
-            SceneKit.Set(gridCreator, "gridVisualizer", grid.GetComponent<GridVisualizer>());
-            GameObject smallObjectStart = SceneKit.Object("SmallObjectStartPoint", roomObject.transform, new Vector3(0f, 1f, -2f));
-
-            RoomController room = roomObject.AddComponent<RoomController>();
-            SceneKit.Set(room, "_gridCreator", gridCreator);
-            SceneKit.Set(room, "_smallObjectStartPoint", smallObjectStart.transform);
-            SceneKit.Set(room, "_wallsParent", walls.transform);
-            SceneKit.Set(room, "_floor", floor.transform);
-            SceneKit.Set(room, "_windows", new List<WindowBase>());
-            room.MusicController = new RoomController.RoomMusicController();
-            RoomController.LightningController lightning = new RoomController.LightningController();
-            SceneKit.Set(lightning, "_windowsWithCurtains", new List<WindowWithCurtainsBase>());
-            SceneKit.Set(room, "_lightningController", lightning);
-            room.RoomPosition = RoomPosition.TopRightRoom;
-            return room;
         }
 
         // ---- the scene data: questions and voices ----

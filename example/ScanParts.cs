@@ -18,7 +18,8 @@ namespace Example
     /// - the spelling (ConfirmAction, BreakWordAction): an orthographic camera looking along +z at the
     ///   word (ortho size 3: 180 screen pixels per unit, the word centred on the screen), the confirm
     ///   stage that the main camera moves to, and CardsManager with every card and its kind;
-    /// - the prefabs: the word of each card, the letters a to z, a letter's slot, CameraAccessDenied.
+    /// - the prefabs: the word of each card, the letters a to z, a letter's slot, CameraAccessDenied;
+    ///   and the slots' SVG art (each letter's outline, the underlines), which the game loads untyped.
     /// Each part stands apart from the house, at its own x, so that no ray of one camera meets another's.
     /// </summary>
     public static class ScanParts
@@ -27,6 +28,7 @@ namespace Example
         public const string CharacterBackgroundPath = "Spelling/CharacterBackgroundReference";
         public const string CharacterPrefabsPath = "Spelling/CharacterPrefabs/English/";
         public const string WordsPath = "Spelling/Words/English/";
+        public const string CharacterSvgPath = "Spelling/SVGS/English/CharactersBackgroundSVG/";
 
         public static readonly Vector3 ArArea = new Vector3(100f, 0f, 0f);
         public static readonly Vector3 SpellingArea = new Vector3(200f, 0f, 0f);
@@ -106,6 +108,11 @@ namespace Example
             {
                 char letter = c;
                 EngineHost.RegisterPrefab(CharacterPrefabsPath + Word.GetPathForCharacter(letter), () => BuildCharacter(letter));
+                EngineHost.RegisterAsset(CharacterSvgPath + Word.GetPathForCharacter(letter), typeof(SVGAsset));
+            }
+            foreach (string underline in new[] { "Underline", "Underline_01", "Underline_02" })
+            {
+                EngineHost.RegisterAsset(CharacterSvgPath + underline, typeof(SVGAsset));
             }
             EngineHost.RegisterPrefab(CharacterBackgroundPath, BuildCharacterBackground);
             EngineHost.RegisterPrefab(CameraAccessDeniedPath, BuildCameraAccessDenied);
@@ -125,8 +132,10 @@ namespace Example
 
             QuestScene.AddCardsManager();
 
-            ExtractTexturePanelUI extractPanel = AddExtractTexturePanel(ui);
-            AddFlipCameraButton(ui);
+            ExtractTexturePanelUI extractPanel = AddExtractTexturePanel(ui.transform);
+            SceneKit.Set(ui, "m_extractTexturePanel", extractPanel);
+            // The button that flips the camera (top right of the screen, at 1820 980), hidden until the scan runs.
+            SceneKit.Button("FlipCameraButton", ui.transform, new Vector3(860f, 440f, 0f), typeof(Image), typeof(Button), typeof(UIButton)).SetActive(false);
             // The full-screen fade stays on top of the UI.
             Transform fade = ui.transform.Find("Fade");
             if (fade != null)
@@ -290,16 +299,15 @@ namespace Example
         }
 
         /// <summary>
-        /// The progress panel of the texture extraction on the DesignerUI: a panel for horizontal
-        /// card pictures and one for vertical ones, each hidden until shown.
+        /// The progress panel of the texture extraction on a UI (the DesignerUI, the quest's canvas):
+        /// a panel for horizontal card pictures and one for vertical ones, each hidden until shown.
         /// </summary>
-        private static ExtractTexturePanelUI AddExtractTexturePanel(DesignerUI ui)
+        public static ExtractTexturePanelUI AddExtractTexturePanel(Transform ui)
         {
-            GameObject panelUIObject = SceneKit.Object("ExtractTexturePanelUI", ui.transform, Vector3.zero, typeof(RectTransform));
+            GameObject panelUIObject = SceneKit.Object("ExtractTexturePanelUI", ui, Vector3.zero, typeof(RectTransform));
             ExtractTexturePanelUI panelUI = panelUIObject.AddComponent<ExtractTexturePanelUI>();
             SceneKit.Set(panelUI, "horizontalBackCamera", AddExtractTexturePanel(panelUIObject.transform, "HorizontalBackCamera"));
             SceneKit.Set(panelUI, "verticalBackCamera", AddExtractTexturePanel(panelUIObject.transform, "VerticalBackCamera"));
-            SceneKit.Set(ui, "m_extractTexturePanel", panelUI);
             return panelUI;
         }
 
@@ -326,19 +334,6 @@ namespace Example
             SceneKit.Set(panel, "targetImage", targetImage.GetComponent<Image>());
             SceneKit.Set(panel, "particlesParent", particlesParent);
             return panel;
-        }
-
-        /// <summary>
-        /// The DesignerUI's button that flips the camera (top right of the screen, at 1820 980),
-        /// hidden until the scan runs.
-        /// </summary>
-        private static void AddFlipCameraButton(DesignerUI ui)
-        {
-            GameObject button = SceneKit.Object("FlipCameraButton", ui.transform, new Vector3(860f, 440f, 0f),
-                typeof(RectTransform), typeof(Image), typeof(Button));
-            ((RectTransform)button.transform).sizeDelta = new Vector2(120f, 120f);
-            button.AddComponent<UIButton>();
-            button.SetActive(false);
         }
 
         #endregion
@@ -394,7 +389,7 @@ namespace Example
 
         /// <summary>
         /// The rooms' inventory of wall and floor textures (the house's floors and walls hold it),
-        /// else one with a texture for each printed floor and wall.
+        /// else a house scene's one.
         /// </summary>
         private static WallFloorInventory FindWallFloorInventory()
         {
@@ -405,27 +400,7 @@ namespace Example
                     return floor.wallFloorInventory;
                 }
             }
-            WallFloorInventory inventory = ScriptableObject.CreateInstance<WallFloorInventory>();
-            inventory.name = "WallFloorInventory";
-            List<WallFloorInventory.Wall> walls = new List<WallFloorInventory.Wall>();
-            foreach (WallFloorInventory.WallId id in Enum.GetValues(typeof(WallFloorInventory.WallId)))
-            {
-                if (id != WallFloorInventory.WallId.Undetermined)
-                {
-                    walls.Add(new WallFloorInventory.Wall { wallId = id, texture = new Texture2D(64, 64) { name = id.ToString() } });
-                }
-            }
-            List<WallFloorInventory.Floor> floors = new List<WallFloorInventory.Floor>();
-            foreach (WallFloorInventory.FloorId id in Enum.GetValues(typeof(WallFloorInventory.FloorId)))
-            {
-                if (id != WallFloorInventory.FloorId.Undetermined)
-                {
-                    floors.Add(new WallFloorInventory.Floor { floorId = id, texture = new Texture2D(64, 64) { name = id.ToString() } });
-                }
-            }
-            SceneKit.Set(inventory, "wallTextures", walls.ToArray());
-            SceneKit.Set(inventory, "floorTextures", floors.ToArray());
-            return inventory;
+            return HouseScene.BuildWallFloorInventory();
         }
 
         /// <summary>A card's word, with the sound player that says it and its letters.</summary>

@@ -6,11 +6,7 @@ namespace EasyEditor
 {
     public enum MessageType
     {
-        None = 0,
-        Info = 1,
-        Warning = 2,
-        Error = 3
-    }
+        Warning = 2    }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = false, Inherited = true)]
     public class InspectorAttribute : Attribute

@@ -44,16 +44,6 @@ namespace FullSerializer
             _value = list;
         }
 
-        public static fsData CreateDictionary()
-        {
-            return new fsData(new Dictionary<string, fsData>(StringComparer.Ordinal));
-        }
-
-        public static fsData CreateList()
-        {
-            return new fsData(new List<fsData>());
-        }
-
         public fsDataType Type
         {
             get
@@ -67,14 +57,6 @@ namespace FullSerializer
                 return fsDataType.Array;
             }
         }
-
-        public bool IsNull { get { return _value == null; } }
-        public bool IsDouble { get { return _value is double; } }
-        public bool IsInt64 { get { return _value is long; } }
-        public bool IsBool { get { return _value is bool; } }
-        public bool IsString { get { return _value is string; } }
-        public bool IsDictionary { get { return _value is Dictionary<string, fsData>; } }
-        public bool IsList { get { return _value is List<fsData>; } }
 
         /// <summary>
         /// A whole number stored as a double (written "5.0") is read as a double too.

@@ -14,17 +14,10 @@ namespace FullSerializer
 
         public static readonly fsResult Success = new fsResult { _success = true };
 
-        public static fsResult Warn(string warning)
-        {
-            return new fsResult { _success = true, _messages = new List<string> { warning } };
-        }
-
         public static fsResult Fail(string error)
         {
             return new fsResult { _success = false, _messages = new List<string> { error } };
         }
-
-        public bool Succeeded { get { return _success; } }
         public bool Failed { get { return !_success; } }
         public bool HasWarnings { get { return _success && _messages != null && _messages.Count > 0; } }
 

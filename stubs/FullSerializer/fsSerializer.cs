@@ -51,11 +51,6 @@ namespace FullSerializer
             }
         }
 
-        public fsResult TrySerialize<T>(T instance, out fsData data)
-        {
-            return TrySerialize(typeof(T), instance, out data);
-        }
-
         /// <summary>
         /// Fills <paramref name="result"/> when it already holds an object of a reference type; otherwise creates
         /// the object (of the "$type" named in the data when there is one).
@@ -88,17 +83,6 @@ namespace FullSerializer
             {
                 return fsResult.Fail("Deserializing " + storageType + " failed: " + e.Message);
             }
-        }
-
-        public fsResult TryDeserialize<T>(fsData data, ref T instance)
-        {
-            object boxed = instance;
-            var result = TryDeserialize(data, typeof(T), ref boxed);
-            if (result.Succeeded)
-            {
-                instance = (T)boxed;
-            }
-            return result;
         }
 
         private static fsData FromToken(JToken token)

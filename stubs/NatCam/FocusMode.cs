@@ -6,7 +6,6 @@ namespace NatCamU.Core
     [Flags]
     public enum FocusMode
     {
-        Off = 0,
         TapToFocus = 1,
         AutoFocus = 2
     }

@@ -44,23 +44,6 @@ namespace UnityEngine
             }
         }
 
-        public bool playAutomatically
-        {
-            get { return _playAutomatically; }
-            set { _playAutomatically = value; }
-        }
-
-        public WrapMode wrapMode
-        {
-            get { return _wrapMode; }
-            set
-            {
-                _wrapMode = value;
-                foreach (AnimationState s in States)
-                    s.wrapMode = value;
-            }
-        }
-
         public bool isPlaying
         {
             get
@@ -85,11 +68,6 @@ namespace UnityEngine
             return StateFor(name, null).clip;
         }
 
-        public int GetClipCount()
-        {
-            return States.Count;
-        }
-
         public void AddClip(AnimationClip clip, string newName)
         {
             if (clip == null)
@@ -102,19 +80,6 @@ namespace UnityEngine
                 s.clip = named;
             else
                 StateFor(newName, named);
-        }
-
-        public void RemoveClip(string clipName)
-        {
-            AnimationState s = FindState(clipName);
-            if (s != null)
-                States.Remove(s);
-        }
-
-        public bool IsPlaying(string name)
-        {
-            AnimationState s = FindState(name);
-            return s != null && s.enabled;
         }
 
         public bool Play()
@@ -171,30 +136,6 @@ namespace UnityEngine
         {
             foreach (AnimationState s in States)
                 StopState(s);
-        }
-
-        public void Stop(string name)
-        {
-            AnimationState s = FindState(name);
-            if (s != null)
-                StopState(s);
-        }
-
-        public void Rewind()
-        {
-            foreach (AnimationState s in States)
-                s.time = 0f;
-        }
-
-        public void Rewind(string name)
-        {
-            AnimationState s = FindState(name);
-            if (s != null)
-                s.time = 0f;
-        }
-
-        public void Sample()
-        {
         }
 
         public IEnumerator GetEnumerator()

@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         Default = 0,
         Once = 1,
-        Clamp = 1,
         Loop = 2,
         PingPong = 4,
         ClampForever = 8
@@ -35,15 +34,6 @@ namespace UnityEngine
             set { _length = value < 0f ? 0f : value; }
         }
 
-        public float frameRate { get; set; } = 60f;
-
         public WrapMode wrapMode { get; set; }
-
-        public bool legacy { get; set; } = true;
-
-        public bool empty
-        {
-            get { return false; }
-        }
     }
 }

@@ -49,12 +49,6 @@ namespace UnityEngine
 
         public float speed { get; set; }
 
-        public float normalizedSpeed
-        {
-            get { return length > 0f ? speed / length : 0f; }
-            set { speed = value * length; }
-        }
-
         public float weight { get; set; }
 
         public bool enabled { get; set; }

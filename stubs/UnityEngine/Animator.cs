@@ -11,8 +11,6 @@ namespace UnityEngine
 {
     public enum AnimatorUpdateMode
     {
-        Normal = 0,
-        AnimatePhysics = 1,
         UnscaledTime = 2
     }
 
@@ -35,13 +33,9 @@ namespace UnityEngine
         [SerializeField]
         private float _speed = 1f;
         [SerializeField]
-        private bool _applyRootMotion;
-        [SerializeField]
         private AnimatorUpdateMode _updateMode;
         private List<Layer> _layers;
         private Dictionary<int, float> _floats;
-        private Dictionary<int, int> _ints;
-        private Dictionary<int, bool> _bools;
         private List<int> _triggers;
 
         static Animator()
@@ -54,28 +48,6 @@ namespace UnityEngine
         {
             get { return _speed; }
             set { _speed = value; }
-        }
-
-        public bool applyRootMotion
-        {
-            get { return _applyRootMotion; }
-            set { _applyRootMotion = value; }
-        }
-
-        public AnimatorUpdateMode updateMode
-        {
-            get { return _updateMode; }
-            set { _updateMode = value; }
-        }
-
-        public int layerCount
-        {
-            get { return Layers.Count; }
-        }
-
-        public bool isInitialized
-        {
-            get { return true; }
         }
 
         // ---- hashes ----
@@ -149,16 +121,6 @@ namespace UnityEngine
             return index <= 0 ? "Base Layer" : "Layer " + index;
         }
 
-        public string GetLayerName(int layerIndex)
-        {
-            return LayerName(layerIndex);
-        }
-
-        public float GetLayerWeight(int layerIndex)
-        {
-            return LayerAt(layerIndex).Weight;
-        }
-
         public void SetLayerWeight(int layerIndex, float weight)
         {
             LayerAt(layerIndex).Weight = weight;
@@ -187,11 +149,6 @@ namespace UnityEngine
             CrossFade(NameOf(stateHashName), normalizedTransitionDuration, layer, normalizedTimeOffset, normalizedTransitionTime);
         }
 
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f)
-        {
-            SetState(layer, stateName, AnimationClip.DefaultLength > 0f ? fixedTimeOffset / AnimationClip.DefaultLength : 0f);
-        }
-
         // normalizedTime -infinity keeps the time of a state already playing, else starts at 0.
         private void SetState(int layerIndex, string name, float normalizedTime)
         {
@@ -217,22 +174,6 @@ namespace UnityEngine
             float length = AnimationClip.DefaultLength;
             return new AnimatorStateInfo(StringToHash(LayerName(index) + "." + l.Name), StringToHash(l.Name),
                 length > 0f ? l.Time / length : 0f, length, _speed);
-        }
-
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
-        {
-            return new AnimatorStateInfo();
-        }
-
-        public bool IsInTransition(int layerIndex)
-        {
-            return false;
-        }
-
-        public void Rebind()
-        {
-            _layers = null;
-            _triggers = null;
         }
 
         // ---- parameters ----
@@ -271,63 +212,6 @@ namespace UnityEngine
             if (_floats == null)
                 _floats = new Dictionary<int, float>();
             _floats[id] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            return GetFloat(StringToHash(name));
-        }
-
-        public float GetFloat(int id)
-        {
-            float v;
-            return _floats != null && _floats.TryGetValue(id, out v) ? v : 0f;
-        }
-
-        public void SetInteger(string name, int value)
-        {
-            SetInteger(StringToHash(name), value);
-        }
-
-        public void SetInteger(int id, int value)
-        {
-            if (_ints == null)
-                _ints = new Dictionary<int, int>();
-            _ints[id] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            return GetInteger(StringToHash(name));
-        }
-
-        public int GetInteger(int id)
-        {
-            int v;
-            return _ints != null && _ints.TryGetValue(id, out v) ? v : 0;
-        }
-
-        public void SetBool(string name, bool value)
-        {
-            SetBool(StringToHash(name), value);
-        }
-
-        public void SetBool(int id, bool value)
-        {
-            if (_bools == null)
-                _bools = new Dictionary<int, bool>();
-            _bools[id] = value;
-        }
-
-        public bool GetBool(string name)
-        {
-            return GetBool(StringToHash(name));
-        }
-
-        public bool GetBool(int id)
-        {
-            bool v;
-            return _bools != null && _bools.TryGetValue(id, out v) && v;
         }
 
         // ---- frames ----

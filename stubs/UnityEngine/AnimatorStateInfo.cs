@@ -23,56 +23,11 @@ namespace UnityEngine
             get { return _fullPathHash; }
         }
 
-        public int nameHash
-        {
-            get { return _fullPathHash; }
-        }
-
-        public int shortNameHash
-        {
-            get { return _shortNameHash; }
-        }
-
-        public float normalizedTime
-        {
-            get { return _normalizedTime; }
-        }
-
-        public float length
-        {
-            get { return _length; }
-        }
-
-        public float speed
-        {
-            get { return _speed; }
-        }
-
-        public float speedMultiplier
-        {
-            get { return 1f; }
-        }
-
-        public bool loop
-        {
-            get { return false; }
-        }
-
-        public int tagHash
-        {
-            get { return 0; }
-        }
-
         // The short state name or its full path ("Base Layer.Name").
         public bool IsName(string name)
         {
             int h = Animator.StringToHash(name);
             return h == _fullPathHash || h == _shortNameHash;
-        }
-
-        public bool IsTag(string tag)
-        {
-            return false;
         }
     }
 }

@@ -8,24 +8,9 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
         WindowsEditor = 7,
         IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-        WebGLPlayer = 17
-    }
-
-    public enum SystemLanguage
-    {
-        English = 10,
-        French = 14,
-        German = 15,
-        Spanish = 34,
-        Unknown = 42
-    }
+        Android = 11    }
 
     public static class Application
     {
@@ -42,54 +27,12 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
-        public static bool isMobilePlatform
-        {
-            get { return true; }
-        }
-
         public static int targetFrameRate { get; set; } = -1;
-
-        public static bool runInBackground { get; set; }
-
-        public static string version
-        {
-            get { return "1.0"; }
-        }
-
-        public static string productName
-        {
-            get { return "Game"; }
-        }
-
-        public static string identifier
-        {
-            get { return "com.game.app"; }
-        }
-
-        public static SystemLanguage systemLanguage
-        {
-            get { return SystemLanguage.English; }
-        }
 
         // Folder beside the program (its copied data files live in dataPath/Resources).
         public static string dataPath
         {
             get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); }
-        }
-
-        public static string streamingAssetsPath
-        {
-            get { return Path.Combine(dataPath, "StreamingAssets"); }
-        }
-
-        public static string temporaryCachePath
-        {
-            get { return Path.GetTempPath().TrimEnd('/', '\\'); }
         }
 
         public static string persistentDataPath
@@ -108,16 +51,6 @@ namespace UnityEngine
             Directory.CreateDirectory(full);
             s_persistentDataPath = full;
             PlayerPrefs.OnDataPathChanged();
-        }
-
-        public static void Quit()
-        {
-            EngineHost.ApplicationQuit();
-        }
-
-        public static void OpenURL(string url)
-        {
-            Debug.Log("Application.OpenURL: " + url);
         }
     }
 }

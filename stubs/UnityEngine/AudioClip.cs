@@ -2,14 +2,6 @@
 // length (AudioClip.DefaultLength unless set); it holds no samples.
 namespace UnityEngine
 {
-    public enum AudioDataLoadState
-    {
-        Unloaded = 0,
-        Loading = 1,
-        Loaded = 2,
-        Failed = 3
-    }
-
     public sealed class AudioClip : Object
     {
         // Length of every placeholder clip, in seconds.
@@ -21,44 +13,10 @@ namespace UnityEngine
         {
         }
 
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            AudioClip clip = new AudioClip();
-            clip.name = name;
-            clip._length = frequency > 0 ? (float)lengthSamples / frequency : 0f;
-            clip.frequency = frequency;
-            clip.channels = channels;
-            return clip;
-        }
-
         public float length
         {
             get { return _length; }
             set { _length = value < 0f ? 0f : value; }
-        }
-
-        public int frequency { get; private set; } = 44100;
-
-        public int channels { get; private set; } = 2;
-
-        public int samples
-        {
-            get { return (int)(_length * frequency); }
-        }
-
-        public AudioDataLoadState loadState
-        {
-            get { return AudioDataLoadState.Loaded; }
-        }
-
-        public bool LoadAudioData()
-        {
-            return true;
-        }
-
-        public bool UnloadAudioData()
-        {
-            return true;
         }
     }
 }

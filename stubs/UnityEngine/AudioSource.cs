@@ -14,17 +14,10 @@ namespace UnityEngine
         [SerializeField]
         private bool _loop;
         [SerializeField]
-        private bool _mute;
-        [SerializeField]
         private bool _playOnAwake = true;
-        [SerializeField]
-        private float _spatialBlend;
-        [SerializeField]
-        private int _priority = 128;
         private bool _playing;
         private bool _paused;
         private float _startTime;
-        private float _pausedAt;
         private float _oneShotEnd = -1f;
 
         public AudioClip clip
@@ -39,45 +32,11 @@ namespace UnityEngine
             set { _volume = Mathf.Clamp01(value); }
         }
 
-        public float pitch
-        {
-            get { return _pitch; }
-            set { _pitch = value; }
-        }
-
         public bool loop
         {
             get { return _loop; }
             set { _loop = value; }
         }
-
-        public bool mute
-        {
-            get { return _mute; }
-            set { _mute = value; }
-        }
-
-        public bool playOnAwake
-        {
-            get { return _playOnAwake; }
-            set { _playOnAwake = value; }
-        }
-
-        public float spatialBlend
-        {
-            get { return _spatialBlend; }
-            set { _spatialBlend = Mathf.Clamp01(value); }
-        }
-
-        public int priority
-        {
-            get { return _priority; }
-            set { _priority = value; }
-        }
-
-        public bool ignoreListenerPause { get; set; }
-
-        public bool ignoreListenerVolume { get; set; }
 
         private float Duration
         {
@@ -87,26 +46,6 @@ namespace UnityEngine
                     return 0f;
                 float p = Mathf.Abs(_pitch);
                 return p < 1e-6f ? float.PositiveInfinity : _clip.length / p;
-            }
-        }
-
-        // Seconds of the clip played so far.
-        public float time
-        {
-            get
-            {
-                if (!_playing)
-                    return 0f;
-                float elapsed = (_paused ? _pausedAt : Time.time) - _startTime;
-                float played = elapsed * Mathf.Abs(_pitch);
-                if (_clip == null)
-                    return 0f;
-                return _loop && _clip.length > 0f ? Mathf.Repeat(played, _clip.length) : Mathf.Min(played, _clip.length);
-            }
-            set
-            {
-                float p = Mathf.Abs(_pitch);
-                _startTime = (_paused ? _pausedAt : Time.time) - (p < 1e-6f ? 0f : value / p);
             }
         }
 
@@ -142,51 +81,11 @@ namespace UnityEngine
             _startTime = Time.time;
         }
 
-        public void Play(ulong delay)
-        {
-            Play();
-        }
-
-        public void PlayDelayed(float delay)
-        {
-            Play();
-            _startTime += delay;
-        }
-
-        // Plays the clip over whatever plays; isPlaying is true until it ends.
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            if (clip == null || !isActiveAndEnabled)
-                return;
-            float p = Mathf.Abs(_pitch);
-            float end = Time.time + (p < 1e-6f ? 0f : clip.length / p);
-            if (end > _oneShotEnd)
-                _oneShotEnd = end;
-        }
-
         public void Stop()
         {
             _playing = false;
             _paused = false;
             _oneShotEnd = -1f;
-        }
-
-        public void Pause()
-        {
-            if (_playing && !_paused)
-            {
-                _paused = true;
-                _pausedAt = Time.time;
-            }
-        }
-
-        public void UnPause()
-        {
-            if (_paused)
-            {
-                _paused = false;
-                _startTime += Time.time - _pausedAt;
-            }
         }
 
         internal override void OnEngineEnable()

@@ -27,23 +27,6 @@ namespace UnityEngine
             };
         }
 
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector2[] c = WorldCorners();
-                Vector2 min = c[0];
-                Vector2 max = c[0];
-                for (int i = 1; i < 4; i++)
-                {
-                    min = Vector2.Min(min, c[i]);
-                    max = Vector2.Max(max, c[i]);
-                }
-                float z = transform.position.z;
-                return new Bounds(new Vector3((min.x + max.x) * 0.5f, (min.y + max.y) * 0.5f, z), new Vector3(max.x - min.x, max.y - min.y, 0f));
-            }
-        }
-
         internal override bool ContainsPoint(Vector2 p)
         {
             Vector2[] c = WorldCorners();

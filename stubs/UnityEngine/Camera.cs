@@ -8,11 +8,7 @@ namespace UnityEngine
     public enum CameraClearFlags
     {
         Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
+        SolidColor = 2    }
 
     public class Camera : Behaviour
     {
@@ -63,11 +59,6 @@ namespace UnityEngine
             }
         }
 
-        public static Camera current
-        {
-            get { return main; }
-        }
-
         public static Camera[] allCameras
         {
             get
@@ -82,11 +73,6 @@ namespace UnityEngine
             }
         }
 
-        public static int allCamerasCount
-        {
-            get { return allCameras.Length; }
-        }
-
         public bool orthographic
         {
             get { return _orthographic; }
@@ -97,12 +83,6 @@ namespace UnityEngine
         {
             get { return _orthographicSize; }
             set { _orthographicSize = value; }
-        }
-
-        public float fieldOfView
-        {
-            get { return _fieldOfView; }
-            set { _fieldOfView = value; }
         }
 
         public float nearClipPlane
@@ -117,41 +97,16 @@ namespace UnityEngine
             set { _farClipPlane = value; }
         }
 
-        public float depth
-        {
-            get { return _depth; }
-            set { _depth = value; }
-        }
-
         public int cullingMask
         {
             get { return _cullingMask; }
             set { _cullingMask = value; }
         }
 
-        public CameraClearFlags clearFlags
-        {
-            get { return _clearFlags; }
-            set { _clearFlags = value; }
-        }
-
-        public Color backgroundColor
-        {
-            get { return _backgroundColor; }
-            set { _backgroundColor = value; }
-        }
-
         public RenderTexture targetTexture
         {
             get { return _targetTexture; }
             set { _targetTexture = value; }
-        }
-
-        // Normalized viewport rectangle on the screen.
-        public Rect rect
-        {
-            get { return _rect; }
-            set { _rect = value; }
         }
 
         public Rect pixelRect
@@ -180,11 +135,6 @@ namespace UnityEngine
             set { _aspect = value; }
         }
 
-        public void ResetAspect()
-        {
-            _aspect = -1f;
-        }
-
         private float TargetWidth
         {
             get { return _targetTexture != null ? _targetTexture.width : Screen.width; }
@@ -203,11 +153,6 @@ namespace UnityEngine
                 Matrix4x4 worldToLocal = Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
                 return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * worldToLocal;
             }
-        }
-
-        public Matrix4x4 cameraToWorldMatrix
-        {
-            get { return worldToCameraMatrix.inverse; }
         }
 
         // OpenGL-style projection of camera space to clip space.

@@ -18,19 +18,9 @@ namespace UnityEngine
         [SerializeField]
         private Camera _worldCamera;
         [SerializeField]
-        private float _planeDistance = 100f;
-        [SerializeField]
         private int _sortingOrder;
         [SerializeField]
-        private string _sortingLayerName = "Default";
-        [SerializeField]
-        private bool _overrideSorting;
-        [SerializeField]
         private float _scaleFactor = 1f;
-        [SerializeField]
-        private float _referencePixelsPerUnit = 100f;
-        [SerializeField]
-        private bool _pixelPerfect;
 
         public RenderMode renderMode
         {
@@ -44,46 +34,16 @@ namespace UnityEngine
             set { _worldCamera = value; }
         }
 
-        public float planeDistance
-        {
-            get { return _planeDistance; }
-            set { _planeDistance = value; }
-        }
-
         public int sortingOrder
         {
             get { return _sortingOrder; }
             set { _sortingOrder = value; }
         }
 
-        public string sortingLayerName
-        {
-            get { return _sortingLayerName; }
-            set { _sortingLayerName = value; }
-        }
-
-        public bool overrideSorting
-        {
-            get { return _overrideSorting; }
-            set { _overrideSorting = value; }
-        }
-
         public float scaleFactor
         {
             get { return _scaleFactor; }
             set { _scaleFactor = value > 0f ? value : 1f; }
-        }
-
-        public float referencePixelsPerUnit
-        {
-            get { return _referencePixelsPerUnit; }
-            set { _referencePixelsPerUnit = value; }
-        }
-
-        public bool pixelPerfect
-        {
-            get { return _pixelPerfect; }
-            set { _pixelPerfect = value; }
         }
 
         public bool isRootCanvas
@@ -110,15 +70,6 @@ namespace UnityEngine
             }
         }
 
-        public Rect pixelRect
-        {
-            get { return new Rect(0f, 0f, Screen.width, Screen.height); }
-        }
-
-        public static void ForceUpdateCanvases()
-        {
-        }
-
         private Camera EventCamera
         {
             get { return _worldCamera != null ? _worldCamera : Camera.main; }
@@ -136,26 +87,6 @@ namespace UnityEngine
             RectTransform rt = transform as RectTransform;
             Vector2 pivot = rt == null ? new Vector2(0.5f, 0.5f) : rt.pivot;
             return new Vector2(local.x * _scaleFactor + pivot.x * Screen.width, local.y * _scaleFactor + pivot.y * Screen.height);
-        }
-
-        // A screen point to the world point on the plane of the given element of this (root) canvas.
-        internal Vector3 ScreenToWorld(Vector2 screen, RectTransform onPlaneOf)
-        {
-            if (_renderMode == RenderMode.WorldSpace)
-            {
-                Camera cam = EventCamera;
-                if (cam == null)
-                    return new Vector3(screen.x, screen.y, 0f);
-                Ray ray = cam.ScreenPointToRay(screen);
-                Plane plane = new Plane(onPlaneOf.rotation * Vector3.back, onPlaneOf.position);
-                float enter;
-                return plane.Raycast(ray, out enter) ? ray.GetPoint(enter) : onPlaneOf.position;
-            }
-            RectTransform rt = transform as RectTransform;
-            Vector2 pivot = rt == null ? new Vector2(0.5f, 0.5f) : rt.pivot;
-            Vector3 local = new Vector3((screen.x - pivot.x * Screen.width) / _scaleFactor, (screen.y - pivot.y * Screen.height) / _scaleFactor,
-                transform.InverseTransformPoint(onPlaneOf.position).z);
-            return transform.TransformPoint(local);
         }
     }
 }

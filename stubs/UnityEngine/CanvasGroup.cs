@@ -5,37 +5,11 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         [SerializeField]
-        private float _alpha = 1f;
-        [SerializeField]
         private bool _interactable = true;
         [SerializeField]
         private bool _blocksRaycasts = true;
         [SerializeField]
         private bool _ignoreParentGroups;
-
-        public float alpha
-        {
-            get { return _alpha; }
-            set { _alpha = Mathf.Clamp01(value); }
-        }
-
-        public bool interactable
-        {
-            get { return _interactable; }
-            set { _interactable = value; }
-        }
-
-        public bool blocksRaycasts
-        {
-            get { return _blocksRaycasts; }
-            set { _blocksRaycasts = value; }
-        }
-
-        public bool ignoreParentGroups
-        {
-            get { return _ignoreParentGroups; }
-            set { _ignoreParentGroups = value; }
-        }
 
         // False when an enabled group on the object or above it blocks no raycasts.
         internal static bool AllowsRaycasts(Transform t)

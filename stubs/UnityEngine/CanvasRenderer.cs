@@ -6,10 +6,6 @@ namespace UnityEngine
     {
         [SerializeField]
         private float _alpha = 1f;
-        [SerializeField]
-        private Color _color = Color.white;
-
-        public bool cull { get; set; }
 
         public float GetAlpha()
         {
@@ -19,16 +15,6 @@ namespace UnityEngine
         public void SetAlpha(float alpha)
         {
             _alpha = alpha;
-        }
-
-        public Color GetColor()
-        {
-            return _color;
-        }
-
-        public void SetColor(Color color)
-        {
-            _color = color;
         }
     }
 }

@@ -7,12 +7,6 @@ namespace UnityEngine
         [SerializeField]
         private float _radius = 0.5f;
 
-        public float radius
-        {
-            get { return _radius; }
-            set { _radius = value; }
-        }
-
         private Vector2 WorldCenter
         {
             get { return transform.TransformPoint(new Vector3(offset.x, offset.y, 0f)); }
@@ -24,16 +18,6 @@ namespace UnityEngine
             {
                 Vector3 s = transform.lossyScale;
                 return Mathf.Abs(_radius) * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y));
-            }
-        }
-
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector2 c = WorldCenter;
-                float r = WorldRadius;
-                return new Bounds(new Vector3(c.x, c.y, transform.position.z), new Vector3(r * 2f, r * 2f, 0f));
             }
         }
 

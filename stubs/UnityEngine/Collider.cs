@@ -27,25 +27,6 @@ namespace UnityEngine
             get { return new Bounds(transform.position, Vector3.zero); }
         }
 
-        public Rigidbody attachedRigidbody
-        {
-            get { return gameObject.GetComponentInParent<Rigidbody>(); }
-        }
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = new RaycastHit();
-            if (!_enabled || ray.direction.sqrMagnitude < 1e-12f)
-                return false;
-            return RaycastInternal(ray.origin, ray.direction.normalized, maxDistance, out hitInfo);
-        }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position)
-        {
-            Bounds b = bounds;
-            return Vector3.Min(Vector3.Max(position, b.center - b.extents), b.center + b.extents);
-        }
-
         // Ray with a normalized direction; distance is in world units.
         internal virtual bool RaycastInternal(Vector3 origin, Vector3 direction, float maxDistance, out RaycastHit hit)
         {

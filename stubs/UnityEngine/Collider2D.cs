@@ -21,21 +21,6 @@ namespace UnityEngine
             set { _offset = value; }
         }
 
-        public Rigidbody2D attachedRigidbody
-        {
-            get { return gameObject.GetComponentInParent<Rigidbody2D>(); }
-        }
-
-        public virtual Bounds bounds
-        {
-            get { return new Bounds(transform.position, Vector3.zero); }
-        }
-
-        public bool OverlapPoint(Vector2 point)
-        {
-            return ContainsPoint(point);
-        }
-
         internal virtual bool ContainsPoint(Vector2 p)
         {
             return false;

@@ -10,31 +10,9 @@ namespace UnityEngine
         {
         }
 
-        public Collision(Collider other)
-        {
-            _collider = other;
-        }
-
         public Collider collider
         {
             get { return _collider; }
         }
-
-        public GameObject gameObject
-        {
-            get { return _collider == null ? null : _collider.gameObject; }
-        }
-
-        public Transform transform
-        {
-            get { return _collider == null ? null : _collider.transform; }
-        }
-
-        public Rigidbody rigidbody
-        {
-            get { return _collider == null ? null : _collider.attachedRigidbody; }
-        }
-
-        public Vector3 relativeVelocity { get; set; }
     }
 }

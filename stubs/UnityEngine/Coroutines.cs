@@ -51,11 +51,6 @@ namespace UnityEngine
     {
         private float _waitUntil = -1f;
 
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
-
         public float waitTime { get; set; }
 
         public override bool keepWaiting
@@ -76,11 +71,6 @@ namespace UnityEngine
     {
         private readonly Func<bool> _predicate;
 
-        public WaitUntil(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
         public override bool keepWaiting
         {
             get { return !_predicate(); }
@@ -90,11 +80,6 @@ namespace UnityEngine
     public sealed class WaitWhile : CustomYieldInstruction
     {
         private readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
 
         public override bool keepWaiting
         {
@@ -110,27 +95,6 @@ namespace UnityEngine
         public bool isDone
         {
             get { return _isDone; }
-        }
-
-        public float progress
-        {
-            get { return _isDone ? 1f : 0f; }
-        }
-
-        public int priority { get; set; }
-
-        public bool allowSceneActivation { get; set; } = true;
-
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (_isDone)
-                    value(this);
-                else
-                    _completed += value;
-            }
-            remove { _completed -= value; }
         }
 
         internal static AsyncOperation Done()

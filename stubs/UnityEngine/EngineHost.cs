@@ -40,6 +40,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
         private static readonly Dictionary<string, Func<GameObject>> s_prefabBuilders = new Dictionary<string, Func<GameObject>>(StringComparer.Ordinal);
         private static readonly Dictionary<string, GameObject> s_prefabs = new Dictionary<string, GameObject>(StringComparer.Ordinal);
+        private static readonly Dictionary<string, Type> s_assetTypes = new Dictionary<string, Type>(StringComparer.Ordinal);
         private static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
         private static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
         private static readonly List<DestroyEntry> s_destroyQueue = new List<DestroyEntry>();
@@ -123,6 +124,12 @@ namespace UnityEngine
         {
             s_prefabBuilders[path] = build;
             s_prefabs.Remove(path);
+        }
+
+        // Art that the game loads without a type (Resources.Load(path) as SVGAsset): a blank placeholder of this type.
+        public static void RegisterAsset(string path, Type type)
+        {
+            s_assetTypes[path] = type;
         }
 
         public static void SetScreenSize(int width, int height)
@@ -316,6 +323,12 @@ namespace UnityEngine
         internal static bool HasPrefab(string path)
         {
             return s_prefabBuilders.ContainsKey(path);
+        }
+
+        internal static Type GetAssetType(string path)
+        {
+            Type type;
+            return s_assetTypes.TryGetValue(path, out type) ? type : null;
         }
 
         internal static GameObject GetPrefab(string path)

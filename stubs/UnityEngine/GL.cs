@@ -8,15 +8,5 @@ namespace UnityEngine
         {
             return proj;
         }
-
-        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor)
-        {
-            if (clearColor && RenderTexture.active != null)
-                RenderTexture.active.Fill(backgroundColor);
-        }
-
-        public static void Flush()
-        {
-        }
     }
 }

@@ -18,17 +18,7 @@ namespace UnityEngine
             set { s_skin = value; }
         }
 
-        public static Color color { get; set; } = Color.white;
-
-        public static Color backgroundColor { get; set; } = Color.white;
-
-        public static Color contentColor { get; set; } = Color.white;
-
         public static bool enabled { get; set; } = true;
-
-        public static int depth { get; set; }
-
-        public static bool changed { get; set; }
 
         // Host call: runs OnGUI on every enabled script with the button `label` pressed. Returns whether
         // a button with that label was there.
@@ -74,37 +64,11 @@ namespace UnityEngine
             return image != null && Pressed(image.name);
         }
 
-        public static bool Button(Rect position, Texture image, GUIStyle style)
-        {
-            return image != null && Pressed(image.name);
-        }
-
         public static void Label(Rect position, string text)
         {
         }
 
-        public static void Label(Rect position, string text, GUIStyle style)
-        {
-        }
-
-        public static void Label(Rect position, Texture image)
-        {
-        }
-
-        public static void Box(Rect position, string text)
-        {
-        }
-
-        public static void DrawTexture(Rect position, Texture image)
-        {
-        }
-
         public static string TextField(Rect position, string text)
-        {
-            return text;
-        }
-
-        public static string TextField(Rect position, string text, int maxLength)
         {
             return text;
         }
@@ -114,19 +78,9 @@ namespace UnityEngine
             return text;
         }
 
-        public static string TextArea(Rect position, string text)
-        {
-            return text;
-        }
-
         public static string TextArea(Rect position, string text, GUIStyle style)
         {
             return text;
-        }
-
-        public static bool Toggle(Rect position, bool value, string text)
-        {
-            return Pressed(text) ? !value : value;
         }
     }
 }

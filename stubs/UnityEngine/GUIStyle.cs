@@ -3,10 +3,6 @@ namespace UnityEngine
 {
     public enum FontStyle
     {
-        Normal = 0,
-        Bold = 1,
-        Italic = 2,
-        BoldAndItalic = 3
     }
 
     public sealed class GUIStyle
@@ -36,29 +32,12 @@ namespace UnityEngine
             fixedHeight = other.fixedHeight;
         }
 
-        public static GUIStyle none
-        {
-            get { return new GUIStyle(); }
-        }
-
         public string name { get; set; } = "";
 
         public GUIStyleState normal
         {
             get { return _normal; }
             set { _normal = value; }
-        }
-
-        public GUIStyleState hover
-        {
-            get { return _hover; }
-            set { _hover = value; }
-        }
-
-        public GUIStyleState active
-        {
-            get { return _active; }
-            set { _active = value; }
         }
 
         public TextAnchor alignment { get; set; } = TextAnchor.UpperLeft;

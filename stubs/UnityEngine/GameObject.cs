@@ -65,12 +65,6 @@ namespace UnityEngine
             }
         }
 
-        // True for an object that takes part in the running scene: alive, not a prefab asset, active.
-        internal bool IsLiveAndActive
-        {
-            get { return !_destroyed && !_isAsset && activeInHierarchy; }
-        }
-
         public bool isStatic { get; set; }
 
         public string tag
@@ -83,11 +77,6 @@ namespace UnityEngine
         {
             get { return _layer; }
             set { _layer = value; }
-        }
-
-        public SceneManagement.Scene scene
-        {
-            get { return SceneManagement.SceneManager.GetActiveScene(); }
         }
 
         public bool CompareTag(string tag)
@@ -222,43 +211,10 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in _components)
-            {
-                if (!c._destroyed && (c.GetType().Name == type || c.GetType().FullName == type))
-                    return c;
-            }
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
             CollectOwn(list);
-            return list.ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            CollectOwn(results);
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in _components)
-            {
-                if (!c._destroyed && type.IsInstanceOfType(c))
-                    list.Add(c);
-            }
             return list.ToArray();
         }
 
@@ -292,27 +248,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            if (!includeInactive && !activeInHierarchy)
-                return null;
-            Component own = GetComponent(type);
-            if (own != null)
-                return own;
-            foreach (Transform child in _transform._children)
-            {
-                Component found = child.gameObject.GetComponentInChildren(type, includeInactive);
-                if (found != null)
-                    return found;
-            }
-            return null;
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return GetComponentsInChildren<T>(false);
@@ -325,17 +260,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            GetComponentsInChildren(false, results);
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            CollectInChildren(results, includeInactive);
-        }
-
         private void CollectInChildren<T>(List<T> list, bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy)
@@ -343,11 +267,6 @@ namespace UnityEngine
             CollectOwn(list);
             foreach (Transform child in _transform._children)
                 child.gameObject.CollectInChildren(list, includeInactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return GetComponentInParent<T>(false);
         }
 
         public T GetComponentInParent<T>(bool includeInactive)
@@ -362,83 +281,6 @@ namespace UnityEngine
                     return found;
             }
             return default(T);
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = _transform; t != null; t = t._parent)
-            {
-                if (!t.gameObject.activeInHierarchy)
-                    continue;
-                Component found = t.gameObject.GetComponent(type);
-                if (found != null)
-                    return found;
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return GetComponentsInParent<T>(false);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = _transform; t != null; t = t._parent)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy)
-                    continue;
-                t.gameObject.CollectOwn(list);
-            }
-            return list.ToArray();
-        }
-
-        // ---- messages ----
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            foreach (Component c in ComponentsSnapshot())
-            {
-                MonoBehaviour mb = c as MonoBehaviour;
-                if (mb == null || mb._destroyed)
-                    continue;
-                if (mb.InvokeMessage(methodName, value))
-                    received = true;
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (Transform t = _transform; t != null; t = t._parent)
-                t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            if (!activeInHierarchy)
-                return;
-            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in _transform._children.ToArray())
-                child.gameObject.BroadcastMessage(methodName, parameter, options);
         }
 
         // ---- finding ----
@@ -470,32 +312,6 @@ namespace UnityEngine
                     return go;
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in SceneObjects(false))
-            {
-                if (go._tag == tag)
-                    return go;
-            }
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in SceneObjects(false))
-            {
-                if (go._tag == tag)
-                    list.Add(go);
-            }
-            return list.ToArray();
         }
 
         // Scene objects (not prefab assets, not destroyed), in creation order; a snapshot, so callers may
@@ -589,11 +405,5 @@ namespace UnityEngine
             c.DestroyComponentInternal();
             _components.Remove(c);
         }
-    }
-
-    public enum SendMessageOptions
-    {
-        RequireReceiver = 0,
-        DontRequireReceiver = 1
     }
 }

@@ -13,44 +13,10 @@ namespace UnityEngine
         Canceled = 4
     }
 
-    public enum TouchType
-    {
-        Direct = 0,
-        Indirect = 1,
-        Stylus = 2
-    }
-
     // Subset of Unity's key codes (same values).
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        Alpha0 = 48,
-        Alpha1 = 49,
-        Alpha2 = 50,
-        Alpha3 = 51,
-        Alpha4 = 52,
-        Alpha5 = 53,
-        Alpha6 = 54,
-        Alpha7 = 55,
-        Alpha8 = 56,
-        Alpha9 = 57,
-        A = 97,
-        D = 100,
-        S = 115,
-        W = 119,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
-        Mouse0 = 323,
-        Mouse1 = 324,
-        Mouse2 = 325
-    }
+        Escape = 27    }
 
     public struct Touch
     {
@@ -58,10 +24,8 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
         public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public TouchType type { get; set; }
         public float pressure { get; set; }
 
         public Touch(int fingerId, Vector2 position, TouchPhase phase) : this()
@@ -92,20 +56,6 @@ namespace UnityEngine
         private static List<KeyCode> s_keys = new List<KeyCode>();
         private static List<KeyCode> s_keysUp = new List<KeyCode>();
 
-        public static bool multiTouchEnabled { get; set; } = true;
-
-        public static bool simulateMouseWithTouches { get; set; } = true;
-
-        public static bool touchSupported
-        {
-            get { return true; }
-        }
-
-        public static bool mousePresent
-        {
-            get { return false; }
-        }
-
         public static int touchCount
         {
             get { return s_current.Length; }
@@ -123,50 +73,9 @@ namespace UnityEngine
             return s_current[index];
         }
 
-        public static Vector3 mousePosition
-        {
-            get { return s_mousePosition; }
-        }
-
-        public static bool anyKey
-        {
-            get { return s_current.Length > 0; }
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return s_mouseDown; }
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && s_mouseHeld;
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return button == 0 && s_mouseDown;
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return button == 0 && s_mouseUp;
-        }
-
-        // Keys: pressed for one frame when set through SetPendingKeys (the Android back button is Escape).
-        public static bool GetKey(KeyCode key)
-        {
-            return s_keys.Contains(key);
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return s_keys.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return s_keysUp.Contains(key);
         }
 
         internal static void SetPendingKeys(params KeyCode[] keys)

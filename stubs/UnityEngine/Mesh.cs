@@ -29,44 +29,10 @@ namespace UnityEngine
             }
         }
 
-        public int vertexCount
-        {
-            get { return _vertices.Length; }
-        }
-
-        public Vector3[] normals
-        {
-            get { return (Vector3[])_normals.Clone(); }
-            set { _normals = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
-        }
-
         public Vector2[] uv
         {
             get { return (Vector2[])_uv.Clone(); }
             set { _uv = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
-        }
-
-        public Vector2[] uv2
-        {
-            get { return (Vector2[])_uv2.Clone(); }
-            set { _uv2 = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
-        }
-
-        public Color[] colors
-        {
-            get { return (Color[])_colors.Clone(); }
-            set { _colors = value == null ? new Color[0] : (Color[])value.Clone(); }
-        }
-
-        public int[] triangles
-        {
-            get { return (int[])_triangles.Clone(); }
-            set { _triangles = value == null ? new int[0] : (int[])value.Clone(); }
-        }
-
-        public int subMeshCount
-        {
-            get { return 1; }
         }
 
         public Bounds bounds
@@ -92,35 +58,6 @@ namespace UnityEngine
             _bounds = new Bounds((min + max) * 0.5f, max - min);
         }
 
-        // Per-vertex normals: the normalized sum of the normals of the triangles that use the vertex.
-        public void RecalculateNormals()
-        {
-            Vector3[] n = new Vector3[_vertices.Length];
-            for (int i = 0; i + 2 < _triangles.Length; i += 3)
-            {
-                int a = _triangles[i];
-                int b = _triangles[i + 1];
-                int c = _triangles[i + 2];
-                if (a >= n.Length || b >= n.Length || c >= n.Length)
-                    continue;
-                Vector3 face = Vector3.Cross(_vertices[b] - _vertices[a], _vertices[c] - _vertices[a]);
-                n[a] += face;
-                n[b] += face;
-                n[c] += face;
-            }
-            for (int i = 0; i < n.Length; i++)
-                n[i] = n[i].normalized;
-            _normals = n;
-        }
-
-        public void RecalculateTangents()
-        {
-        }
-
-        public void MarkDynamic()
-        {
-        }
-
         public void Clear()
         {
             _vertices = new Vector3[0];
@@ -130,16 +67,6 @@ namespace UnityEngine
             _colors = new Color[0];
             _triangles = new int[0];
             _bounds = new Bounds(Vector3.zero, Vector3.zero);
-        }
-
-        public void SetTriangles(int[] triangles, int submesh)
-        {
-            this.triangles = triangles;
-        }
-
-        public int[] GetTriangles(int submesh)
-        {
-            return triangles;
         }
 
         internal void CopyFrom(Mesh other)

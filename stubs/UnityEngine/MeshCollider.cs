@@ -6,8 +6,6 @@ namespace UnityEngine
     {
         [SerializeField]
         private Mesh _sharedMesh;
-        [SerializeField]
-        private bool _convex;
 
         public Mesh sharedMesh
         {
@@ -22,12 +20,6 @@ namespace UnityEngine
                 return _sharedMesh;
             }
             set { _sharedMesh = value; }
-        }
-
-        public bool convex
-        {
-            get { return _convex; }
-            set { _convex = value; }
         }
 
         private Bounds LocalBounds

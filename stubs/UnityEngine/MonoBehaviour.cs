@@ -13,13 +13,6 @@ namespace UnityEngine
         private static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_methodCache =
             new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
-        public bool useGUILayout { get; set; }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
-
         // ---- lifecycle messages ----
 
         internal override void OnEngineAwake()
@@ -54,11 +47,6 @@ namespace UnityEngine
             EngineHost.CancelInvokes(this, null);
         }
 
-        internal bool HasMessage(string name)
-        {
-            return FindMethod(GetType(), name, 0) != null;
-        }
-
         // Calls a parameterless message if the script has it; a returned IEnumerator (Start as a
         // coroutine) is started as a coroutine. Exceptions are logged, as Unity does.
         internal void CallMessage(string name)
@@ -78,27 +66,6 @@ namespace UnityEngine
             if (m == null)
                 return;
             InvokeLogged(m, new object[] { arg });
-        }
-
-        // SendMessage: a method with no parameter or with one parameter. Returns whether it exists.
-        internal bool InvokeMessage(string name, object arg)
-        {
-            MethodInfo m = FindMethod(GetType(), name, 1);
-            if (m != null)
-            {
-                InvokeLogged(m, new object[] { arg });
-                return true;
-            }
-            m = FindMethod(GetType(), name, 0);
-            if (m != null)
-            {
-                object result = InvokeLogged(m, null);
-                IEnumerator routine = result as IEnumerator;
-                if (routine != null && !_destroyed && gameObject.activeInHierarchy)
-                    StartCoroutine(routine);
-                return true;
-            }
-            return false;
         }
 
         private object InvokeLogged(MethodInfo m, object[] args)
@@ -253,11 +220,6 @@ namespace UnityEngine
             AddInvoke(methodName, time, -1f);
         }
 
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            AddInvoke(methodName, time, repeatRate);
-        }
-
         private void AddInvoke(string methodName, float time, float repeatRate)
         {
             if (FindMethod(GetType(), methodName, 0) == null)
@@ -276,16 +238,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             EngineHost.CancelInvokes(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return EngineHost.IsInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return EngineHost.IsInvoking(this, methodName);
         }
     }
 }

@@ -4,7 +4,6 @@ namespace UnityEngine
 {
     public enum ParticleSystemStopBehavior
     {
-        StopEmittingAndClear = 0,
         StopEmitting = 1
     }
 
@@ -16,26 +15,6 @@ namespace UnityEngine
         public bool isPlaying
         {
             get { return _playing && !_paused; }
-        }
-
-        public bool isPaused
-        {
-            get { return _paused; }
-        }
-
-        public bool isStopped
-        {
-            get { return !_playing; }
-        }
-
-        public bool isEmitting
-        {
-            get { return isPlaying; }
-        }
-
-        public int particleCount
-        {
-            get { return 0; }
         }
 
         public float time { get; set; }
@@ -67,54 +46,6 @@ namespace UnityEngine
                 ps._paused = false;
                 ps.time = 0f;
             }
-        }
-
-        public void Pause()
-        {
-            Pause(true);
-        }
-
-        public void Pause(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Targets(withChildren))
-            {
-                if (ps._playing)
-                    ps._paused = true;
-            }
-        }
-
-        public void Clear()
-        {
-            Clear(true);
-        }
-
-        public void Clear(bool withChildren)
-        {
-        }
-
-        public void Emit(int count)
-        {
-        }
-
-        public void Simulate(float t, bool withChildren = true, bool restart = true)
-        {
-            foreach (ParticleSystem ps in Targets(withChildren))
-                ps.time = restart ? t : ps.time + t;
-        }
-
-        public bool IsAlive()
-        {
-            return IsAlive(true);
-        }
-
-        public bool IsAlive(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Targets(withChildren))
-            {
-                if (ps._playing)
-                    return true;
-            }
-            return false;
         }
 
         private ParticleSystem[] Targets(bool withChildren)

@@ -3,6 +3,5 @@ namespace UnityEngine
 {
     public sealed class ParticleSystemRenderer : Renderer
     {
-        public Mesh mesh { get; set; }
     }
 }

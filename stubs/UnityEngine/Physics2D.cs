@@ -9,11 +9,9 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         public static bool queriesHitTriggers = true;
         public static bool queriesStartInColliders = true;
-        public static Vector2 gravity = new Vector2(0f, -9.81f);
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity,
             int layerMask = DefaultRaycastLayers)
@@ -26,27 +24,6 @@ namespace UnityEngine
             int layerMask = DefaultRaycastLayers)
         {
             return Cast(origin, direction, distance, layerMask).ToArray();
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-        {
-            foreach (Collider2D c in Candidates(layerMask))
-            {
-                if (c.ContainsPoint(point))
-                    return c;
-            }
-            return null;
-        }
-
-        public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers)
-        {
-            List<Collider2D> list = new List<Collider2D>();
-            foreach (Collider2D c in Candidates(layerMask))
-            {
-                if (c.ContainsPoint(point))
-                    list.Add(c);
-            }
-            return list.ToArray();
         }
 
         private static List<Collider2D> Candidates(int layerMask)

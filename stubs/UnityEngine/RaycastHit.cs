@@ -37,25 +37,10 @@ namespace UnityEngine
             get { return _collider == null ? null : _collider.transform; }
         }
 
-        public Rigidbody rigidbody
-        {
-            get { return _collider == null ? null : _collider.attachedRigidbody; }
-        }
-
         // Texture coordinate of the hit point: the hit face of the collider's box mapped to 0..1.
         public Vector2 textureCoord
         {
             get { return _textureCoord; }
-        }
-
-        public Vector2 textureCoord2
-        {
-            get { return _textureCoord; }
-        }
-
-        public int triangleIndex
-        {
-            get { return -1; }
         }
     }
 }

@@ -5,20 +5,6 @@ namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
-        public enum Axis
-        {
-            Horizontal = 0,
-            Vertical = 1
-        }
-
-        public enum Edge
-        {
-            Left = 0,
-            Right = 1,
-            Top = 2,
-            Bottom = 3
-        }
-
         [SerializeField]
         private Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
         [SerializeField]
@@ -89,28 +75,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - Vector2.Scale(sizeDelta, _pivot); }
-            set
-            {
-                Vector2 offset = value - (anchoredPosition - Vector2.Scale(sizeDelta, _pivot));
-                _sizeDelta -= offset;
-                anchoredPosition += Vector2.Scale(offset, Vector2.one - _pivot);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - _pivot); }
-            set
-            {
-                Vector2 offset = value - (anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - _pivot));
-                _sizeDelta += offset;
-                anchoredPosition += Vector2.Scale(offset, _pivot);
-            }
-        }
-
         // The rectangle in this transform's local space (the pivot at the origin).
         public Rect rect
         {
@@ -119,18 +83,6 @@ namespace UnityEngine
                 Vector2 size = Size();
                 return new Rect(-_pivot.x * size.x, -_pivot.y * size.y, size.x, size.y);
             }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            int i = (int)axis;
-            Vector2 parentSize = ParentSize();
-            Vector2 d = _sizeDelta;
-            if (i == 0)
-                d.x = size - parentSize.x * (_anchorMax.x - _anchorMin.x);
-            else
-                d.y = size - parentSize.y * (_anchorMax.y - _anchorMin.y);
-            _sizeDelta = d;
         }
 
         public void GetLocalCorners(Vector3[] fourCornersArray)
@@ -154,10 +106,6 @@ namespace UnityEngine
                 return;
             for (int i = 0; i < 4; i++)
                 fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
-        }
-
-        public void ForceUpdateRectTransforms()
-        {
         }
 
         // ---- layout ----

@@ -6,18 +6,7 @@ namespace UnityEngine
 {
     public enum RenderTextureFormat
     {
-        ARGB32 = 0,
-        Depth = 1,
-        ARGBHalf = 2,
-        Shadowmap = 3,
-        RGB565 = 4,
-        ARGB4444 = 5,
-        ARGB1555 = 6,
-        Default = 7,
-        DefaultHDR = 9,
-        ARGBFloat = 11,
-        RFloat = 14
-    }
+        Default = 7    }
 
     public class RenderTexture : Texture
     {
@@ -48,10 +37,6 @@ namespace UnityEngine
             this.format = format;
         }
 
-        public RenderTexture(RenderTexture other) : this(other.width, other.height, other.depth, other.format)
-        {
-        }
-
         public static RenderTexture active
         {
             get { return s_active; }
@@ -62,53 +47,10 @@ namespace UnityEngine
 
         public RenderTextureFormat format { get; set; }
 
-        public int antiAliasing { get; set; } = 1;
-
-        public bool useMipMap { get; set; }
-
-        public bool Create()
-        {
-            _created = true;
-            return true;
-        }
-
-        public void Release()
-        {
-            _created = false;
-        }
-
-        public bool IsCreated()
-        {
-            return _created;
-        }
-
-        public void DiscardContents()
-        {
-        }
-
         internal void Fill(Color c)
         {
             _created = true;
             ContentColor = c;
-        }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0,
-            RenderTextureFormat format = RenderTextureFormat.Default)
-        {
-            RenderTexture rt = new RenderTexture(width, height, depthBuffer, format);
-            rt.name = "TempBuffer";
-            s_temporary.Add(rt);
-            return rt;
-        }
-
-        public static void ReleaseTemporary(RenderTexture temp)
-        {
-            if ((object)temp == null)
-                return;
-            s_temporary.Remove(temp);
-            temp.Release();
-            if (s_active == (object)temp)
-                s_active = null;
         }
     }
 }

@@ -3,13 +3,6 @@
 // as Unity does; `sharedMaterial` is the assigned one.
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode
-    {
-        Off = 0,
-        On = 1,
-        TwoSided = 2,
-        ShadowsOnly = 3
-    }
 }
 
 namespace UnityEngine
@@ -20,14 +13,6 @@ namespace UnityEngine
         private bool _enabled = true;
         [SerializeField]
         private Material[] _sharedMaterials = new Material[0];
-        [SerializeField]
-        private Rendering.ShadowCastingMode _shadowCastingMode = Rendering.ShadowCastingMode.On;
-        [SerializeField]
-        private bool _receiveShadows = true;
-        [SerializeField]
-        private int _sortingOrder;
-        [SerializeField]
-        private string _sortingLayerName = "Default";
 
         public bool enabled
         {
@@ -35,21 +20,10 @@ namespace UnityEngine
             set { _enabled = value; }
         }
 
-        public bool isVisible
-        {
-            get { return _enabled && gameObject.activeInHierarchy; }
-        }
-
         public Material sharedMaterial
         {
             get { return _sharedMaterials.Length > 0 ? _sharedMaterials[0] : null; }
             set { SetMaterialAt(0, value); }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])_sharedMaterials.Clone(); }
-            set { _sharedMaterials = value == null ? new Material[0] : (Material[])value.Clone(); }
         }
 
         public Material material
@@ -61,42 +35,6 @@ namespace UnityEngine
                 return OwnMaterialAt(0);
             }
             set { SetMaterialAt(0, value); }
-        }
-
-        public Material[] materials
-        {
-            get
-            {
-                Material[] result = new Material[_sharedMaterials.Length];
-                for (int i = 0; i < result.Length; i++)
-                    result[i] = _sharedMaterials[i] == null ? null : OwnMaterialAt(i);
-                return result;
-            }
-            set { sharedMaterials = value; }
-        }
-
-        public Rendering.ShadowCastingMode shadowCastingMode
-        {
-            get { return _shadowCastingMode; }
-            set { _shadowCastingMode = value; }
-        }
-
-        public bool receiveShadows
-        {
-            get { return _receiveShadows; }
-            set { _receiveShadows = value; }
-        }
-
-        public int sortingOrder
-        {
-            get { return _sortingOrder; }
-            set { _sortingOrder = value; }
-        }
-
-        public string sortingLayerName
-        {
-            get { return _sortingLayerName; }
-            set { _sortingLayerName = value; }
         }
 
         // World-space bounds: the local bounds (mesh, sprite...) under the transform.

@@ -1,6 +1,7 @@
 // Part of the engine stand-in (Unity is not rebuilt): Resources.Load. Prefabs come from builders that
 // the host registers (EngineHost.RegisterPrefab); text assets from AppContext.BaseDirectory/Resources
-// (<path>.json, .txt or .bytes); art types (textures, sprites, clips...) are blank placeholders.
+// (<path>.json, .txt or .bytes); art types (textures, sprites, clips...) are blank placeholders, also for
+// an untyped load of a path that the host registered with EngineHost.RegisterAsset.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -58,6 +59,9 @@ namespace UnityEngine
             if (wantsObjectTree && type != typeof(Object))
                 return null;
 
+            Type assetType = type == typeof(Object) ? EngineHost.GetAssetType(path) : null;
+            if (assetType != null)
+                return LoadPlaceholder(path, assetType);
             if (type == typeof(Object) || type == typeof(TextAsset))
             {
                 TextAsset text = LoadText(path);

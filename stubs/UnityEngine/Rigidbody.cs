@@ -12,35 +12,14 @@ namespace UnityEngine
         Acceleration = 5
     }
 
-    [Flags]
-    public enum RigidbodyConstraints
-    {
-        None = 0,
-        FreezePositionX = 2,
-        FreezePositionY = 4,
-        FreezePositionZ = 8,
-        FreezePosition = 14,
-        FreezeRotationX = 16,
-        FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezeRotation = 112,
-        FreezeAll = 126
-    }
-
     public sealed class Rigidbody : Component
     {
         [SerializeField]
         private float _mass = 1f;
         [SerializeField]
-        private float _drag;
-        [SerializeField]
-        private float _angularDrag = 0.05f;
-        [SerializeField]
         private bool _useGravity = true;
         [SerializeField]
         private bool _isKinematic;
-        [SerializeField]
-        private RigidbodyConstraints _constraints;
         private Vector3 _velocity;
         private Vector3 _angularVelocity;
         private bool _sleeping;
@@ -57,24 +36,6 @@ namespace UnityEngine
             set { _angularVelocity = value; }
         }
 
-        public float mass
-        {
-            get { return _mass; }
-            set { _mass = value; }
-        }
-
-        public float drag
-        {
-            get { return _drag; }
-            set { _drag = value; }
-        }
-
-        public float angularDrag
-        {
-            get { return _angularDrag; }
-            set { _angularDrag = value; }
-        }
-
         public bool useGravity
         {
             get { return _useGravity; }
@@ -85,36 +46,6 @@ namespace UnityEngine
         {
             get { return _isKinematic; }
             set { _isKinematic = value; }
-        }
-
-        public RigidbodyConstraints constraints
-        {
-            get { return _constraints; }
-            set { _constraints = value; }
-        }
-
-        public bool detectCollisions { get; set; } = true;
-
-        public Vector3 position
-        {
-            get { return transform.position; }
-            set { transform.position = value; }
-        }
-
-        public Quaternion rotation
-        {
-            get { return transform.rotation; }
-            set { transform.rotation = value; }
-        }
-
-        public void MovePosition(Vector3 position)
-        {
-            transform.position = position;
-        }
-
-        public void MoveRotation(Quaternion rot)
-        {
-            transform.rotation = rot;
         }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
@@ -145,13 +76,6 @@ namespace UnityEngine
             AddForce(new Vector3(x, y, z), mode);
         }
 
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-        {
-            if (_isKinematic)
-                return;
-            _angularVelocity += mode == ForceMode.VelocityChange || mode == ForceMode.Impulse ? torque : torque * Time.fixedDeltaTime;
-        }
-
         public void ResetCenterOfMass()
         {
         }
@@ -168,11 +92,6 @@ namespace UnityEngine
         public void WakeUp()
         {
             _sleeping = false;
-        }
-
-        public bool IsSleeping()
-        {
-            return _sleeping;
         }
     }
 }

@@ -14,32 +14,22 @@ namespace UnityEngine
     public enum RigidbodyConstraints2D
     {
         None = 0,
-        FreezePositionX = 1,
-        FreezePositionY = 2,
         FreezePosition = 3,
-        FreezeRotation = 4,
-        FreezeAll = 7
-    }
+        FreezeRotation = 4    }
 
     public enum RigidbodyInterpolation2D
     {
-        None = 0,
-        Interpolate = 1,
-        Extrapolate = 2
-    }
+        Interpolate = 1    }
 
     public enum CollisionDetectionMode2D
     {
-        Discrete = 0,
         Continuous = 1
     }
 
     public enum RigidbodyType2D
     {
         Dynamic = 0,
-        Kinematic = 1,
-        Static = 2
-    }
+        Kinematic = 1    }
 
     public sealed class Rigidbody2D : Component
     {
@@ -59,17 +49,9 @@ namespace UnityEngine
         private RigidbodyInterpolation2D _interpolation;
         [SerializeField]
         private CollisionDetectionMode2D _collisionDetectionMode;
-        [SerializeField]
-        private bool _simulated = true;
         private Vector2 _velocity;
         private float _angularVelocity;
         private bool _sleeping;
-
-        public RigidbodyType2D bodyType
-        {
-            get { return _bodyType; }
-            set { _bodyType = value; }
-        }
 
         public bool isKinematic
         {
@@ -119,16 +101,6 @@ namespace UnityEngine
             set { _constraints = value; }
         }
 
-        public bool freezeRotation
-        {
-            get { return (_constraints & RigidbodyConstraints2D.FreezeRotation) != 0; }
-            set
-            {
-                _constraints = value ? _constraints | RigidbodyConstraints2D.FreezeRotation
-                    : _constraints & ~RigidbodyConstraints2D.FreezeRotation;
-            }
-        }
-
         public RigidbodyInterpolation2D interpolation
         {
             get { return _interpolation; }
@@ -139,34 +111,6 @@ namespace UnityEngine
         {
             get { return _collisionDetectionMode; }
             set { _collisionDetectionMode = value; }
-        }
-
-        public bool simulated
-        {
-            get { return _simulated; }
-            set { _simulated = value; }
-        }
-
-        public Vector2 position
-        {
-            get { return transform.position; }
-            set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        }
-
-        public float rotation
-        {
-            get { return transform.eulerAngles.z; }
-            set { transform.eulerAngles = new Vector3(0f, 0f, value); }
-        }
-
-        public void MovePosition(Vector2 position)
-        {
-            this.position = position;
-        }
-
-        public void MoveRotation(float angle)
-        {
-            rotation = angle;
         }
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
@@ -184,26 +128,6 @@ namespace UnityEngine
                 return;
             float m = _mass > 0f ? _mass : 1f;
             _angularVelocity += mode == ForceMode2D.Impulse ? torque / m : torque * (Time.fixedDeltaTime / m);
-        }
-
-        public void Sleep()
-        {
-            _sleeping = true;
-        }
-
-        public void WakeUp()
-        {
-            _sleeping = false;
-        }
-
-        public bool IsSleeping()
-        {
-            return _sleeping;
-        }
-
-        public bool IsAwake()
-        {
-            return !_sleeping;
         }
     }
 }

@@ -7,9 +7,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single = 0,
-        Additive = 1
-    }
+        Single = 0    }
 
     public struct Scene : IEquatable<Scene>
     {
@@ -27,53 +25,9 @@ namespace UnityEngine.SceneManagement
             get { return _name; }
         }
 
-        public int handle
-        {
-            get { return _handle; }
-        }
-
-        public int buildIndex
-        {
-            get { return -1; }
-        }
-
-        public bool isLoaded
-        {
-            get { return _handle != 0; }
-        }
-
-        public string path
-        {
-            get { return _name == null ? null : "Assets/Scenes/" + _name + ".unity"; }
-        }
-
         public bool IsValid()
         {
             return _handle != 0;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            List<GameObject> roots = new List<GameObject>();
-            if (_handle == SceneManager.GetActiveScene()._handle)
-            {
-                foreach (GameObject go in GameObject.SceneObjects(true))
-                {
-                    if (go.transform.parent == null && !go._dontDestroyOnLoad)
-                        roots.Add(go);
-                }
-            }
-            return roots.ToArray();
-        }
-
-        public static bool operator ==(Scene lhs, Scene rhs)
-        {
-            return lhs._handle == rhs._handle;
-        }
-
-        public static bool operator !=(Scene lhs, Scene rhs)
-        {
-            return lhs._handle != rhs._handle;
         }
 
         public bool Equals(Scene other)
@@ -101,11 +55,6 @@ namespace UnityEngine.SceneManagement
 
         public static event Action<Scene> sceneUnloaded;
 
-        public static int sceneCount
-        {
-            get { return s_active.IsValid() ? 1 : 0; }
-        }
-
         public static Scene GetActiveScene()
         {
             return s_active;
@@ -119,16 +68,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             EngineHost.RequestSceneLoad(sceneName, mode);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-        {
-            return EngineHost.RequestSceneLoad(sceneName, mode);
         }
 
         internal static Scene SetActive(string name)

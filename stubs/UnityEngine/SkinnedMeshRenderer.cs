@@ -11,12 +11,6 @@ namespace UnityEngine
         [SerializeField]
         private bool _hasLocalBounds;
 
-        public Mesh sharedMesh
-        {
-            get { return _sharedMesh; }
-            set { _sharedMesh = value; }
-        }
-
         public Bounds localBounds
         {
             get { return _hasLocalBounds || _sharedMesh == null ? _localBounds : _sharedMesh.bounds; }
@@ -26,12 +20,6 @@ namespace UnityEngine
                 _hasLocalBounds = true;
             }
         }
-
-        public Transform rootBone { get; set; }
-
-        public Transform[] bones { get; set; } = new Transform[0];
-
-        public bool updateWhenOffscreen { get; set; }
 
         public void BakeMesh(Mesh mesh)
         {

@@ -9,18 +9,6 @@ namespace UnityEngine
         [SerializeField]
         private float _radius = 0.5f;
 
-        public Vector3 center
-        {
-            get { return _center; }
-            set { _center = value; }
-        }
-
-        public float radius
-        {
-            get { return _radius; }
-            set { _radius = value; }
-        }
-
         private float WorldRadius
         {
             get { return Mathf.Abs(_radius) * PhysicsGeometry.MaxAbs(transform.lossyScale); }

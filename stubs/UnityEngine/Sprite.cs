@@ -4,7 +4,6 @@ namespace UnityEngine
 {
     public sealed class Sprite : Object
     {
-        private Texture2D _texture;
         private Rect _rect;
         private Vector2 _pivot;
         private float _pixelsPerUnit;
@@ -14,57 +13,6 @@ namespace UnityEngine
             _rect = new Rect(0f, 0f, 100f, 100f);
             _pivot = new Vector2(50f, 50f);
             _pixelsPerUnit = 100f;
-        }
-
-        private Sprite(Texture2D texture, Rect rect, Vector2 pivotPixels, float pixelsPerUnit)
-        {
-            _texture = texture;
-            _rect = rect;
-            _pivot = pivotPixels;
-            _pixelsPerUnit = pixelsPerUnit > 0f ? pixelsPerUnit : 100f;
-        }
-
-        // pivot is normalized (0..1) over the rect, as in Unity.
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-        {
-            Sprite s = new Sprite(texture, rect, new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit);
-            if (texture != null)
-                s.name = texture.name;
-            return s;
-        }
-
-        public Texture2D texture
-        {
-            get
-            {
-                if (_texture == null)
-                {
-                    _texture = new Texture2D(Mathf.Max(1, (int)_rect.width), Mathf.Max(1, (int)_rect.height));
-                    _texture.name = name;
-                }
-                return _texture;
-            }
-        }
-
-        public Rect rect
-        {
-            get { return _rect; }
-        }
-
-        public Rect textureRect
-        {
-            get { return _rect; }
-        }
-
-        // In pixels from the rect's bottom-left corner.
-        public Vector2 pivot
-        {
-            get { return _pivot; }
-        }
-
-        public float pixelsPerUnit
-        {
-            get { return _pixelsPerUnit; }
         }
 
         // Local bounds in world units around the pivot.

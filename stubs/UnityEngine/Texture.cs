@@ -3,29 +3,12 @@ namespace UnityEngine
 {
     public enum TextureWrapMode
     {
-        Repeat = 0,
-        Clamp = 1,
-        Mirror = 2,
-        MirrorOnce = 3
-    }
-
-    public enum FilterMode
-    {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2
-    }
+        Clamp = 1    }
 
     public class Texture : Object
     {
         private int _width;
         private int _height;
-
-        // Resources.Load<Texture> placeholder: a blank Texture2D.
-        internal static Texture CreatePlaceholder(string path)
-        {
-            return new Texture2D();
-        }
 
         public virtual int width
         {
@@ -40,16 +23,5 @@ namespace UnityEngine
         }
 
         public TextureWrapMode wrapMode { get; set; }
-
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-
-        public int anisoLevel { get; set; } = 1;
-
-        public float mipMapBias { get; set; }
-
-        public Vector2 texelSize
-        {
-            get { return new Vector2(width > 0 ? 1f / width : 0f, height > 0 ? 1f / height : 0f); }
-        }
     }
 }

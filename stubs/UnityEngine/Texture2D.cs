@@ -32,11 +32,6 @@ namespace UnityEngine
             Fill(Color.white);
         }
 
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
-            : this(width, height, textureFormat, mipChain)
-        {
-        }
-
         private void Init(int w, int h, TextureFormat format, bool mipChain)
         {
             if (w < 1)
@@ -60,42 +55,6 @@ namespace UnityEngine
         {
             get { return base.height; }
             set { throw new NotSupportedException("Texture2D height is read-only; use Resize."); }
-        }
-
-        public TextureFormat format
-        {
-            get { return _format; }
-        }
-
-        public int mipmapCount
-        {
-            get { return _mipChain ? 1 + (int)Math.Floor(Math.Log(Math.Max(width, height), 2)) : 1; }
-        }
-
-        public bool isReadable
-        {
-            get { return _readable; }
-        }
-
-        public static Texture2D whiteTexture
-        {
-            get
-            {
-                Texture2D t = new Texture2D(4, 4, TextureFormat.RGBA32, false);
-                t.name = "UnityWhite";
-                return t;
-            }
-        }
-
-        public static Texture2D blackTexture
-        {
-            get
-            {
-                Texture2D t = new Texture2D(4, 4, TextureFormat.RGBA32, false);
-                t.name = "UnityBlack";
-                t.Fill(new Color(0f, 0f, 0f, 0f));
-                return t;
-            }
         }
 
         private bool HasAlpha
@@ -152,57 +111,6 @@ namespace UnityEngine
             Write((Wrap(y, height) * width + Wrap(x, width)) * 4, color);
         }
 
-        public Color GetPixelBilinear(float u, float v)
-        {
-            float fx = u * width - 0.5f;
-            float fy = v * height - 0.5f;
-            int x0 = (int)Math.Floor(fx);
-            int y0 = (int)Math.Floor(fy);
-            float tx = fx - x0;
-            float ty = fy - y0;
-            Color a = Color.Lerp(GetPixel(x0, y0), GetPixel(x0 + 1, y0), tx);
-            Color b = Color.Lerp(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), tx);
-            return Color.Lerp(a, b, ty);
-        }
-
-        public Color[] GetPixels()
-        {
-            return GetPixels(0, 0, width, height);
-        }
-
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            Color[] result = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++)
-            {
-                for (int i = 0; i < blockWidth; i++)
-                    result[j * blockWidth + i] = GetPixel(x + i, y + j);
-            }
-            return result;
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            SetPixels(0, 0, width, height, colors);
-        }
-
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            if (colors == null || colors.Length < blockWidth * blockHeight)
-                throw new ArgumentException("Array size must be at least width*height");
-            for (int j = 0; j < blockHeight; j++)
-            {
-                for (int i = 0; i < blockWidth; i++)
-                {
-                    int px = x + i;
-                    int py = y + j;
-                    if (px < 0 || py < 0 || px >= width || py >= height)
-                        continue;
-                    Write((py * width + px) * 4, colors[j * blockWidth + i]);
-                }
-            }
-        }
-
         public void Apply()
         {
             Apply(true, false);
@@ -212,22 +120,6 @@ namespace UnityEngine
         {
             if (makeNoLongerReadable)
                 _readable = false;
-        }
-
-        public bool Resize(int width, int height)
-        {
-            return Resize(width, height, _format, _mipChain);
-        }
-
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-        {
-            Init(width, height, format, hasMipMap);
-            return true;
-        }
-
-        public bool Reinitialize(int width, int height)
-        {
-            return Resize(width, height);
         }
 
         // Copies the active render texture (or the screen) into this texture at (destX, destY). Nothing
@@ -300,12 +192,6 @@ namespace UnityEngine
                     return data == null ? null : data.ToArray();
                 }
             }
-        }
-
-        // Replaces the size and pixels with a decoded PNG or JPG (PNG loads as ARGB32, JPG as RGB24).
-        public bool LoadImage(byte[] data)
-        {
-            return LoadImage(data, false);
         }
 
         public bool LoadImage(byte[] data, bool markNonReadable)

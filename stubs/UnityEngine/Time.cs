@@ -25,11 +25,6 @@ namespace UnityEngine
             get { return s_inFixedUpdate ? s_fixedDeltaTime : s_deltaTime; }
         }
 
-        public static float smoothDeltaTime
-        {
-            get { return s_deltaTime; }
-        }
-
         public static float unscaledTime
         {
             get { return (float)s_unscaledTime; }
@@ -40,20 +35,10 @@ namespace UnityEngine
             get { return s_unscaledDeltaTime; }
         }
 
-        public static float fixedTime
-        {
-            get { return (float)s_fixedTime; }
-        }
-
         public static float fixedDeltaTime
         {
             get { return s_fixedDeltaTime; }
             set { s_fixedDeltaTime = value > 0.0001f ? value : 0.0001f; }
-        }
-
-        public static float fixedUnscaledDeltaTime
-        {
-            get { return s_fixedDeltaTime; }
         }
 
         public static float timeScale
@@ -72,13 +57,6 @@ namespace UnityEngine
         {
             get { return (float)s_unscaledTime; }
         }
-
-        public static float timeSinceLevelLoad
-        {
-            get { return (float)(s_time - s_sceneLoadTime); }
-        }
-
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
 
         internal static void Reset()
         {

@@ -6,9 +6,6 @@ using UnityEngine.Events;
 
 namespace UnityEditor
 {
-    internal static class EditorNamespacePlaceholder
-    {
-    }
 }
 
 namespace UnityEditor.Events

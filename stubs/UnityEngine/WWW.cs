@@ -25,14 +25,6 @@ namespace UnityEngine
         private Dictionary<string, string> _responseHeaders = new Dictionary<string, string>();
         private bool _disposed;
 
-        public WWW(string url) : this(url, null, null)
-        {
-        }
-
-        public WWW(string url, byte[] postData) : this(url, postData, null)
-        {
-        }
-
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             _url = url;
@@ -119,11 +111,6 @@ namespace UnityEngine
             get { return !_done; }
         }
 
-        public string url
-        {
-            get { return _url; }
-        }
-
         public bool isDone
         {
             get { return _done; }
@@ -138,16 +125,6 @@ namespace UnityEngine
                     return _done ? 1f : _progress;
                 }
             }
-        }
-
-        public float uploadProgress
-        {
-            get { return _done ? 1f : 0f; }
-        }
-
-        public int bytesDownloaded
-        {
-            get { return bytes.Length; }
         }
 
         // null on success; the HTTP status or the failure otherwise.
@@ -186,29 +163,6 @@ namespace UnityEngine
                 byte[] b = bytes;
                 return b.Length == 0 ? "" : Encoding.UTF8.GetString(b);
             }
-        }
-
-        public Dictionary<string, string> responseHeaders
-        {
-            get
-            {
-                if (!_done)
-                    return new Dictionary<string, string>();
-                lock (_lock)
-                {
-                    return new Dictionary<string, string>(_responseHeaders);
-                }
-            }
-        }
-
-        public static string EscapeURL(string s)
-        {
-            return Uri.EscapeDataString(s ?? "");
-        }
-
-        public static string UnEscapeURL(string s)
-        {
-            return Uri.UnescapeDataString(s ?? "");
         }
 
         // Aborts a request still running.

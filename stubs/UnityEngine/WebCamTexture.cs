@@ -13,11 +13,6 @@ namespace UnityEngine
             _isFrontFacing = isFrontFacing;
         }
 
-        public string name
-        {
-            get { return _name; }
-        }
-
         public bool isFrontFacing
         {
             get { return _isFrontFacing; }
@@ -27,17 +22,8 @@ namespace UnityEngine
     public sealed class WebCamTexture : Texture
     {
         private static WebCamDevice[] s_devices = DefaultDevices();
-        private bool _playing;
 
         public WebCamTexture() : this("", 640, 480)
-        {
-        }
-
-        public WebCamTexture(string deviceName) : this(deviceName, 640, 480)
-        {
-        }
-
-        public WebCamTexture(int requestedWidth, int requestedHeight) : this("", requestedWidth, requestedHeight)
         {
         }
 
@@ -65,40 +51,5 @@ namespace UnityEngine
         }
 
         public string deviceName { get; set; }
-
-        public bool isPlaying
-        {
-            get { return _playing; }
-        }
-
-        public bool didUpdateThisFrame
-        {
-            get { return _playing; }
-        }
-
-        public int videoRotationAngle
-        {
-            get { return 0; }
-        }
-
-        public bool videoVerticallyMirrored
-        {
-            get { return false; }
-        }
-
-        public void Play()
-        {
-            _playing = true;
-        }
-
-        public void Pause()
-        {
-            _playing = false;
-        }
-
-        public void Stop()
-        {
-            _playing = false;
-        }
     }
 }

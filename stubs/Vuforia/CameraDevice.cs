@@ -15,10 +15,7 @@ namespace Vuforia
         {
             FOCUS_MODE_NORMAL,
             FOCUS_MODE_TRIGGERAUTO,
-            FOCUS_MODE_CONTINUOUSAUTO,
-            FOCUS_MODE_INFINITY,
-            FOCUS_MODE_MACRO
-        }
+            FOCUS_MODE_CONTINUOUSAUTO        }
 
         private static CameraDevice s_instance;
 

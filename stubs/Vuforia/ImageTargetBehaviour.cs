@@ -13,13 +13,5 @@ namespace Vuforia
         {
             return _size;
         }
-
-        /// <summary>
-        /// Set by the scene builder.
-        /// </summary>
-        public void SetSize(Vector2 size)
-        {
-            _size = size;
-        }
     }
 }

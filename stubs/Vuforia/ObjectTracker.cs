@@ -31,11 +31,6 @@ namespace Vuforia
             return true;
         }
 
-        public bool DeactivateDataSet(DataSet dataSet)
-        {
-            return !IsActive && _activeDataSets.Remove(dataSet);
-        }
-
         public override bool Start()
         {
             IsActive = true;

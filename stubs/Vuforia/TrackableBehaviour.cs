@@ -11,13 +11,9 @@ namespace Vuforia
     {
         public enum Status
         {
-            NOT_FOUND = -1,
-            UNKNOWN,
-            UNDEFINED,
             DETECTED,
             TRACKED,
             EXTENDED_TRACKED,
-            LIMITED,
             NO_POSE
         }
 
@@ -30,11 +26,6 @@ namespace Vuforia
         public string TrackableName
         {
             get { return mTrackableName; }
-        }
-
-        public Status CurrentStatus
-        {
-            get { return _status; }
         }
 
         /// <summary>

@@ -26,11 +26,6 @@ namespace Vuforia
             s_shownTargets.Remove(trackableName);
         }
 
-        public static void HideAllTargets()
-        {
-            s_shownTargets.Clear();
-        }
-
         public static bool IsShown(string trackableName)
         {
             return trackableName != null && s_shownTargets.Contains(trackableName);

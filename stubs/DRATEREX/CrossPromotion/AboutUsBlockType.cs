@@ -3,7 +3,5 @@ namespace DRATEREX.CrossPromotion
 {
     public enum AboutUsBlockType
     {
-        Newsletter,
-        RateUs
     }
 }

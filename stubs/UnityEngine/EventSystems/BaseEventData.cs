@@ -5,16 +5,6 @@ namespace UnityEngine.EventSystems
     {
         protected bool m_Used;
 
-        public virtual bool used
-        {
-            get { return m_Used; }
-        }
-
-        public virtual void Use()
-        {
-            m_Used = true;
-        }
-
         public virtual void Reset()
         {
             m_Used = false;
@@ -28,16 +18,6 @@ namespace UnityEngine.EventSystems
         public BaseEventData(EventSystem eventSystem)
         {
             _eventSystem = eventSystem;
-        }
-
-        public GameObject selectedObject
-        {
-            get { return _eventSystem == null ? null : _eventSystem.currentSelectedGameObject; }
-            set
-            {
-                if (_eventSystem != null)
-                    _eventSystem.SetSelectedGameObject(value);
-            }
         }
     }
 }

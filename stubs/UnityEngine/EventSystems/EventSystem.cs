@@ -10,58 +10,12 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         private static EventSystem s_current;
-
-        [SerializeField]
-        private GameObject m_FirstSelected;
-        [SerializeField]
-        private bool m_sendNavigationEvents = true;
-        [SerializeField]
-        private int m_DragThreshold = 10;
-        private GameObject _selected;
         private Dictionary<int, PointerEventData> _pointers;
 
         public static EventSystem current
         {
             get { return s_current; }
             set { s_current = value; }
-        }
-
-        public GameObject firstSelectedGameObject
-        {
-            get { return m_FirstSelected; }
-            set { m_FirstSelected = value; }
-        }
-
-        public bool sendNavigationEvents
-        {
-            get { return m_sendNavigationEvents; }
-            set { m_sendNavigationEvents = value; }
-        }
-
-        public int pixelDragThreshold
-        {
-            get { return m_DragThreshold; }
-            set { m_DragThreshold = value; }
-        }
-
-        public GameObject currentSelectedGameObject
-        {
-            get { return _selected; }
-        }
-
-        public bool alreadySelecting
-        {
-            get { return false; }
-        }
-
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            _selected = selected;
-        }
-
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
-        {
-            _selected = selected;
         }
 
         internal override void OnEngineEnable()
@@ -77,49 +31,6 @@ namespace UnityEngine.EventSystems
             if (s_current == (object)this)
                 s_current = null;
             ReleaseAll();
-        }
-
-        // ---- raycasting ----
-
-        // UI graphics under the pointer, topmost first.
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
-        {
-            raycastResults.Clear();
-            raycastResults.AddRange(UIRaycaster.Raycast(eventData.position));
-        }
-
-        public bool IsPointerOverGameObject()
-        {
-            return IsPointerOverGameObject(-1);
-        }
-
-        // A finger id, or -1 for the mouse (which follows the first touch).
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            Vector2 position;
-            if (pointerId >= 0)
-            {
-                bool found = false;
-                position = Vector2.zero;
-                foreach (Touch t in Input.touches)
-                {
-                    if (t.fingerId == pointerId)
-                    {
-                        position = t.position;
-                        found = true;
-                        break;
-                    }
-                }
-                if (!found)
-                    return false;
-            }
-            else
-            {
-                if (Input.touchCount == 0 && !Input.GetMouseButton(0))
-                    return false;
-                position = Input.mousePosition;
-            }
-            return UIRaycaster.Raycast(position).Count > 0;
         }
 
         // ---- pointer processing ----

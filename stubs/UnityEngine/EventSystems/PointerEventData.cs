@@ -7,10 +7,7 @@ namespace UnityEngine.EventSystems
     {
         public enum InputButton
         {
-            Left = 0,
-            Right = 1,
-            Middle = 2
-        }
+            Left = 0        }
 
         public List<GameObject> hovered = new List<GameObject>();
 
@@ -34,8 +31,6 @@ namespace UnityEngine.EventSystems
         public GameObject lastPress { get; private set; }
 
         public GameObject rawPointerPress { get; set; }
-
-        public GameObject pointerDrag { get; set; }
 
         public RaycastResult pointerCurrentRaycast { get; set; }
 
@@ -75,21 +70,6 @@ namespace UnityEngine.EventSystems
                 lastPress = _pointerPress;
                 _pointerPress = value;
             }
-        }
-
-        public Camera enterEventCamera
-        {
-            get { return null; }
-        }
-
-        public Camera pressEventCamera
-        {
-            get { return null; }
-        }
-
-        public bool IsPointerMoving()
-        {
-            return delta.sqrMagnitude > 0f;
         }
 
         public override string ToString()

@@ -10,11 +10,8 @@ namespace UnityEngine.EventSystems
             get { return _gameObject; }
             set { _gameObject = value; }
         }
-
-        public float distance;
         public float index;
         public int depth;
-        public int sortingLayer;
         public int sortingOrder;
         public Vector3 worldPosition;
         public Vector3 worldNormal;
@@ -23,19 +20,6 @@ namespace UnityEngine.EventSystems
         public bool isValid
         {
             get { return _gameObject != null; }
-        }
-
-        public void Clear()
-        {
-            _gameObject = null;
-            distance = 0f;
-            index = 0f;
-            depth = 0;
-            sortingLayer = 0;
-            sortingOrder = 0;
-            worldPosition = Vector3.zero;
-            worldNormal = Vector3.up;
-            screenPosition = Vector2.zero;
         }
 
         public override string ToString()

@@ -12,14 +12,8 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-
     public abstract class UnityEventBase
     {
-        public abstract void RemoveAllListeners();
-
-        public abstract int GetListenerCount();
-
         // Listener exceptions are logged and the other listeners still run, as in Unity.
         internal static void InvokeEach(Delegate calls, Action<Delegate> invoke)
         {
@@ -87,21 +81,6 @@ namespace UnityEngine.Events
             _calls += call;
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            _calls -= call;
-        }
-
-        public override void RemoveAllListeners()
-        {
-            _calls = null;
-        }
-
-        public override int GetListenerCount()
-        {
-            return _calls == null ? 0 : _calls.GetInvocationList().Length;
-        }
-
         // The persistent listeners first, then the runtime ones, as in Unity.
         public void Invoke()
         {
@@ -120,21 +99,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             _calls += call;
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            _calls -= call;
-        }
-
-        public override void RemoveAllListeners()
-        {
-            _calls = null;
-        }
-
-        public override int GetListenerCount()
-        {
-            return _calls == null ? 0 : _calls.GetInvocationList().Length;
         }
 
         public void Invoke(T0 arg0)

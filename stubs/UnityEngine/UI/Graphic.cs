@@ -13,10 +13,7 @@ namespace UnityEngine.UI
         private Color _color = Color.white;
         [SerializeField]
         private bool _raycastTarget = true;
-        [SerializeField]
-        private Material _material;
         private Coroutine _alphaFade;
-        private Coroutine _colorFade;
 
         public virtual Color color
         {
@@ -28,22 +25,6 @@ namespace UnityEngine.UI
         {
             get { return _raycastTarget; }
             set { _raycastTarget = value; }
-        }
-
-        public virtual Material material
-        {
-            get { return _material; }
-            set { _material = value; }
-        }
-
-        public virtual Material materialForRendering
-        {
-            get { return material; }
-        }
-
-        public virtual Texture mainTexture
-        {
-            get { return null; }
         }
 
         public RectTransform rectTransform
@@ -65,36 +46,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public int depth
-        {
-            get { return canvas == null ? -1 : 0; }
-        }
-
-        public virtual void SetAllDirty()
-        {
-        }
-
-        public virtual void SetLayoutDirty()
-        {
-        }
-
-        public virtual void SetVerticesDirty()
-        {
-        }
-
-        public virtual void SetMaterialDirty()
-        {
-        }
-
-        public virtual void SetNativeSize()
-        {
-        }
-
-        public virtual bool Raycast(Vector2 sp, Camera eventCamera)
-        {
-            return isActiveAndEnabled;
-        }
-
         // Fades the canvas renderer's alpha to `alpha` over `duration` seconds of frames (at once when
         // the duration is 0 or the object is inactive).
         public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
@@ -109,23 +60,6 @@ namespace UnityEngine.UI
                 return;
             }
             _alphaFade = StartCoroutine(Fade(r.GetAlpha(), alpha, duration, ignoreTimeScale, a => r.SetAlpha(a)));
-        }
-
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-        {
-            CanvasRenderer r = canvasRenderer;
-            if (_colorFade != null)
-                StopCoroutine(_colorFade);
-            _colorFade = null;
-            Color start = r.GetColor();
-            if (!useAlpha)
-                targetColor.a = start.a;
-            if (duration <= 0f || !gameObject.activeInHierarchy)
-            {
-                r.SetColor(targetColor);
-                return;
-            }
-            _colorFade = StartCoroutine(Fade(0f, 1f, duration, ignoreTimeScale, t => r.SetColor(Color.Lerp(start, targetColor, t))));
         }
 
         private static IEnumerator Fade(float from, float to, float duration, bool ignoreTimeScale, System.Action<float> apply)

@@ -3,13 +3,5 @@ namespace UnityEngine.UI
 {
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField]
-        private bool _maskable = true;
-
-        public bool maskable
-        {
-            get { return _maskable; }
-            set { _maskable = value; }
-        }
     }
 }

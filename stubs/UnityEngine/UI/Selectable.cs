@@ -8,8 +8,6 @@ namespace UnityEngine.UI
     {
         [SerializeField]
         private bool _interactable = true;
-        [SerializeField]
-        private Graphic _targetGraphic;
 
         public bool interactable
         {
@@ -17,28 +15,10 @@ namespace UnityEngine.UI
             set { _interactable = value; }
         }
 
-        public Graphic targetGraphic
-        {
-            get { return _targetGraphic; }
-            set { _targetGraphic = value; }
-        }
-
-        public Image image
-        {
-            get { return _targetGraphic as Image; }
-            set { _targetGraphic = value; }
-        }
-
         // Interactable, and no enclosing CanvasGroup forbids it.
         public virtual bool IsInteractable()
         {
             return _interactable && CanvasGroup.AllowsInteraction(transform);
-        }
-
-        public virtual void Select()
-        {
-            if (EventSystem.current != null)
-                EventSystem.current.SetSelectedGameObject(gameObject);
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)

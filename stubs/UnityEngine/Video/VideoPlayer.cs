@@ -6,29 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Video
 {
-    public enum VideoRenderMode
-    {
-        CameraFarPlane = 0,
-        CameraNearPlane = 1,
-        RenderTexture = 2,
-        MaterialOverride = 3,
-        APIOnly = 4
-    }
-
-    public enum VideoAudioOutputMode
-    {
-        None = 0,
-        AudioSource = 1,
-        Direct = 2,
-        APIOnly = 3
-    }
-
-    public enum VideoSource
-    {
-        VideoClip = 0,
-        Url = 1
-    }
-
     public sealed class VideoPlayer : Behaviour
     {
         public delegate void EventHandler(VideoPlayer source);
@@ -41,8 +18,6 @@ namespace UnityEngine.Video
         [SerializeField]
         private string _url = "";
         [SerializeField]
-        private VideoSource _source = VideoSource.VideoClip;
-        [SerializeField]
         private bool _playOnAwake = true;
         [SerializeField]
         private bool _isLooping;
@@ -50,14 +25,6 @@ namespace UnityEngine.Video
         private float _playbackSpeed = 1f;
         [SerializeField]
         private float _targetCameraAlpha = 1f;
-        [SerializeField]
-        private Camera _targetCamera;
-        [SerializeField]
-        private RenderTexture _targetTexture;
-        [SerializeField]
-        private VideoRenderMode _renderMode = VideoRenderMode.CameraFarPlane;
-        [SerializeField]
-        private VideoAudioOutputMode _audioOutputMode = VideoAudioOutputMode.AudioSource;
         [SerializeField]
         private List<AudioSource> _audioTargets = new List<AudioSource>();
         private bool _playing;
@@ -67,42 +34,11 @@ namespace UnityEngine.Video
 
         public event EventHandler started;
         public event EventHandler loopPointReached;
-        public event EventHandler prepareCompleted;
 
         static VideoPlayer()
         {
             EngineHost.AfterUpdate += TickAll;
             EngineHost.AfterReset += s_enabled.Clear;
-        }
-
-        public string url
-        {
-            get { return _url; }
-            set { _url = value ?? ""; }
-        }
-
-        public VideoSource source
-        {
-            get { return _source; }
-            set { _source = value; }
-        }
-
-        public bool playOnAwake
-        {
-            get { return _playOnAwake; }
-            set { _playOnAwake = value; }
-        }
-
-        public bool isLooping
-        {
-            get { return _isLooping; }
-            set { _isLooping = value; }
-        }
-
-        public float playbackSpeed
-        {
-            get { return _playbackSpeed; }
-            set { _playbackSpeed = value; }
         }
 
         public float targetCameraAlpha
@@ -111,74 +47,9 @@ namespace UnityEngine.Video
             set { _targetCameraAlpha = Mathf.Clamp01(value); }
         }
 
-        public Camera targetCamera
-        {
-            get { return _targetCamera; }
-            set { _targetCamera = value; }
-        }
-
-        public RenderTexture targetTexture
-        {
-            get { return _targetTexture; }
-            set { _targetTexture = value; }
-        }
-
-        public VideoRenderMode renderMode
-        {
-            get { return _renderMode; }
-            set { _renderMode = value; }
-        }
-
-        public VideoAudioOutputMode audioOutputMode
-        {
-            get { return _audioOutputMode; }
-            set { _audioOutputMode = value; }
-        }
-
         public bool isPlaying
         {
             get { return _playing && !_paused; }
-        }
-
-        public bool isPaused
-        {
-            get { return _paused; }
-        }
-
-        public bool isPrepared
-        {
-            get { return true; }
-        }
-
-        public double time
-        {
-            get { return _time; }
-            set { _time = value < 0 ? 0 : value; }
-        }
-
-        public double length
-        {
-            get { return PlaceholderLength; }
-        }
-
-        public ulong frameCount
-        {
-            get { return (ulong)(PlaceholderLength * 30f); }
-        }
-
-        public float frameRate
-        {
-            get { return 30f; }
-        }
-
-        public long frame
-        {
-            get { return (long)(_time * 30.0); }
-        }
-
-        public ushort audioTrackCount
-        {
-            get { return 1; }
         }
 
         public AudioSource GetTargetAudioSource(ushort trackIndex)
@@ -195,16 +66,6 @@ namespace UnityEngine.Video
             _audioTargets = next;
         }
 
-        public void EnableAudioTrack(ushort trackIndex, bool enabled)
-        {
-        }
-
-        public void Prepare()
-        {
-            if (prepareCompleted != null)
-                prepareCompleted(this);
-        }
-
         public void Play()
         {
             if (!isActiveAndEnabled)
@@ -218,12 +79,6 @@ namespace UnityEngine.Video
                 return;
             _playing = true;
             _startPending = true;
-        }
-
-        public void Pause()
-        {
-            if (_playing)
-                _paused = true;
         }
 
         public void Stop()

@@ -6,13 +6,5 @@ namespace DRATEREX.Base.GameSettings
 {
     public interface IHowToVideoPlayer
     {
-        event Action OnVideoStarted;
-        event Action OnVideoFinished;
-
-        bool IsPlaying();
-
-        void Play();
-
-        void Stop(bool fadeOut);
     }
 }

@@ -3,7 +3,5 @@ namespace DRATEREX.Base.GameSettings.Core
 {
     public enum DPGameSettingsModuleType
     {
-        MUSIC,
-        SOUND
-    }
+        MUSIC    }
 }
