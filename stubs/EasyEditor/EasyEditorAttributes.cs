@@ -6,7 +6,8 @@ namespace EasyEditor
 {
     public enum MessageType
     {
-        Warning = 2    }
+        Warning = 2
+    }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = false, Inherited = true)]
     public class InspectorAttribute : Attribute
@@ -20,23 +21,18 @@ namespace EasyEditor
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Method | AttributeTargets.Property, AllowMultiple = true, Inherited = true)]
     public class CommentAttribute : PropertyAttribute
     {
-        public readonly string comment;
-
         public CommentAttribute(string comment)
         {
-            this.comment = comment;
         }
     }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Method | AttributeTargets.Property, AllowMultiple = true, Inherited = true)]
     public class MessageAttribute : PropertyAttribute
     {
-        public readonly string text;
         public MessageType messageType;
 
         public MessageAttribute(string text)
         {
-            this.text = text;
         }
     }
 
@@ -48,19 +44,12 @@ namespace EasyEditor
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Method | AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
     public class VisibilityAttribute : PropertyAttribute
     {
-        public readonly string id;
-        public readonly object value;
-        public readonly string method;
-
         public VisibilityAttribute(string id, object value)
         {
-            this.id = id;
-            this.value = value;
         }
 
         public VisibilityAttribute(string method)
         {
-            this.method = method;
         }
     }
 }

@@ -8,18 +8,12 @@ namespace NatCamU.Core
     {
         public DeviceCamera(bool isFrontFacing)
         {
-            IsFrontFacing = isFrontFacing;
         }
-
-        public bool IsFrontFacing { get; private set; }
 
         public FocusMode FocusMode { get; set; }
 
-        public Vector2 FocusPoint { get; private set; }
-
         public void SetFocus(Vector2 viewportPoint)
         {
-            FocusPoint = viewportPoint;
         }
 
         public static implicit operator bool(DeviceCamera cam)

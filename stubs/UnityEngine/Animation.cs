@@ -112,7 +112,6 @@ namespace UnityEngine
             if (!target.enabled)
                 target._finishedRaised = false;
             target.enabled = true;
-            target.weight = 1f;
             return true;
         }
 
@@ -205,7 +204,6 @@ namespace UnityEngine
         {
             s.enabled = false;
             s.time = 0f;
-            s.weight = 0f;
         }
 
         // ---- frames ----

@@ -1,7 +1,6 @@
 // Part of the engine stand-in (Unity is not rebuilt): curves of keyframes evaluated with Hermite
 // interpolation, as Unity's AnimationCurve (clamped outside the keys).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

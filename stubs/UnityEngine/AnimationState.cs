@@ -20,7 +20,6 @@ namespace UnityEngine
             _name = name;
             _clip = clip;
             speed = 1f;
-            weight = 0f;
         }
 
         public string name
@@ -48,8 +47,6 @@ namespace UnityEngine
         }
 
         public float speed { get; set; }
-
-        public float weight { get; set; }
 
         public bool enabled { get; set; }
 

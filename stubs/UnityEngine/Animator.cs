@@ -26,7 +26,6 @@ namespace UnityEngine
         {
             public string Name = "";
             public float Time;
-            public float Weight;
             public bool Playing;
         }
 
@@ -100,7 +99,6 @@ namespace UnityEngine
                 {
                     _layers = new List<Layer>();
                     Layer baseLayer = new Layer();
-                    baseLayer.Weight = 1f;
                     _layers.Add(baseLayer);
                 }
                 return _layers;
@@ -123,7 +121,6 @@ namespace UnityEngine
 
         public void SetLayerWeight(int layerIndex, float weight)
         {
-            LayerAt(layerIndex).Weight = weight;
         }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)

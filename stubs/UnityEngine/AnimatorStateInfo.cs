@@ -5,17 +5,11 @@ namespace UnityEngine
     {
         private readonly int _fullPathHash;
         private readonly int _shortNameHash;
-        private readonly float _normalizedTime;
-        private readonly float _length;
-        private readonly float _speed;
 
         internal AnimatorStateInfo(int fullPathHash, int shortNameHash, float normalizedTime, float length, float speed)
         {
             _fullPathHash = fullPathHash;
             _shortNameHash = shortNameHash;
-            _normalizedTime = normalizedTime;
-            _length = length;
-            _speed = speed;
         }
 
         public int fullPathHash

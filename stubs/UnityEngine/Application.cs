@@ -10,7 +10,8 @@ namespace UnityEngine
         OSXEditor = 0,
         WindowsEditor = 7,
         IPhonePlayer = 8,
-        Android = 11    }
+        Android = 11
+    }
 
     public static class Application
     {

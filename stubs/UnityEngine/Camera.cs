@@ -8,7 +8,8 @@ namespace UnityEngine
     public enum CameraClearFlags
     {
         Skybox = 1,
-        SolidColor = 2    }
+        SolidColor = 2
+    }
 
     public class Camera : Behaviour
     {

@@ -1,5 +1,5 @@
 // Part of the engine stand-in (Unity is not rebuilt): what a UI graphic draws with; it keeps the alpha
-// and colour that CrossFadeAlpha/CrossFadeColor animate.
+// that CrossFadeAlpha animates.
 namespace UnityEngine
 {
     public sealed class CanvasRenderer : Component

@@ -1,4 +1,4 @@
-// Part of the engine stand-in (Unity is not rebuilt): RGBA colours (floats 0..1) and Color32 (bytes).
+// Part of the engine stand-in (Unity is not rebuilt): RGBA colours (floats 0..1).
 using System;
 
 namespace UnityEngine

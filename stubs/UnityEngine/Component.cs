@@ -1,6 +1,5 @@
 // Part of the engine stand-in (Unity is not rebuilt): base of every component, attached to one GameObject.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

@@ -4,5 +4,6 @@ namespace UnityEngine
     public enum TextAnchor
     {
         UpperLeft = 0,
-        MiddleCenter = 4    }
+        MiddleCenter = 4
+    }
 }

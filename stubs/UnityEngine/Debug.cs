@@ -1,5 +1,5 @@
 // Part of the engine stand-in (Unity is not rebuilt): the log. Lines go to the console with their level
-// and to EngineHost.LogMessage; drawing calls do nothing.
+// and to EngineHost.LogMessage.
 using System;
 
 namespace UnityEngine

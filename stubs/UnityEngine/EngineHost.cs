@@ -424,7 +424,6 @@ namespace UnityEngine
                 }
             }
             Scene scene = SceneManager.SetActive(name);
-            Time.s_sceneLoadTime = Time.s_time;
             Action build;
             BeginDefer();
             try
@@ -443,11 +442,6 @@ namespace UnityEngine
                 EndDefer();
             }
             SceneManager.RaiseSceneLoaded(scene, mode);
-        }
-
-        internal static bool HasScene(string name)
-        {
-            return s_scenes.ContainsKey(name);
         }
 
         // ---- coroutines ----
@@ -506,16 +500,6 @@ namespace UnityEngine
                     e.Cancelled = true;
             }
             s_invokes.RemoveAll(e => e.Cancelled);
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (InvokeEntry e in s_invokes)
-            {
-                if (!e.Cancelled && e.Owner == (object)owner && (method == null || e.Method == method))
-                    return true;
-            }
-            return false;
         }
 
         private static void RunInvokes()

@@ -2,7 +2,6 @@
 // is drawn. The engine's frames do not run OnGUI; a host presses a button by its label with
 // GUI.PressButton(label), which runs one OnGUI pass of the enabled scripts in which the first
 // GUI.Button with that label (or with a texture of that name) returns true.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

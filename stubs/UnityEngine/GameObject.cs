@@ -1,8 +1,7 @@
 // Part of the engine stand-in (Unity is not rebuilt): GameObject with its components, active state,
-// tag, layer and name, the component queries and SendMessage.
+// tag, layer and name, and the component queries.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {

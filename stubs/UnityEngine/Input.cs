@@ -1,5 +1,5 @@
 // Part of the engine stand-in (Unity is not rebuilt): input as the host sets it. EngineHost.SetTouches
-// gives what Input reports during the next frame; the mouse follows the first touch.
+// gives what Input reports during the next frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,26 +16,21 @@ namespace UnityEngine
     // Subset of Unity's key codes (same values).
     public enum KeyCode
     {
-        Escape = 27    }
+        Escape = 27
+    }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public float pressure { get; set; }
 
         public Touch(int fingerId, Vector2 position, TouchPhase phase) : this()
         {
             this.fingerId = fingerId;
             this.position = position;
-            rawPosition = position;
             this.phase = phase;
-            tapCount = 1;
-            pressure = 1f;
         }
 
         public Touch(int fingerId, Vector2 position, Vector2 deltaPosition, TouchPhase phase) : this(fingerId, position, phase)
@@ -48,13 +43,8 @@ namespace UnityEngine
     {
         private static Touch[] s_pending;
         private static Touch[] s_current = new Touch[0];
-        private static bool s_mouseHeld;
-        private static bool s_mouseDown;
-        private static bool s_mouseUp;
-        private static Vector3 s_mousePosition;
         private static List<KeyCode> s_pendingKeys;
         private static List<KeyCode> s_keys = new List<KeyCode>();
-        private static List<KeyCode> s_keysUp = new List<KeyCode>();
 
         public static int touchCount
         {
@@ -73,6 +63,7 @@ namespace UnityEngine
             return s_current[index];
         }
 
+        // Keys: pressed for one frame when set through SetPendingKeys (the Android back button is Escape).
         public static bool GetKeyDown(KeyCode key)
         {
             return s_keys.Contains(key);
@@ -93,51 +84,16 @@ namespace UnityEngine
         {
             s_current = s_pending ?? new Touch[0];
             s_pending = null;
-            List<KeyCode> previous = s_keys;
             s_keys = s_pendingKeys ?? new List<KeyCode>();
             s_pendingKeys = null;
-            s_keysUp = previous.FindAll(k => !s_keys.Contains(k));
-            s_mouseDown = false;
-            s_mouseUp = false;
-            if (s_current.Length > 0)
-            {
-                Touch t = s_current[0];
-                s_mousePosition = new Vector3(t.position.x, t.position.y, 0f);
-                switch (t.phase)
-                {
-                    case TouchPhase.Began:
-                        s_mouseDown = true;
-                        s_mouseHeld = true;
-                        break;
-                    case TouchPhase.Moved:
-                    case TouchPhase.Stationary:
-                        s_mouseHeld = true;
-                        break;
-                    default:
-                        if (s_mouseHeld)
-                            s_mouseUp = true;
-                        s_mouseHeld = false;
-                        break;
-                }
-            }
-            else if (s_mouseHeld)
-            {
-                s_mouseHeld = false;
-                s_mouseUp = true;
-            }
         }
 
         internal static void Reset()
         {
             s_pending = null;
             s_current = new Touch[0];
-            s_mouseHeld = false;
-            s_mouseDown = false;
-            s_mouseUp = false;
-            s_mousePosition = Vector3.zero;
             s_pendingKeys = null;
             s_keys = new List<KeyCode>();
-            s_keysUp = new List<KeyCode>();
         }
     }
 }

@@ -1,7 +1,6 @@
 // Part of the engine stand-in (Unity is not rebuilt): layer masks, over a fixed table of layer names
 // (Unity's built-in layers plus every layer name the game's code uses).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

@@ -1,6 +1,6 @@
 // Part of the engine stand-in (Unity is not rebuilt): a material as a property bag by name (colours,
-// floats, ints, vectors, matrices, textures with their offsets and scales). HasProperty is true for a
-// property that has been set; "_Color" and "_MainTex" back color and mainTexture.
+// floats, ints, matrices, textures with their offsets and scales). HasProperty is true for a
+// property that has been set; "_MainTex" backs mainTexture.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,13 +10,10 @@ namespace UnityEngine
         private Shader _shader;
         private Dictionary<string, Color> _colors = new Dictionary<string, Color>();
         private Dictionary<string, float> _floats = new Dictionary<string, float>();
-        private Dictionary<string, Vector4> _vectors = new Dictionary<string, Vector4>();
         private Dictionary<string, Matrix4x4> _matrices = new Dictionary<string, Matrix4x4>();
         private Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
         private Dictionary<string, Vector2> _offsets = new Dictionary<string, Vector2>();
         private Dictionary<string, Vector2> _scales = new Dictionary<string, Vector2>();
-        private HashSet<string> _keywords = new HashSet<string>();
-        private int _renderQueue = -1;
 
         // The renderer that made this material as its own instance (Renderer.material).
         internal Renderer InstanceOwner;
@@ -54,9 +51,8 @@ namespace UnityEngine
 
         public bool HasProperty(string name)
         {
-            return name != null && (_colors.ContainsKey(name) || _floats.ContainsKey(name) || _vectors.ContainsKey(name)
-                || _matrices.ContainsKey(name) || _textures.ContainsKey(name) || _offsets.ContainsKey(name)
-                || _scales.ContainsKey(name));
+            return name != null && (_colors.ContainsKey(name) || _floats.ContainsKey(name) || _matrices.ContainsKey(name)
+                || _textures.ContainsKey(name) || _offsets.ContainsKey(name) || _scales.ContainsKey(name));
         }
 
         // A colour never set reads as white (the usual default of colour properties).
@@ -65,9 +61,6 @@ namespace UnityEngine
             Color c;
             if (_colors.TryGetValue(name, out c))
                 return c;
-            Vector4 v;
-            if (_vectors.TryGetValue(name, out v))
-                return new Color(v.x, v.y, v.z, v.w);
             return Color.white;
         }
 
@@ -122,13 +115,10 @@ namespace UnityEngine
         {
             _colors = new Dictionary<string, Color>(mat._colors);
             _floats = new Dictionary<string, float>(mat._floats);
-            _vectors = new Dictionary<string, Vector4>(mat._vectors);
             _matrices = new Dictionary<string, Matrix4x4>(mat._matrices);
             _textures = new Dictionary<string, Texture>(mat._textures);
             _offsets = new Dictionary<string, Vector2>(mat._offsets);
             _scales = new Dictionary<string, Vector2>(mat._scales);
-            _keywords = new HashSet<string>(mat._keywords);
-            _renderQueue = mat._renderQueue;
         }
 
         internal override Object CloneAsset()

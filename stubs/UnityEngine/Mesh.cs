@@ -1,4 +1,4 @@
-// Part of the engine stand-in (Unity is not rebuilt): mesh data (vertices, normals, uv, triangles) with
+// Part of the engine stand-in (Unity is not rebuilt): mesh data (vertices, uv) with
 // its local bounds. Nothing is drawn.
 namespace UnityEngine
 {

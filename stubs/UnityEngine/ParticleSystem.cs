@@ -17,8 +17,6 @@ namespace UnityEngine
             get { return _playing && !_paused; }
         }
 
-        public float time { get; set; }
-
         public void Play()
         {
             Play(true);
@@ -44,7 +42,6 @@ namespace UnityEngine
             {
                 ps._playing = false;
                 ps._paused = false;
-                ps.time = 0f;
             }
         }
 

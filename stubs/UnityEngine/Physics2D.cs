@@ -53,10 +53,7 @@ namespace UnityEngine
                 if (queriesStartInColliders && c.ContainsPoint(origin))
                 {
                     hit._collider = c;
-                    hit._point = origin;
-                    hit._normal = -dir;
                     hit._distance = 0f;
-                    hit._fraction = 0f;
                     hits.Add(hit);
                     continue;
                 }
@@ -67,10 +64,7 @@ namespace UnityEngine
                 if (!c.RayEnter(origin, dir, out d, out n) || d > distance)
                     continue;
                 hit._collider = c;
-                hit._point = origin + dir * d;
-                hit._normal = n;
                 hit._distance = d;
-                hit._fraction = float.IsInfinity(distance) || distance <= 0f ? 0f : d / distance;
                 hits.Add(hit);
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));

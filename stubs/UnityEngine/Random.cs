@@ -1,6 +1,4 @@
 // Part of the engine stand-in (Unity is not rebuilt): random numbers, seedable with InitState.
-using System;
-
 namespace UnityEngine
 {
     public static class Random

@@ -1,6 +1,4 @@
-// Part of the engine stand-in (Unity is not rebuilt): a ray (origin and normalized direction), 3-D and 2-D.
-using System;
-
+// Part of the engine stand-in (Unity is not rebuilt): a ray (origin and normalized direction).
 namespace UnityEngine
 {
     public struct Ray

@@ -5,10 +5,7 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         internal Collider2D _collider;
-        internal Vector2 _point;
-        internal Vector2 _normal;
         internal float _distance;
-        internal float _fraction;
 
         public Transform transform
         {

@@ -1,19 +1,16 @@
 // Part of the engine stand-in (Unity is not rebuilt): a render target. Nothing is drawn, so it holds
 // one colour: what a camera rendering into it cleared it to (transparent black at first).
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum RenderTextureFormat
     {
-        Default = 7    }
+        Default = 7
+    }
 
     public class RenderTexture : Texture
     {
         private static RenderTexture s_active;
-        private static readonly List<RenderTexture> s_temporary = new List<RenderTexture>();
-
-        private bool _created;
         internal Color ContentColor = new Color(0f, 0f, 0f, 0f);
 
         static RenderTexture()
@@ -21,7 +18,6 @@ namespace UnityEngine
             EngineHost.AfterReset += () =>
             {
                 s_active = null;
-                s_temporary.Clear();
             };
         }
 
@@ -33,8 +29,6 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
-            this.format = format;
         }
 
         public static RenderTexture active
@@ -43,13 +37,8 @@ namespace UnityEngine
             set { s_active = value; }
         }
 
-        public int depth { get; set; }
-
-        public RenderTextureFormat format { get; set; }
-
         internal void Fill(Color c)
         {
-            _created = true;
             ContentColor = c;
         }
     }

@@ -12,16 +12,7 @@ namespace UnityEngine
     public static class Resources
     {
         private static readonly string[] s_textExtensions = { ".json", ".txt", ".bytes", ".xml", ".csv" };
-        private static readonly Dictionary<Type, Func<string, Object>> s_placeholderFactories = new Dictionary<Type, Func<string, Object>>();
         private static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
-
-        // Stand-in parts register how to make a placeholder of their asset type (e.g. a blank Texture2D).
-        // A type without a factory may instead declare a static CreatePlaceholder(string path) method, or
-        // have a parameterless constructor.
-        internal static void RegisterPlaceholderFactory(Type type, Func<string, Object> factory)
-        {
-            s_placeholderFactories[type] = factory;
-        }
 
         internal static void ClearCache()
         {
@@ -72,18 +63,6 @@ namespace UnityEngine
             return LoadPlaceholder(path, type);
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            T one = Load<T>(path);
-            return one == null ? new T[0] : new T[] { one };
-        }
-
-        public static Object[] LoadAll(string path)
-        {
-            Object one = Load(path);
-            return one == null ? new Object[0] : new Object[] { one };
-        }
-
         private static TextAsset LoadText(string path)
         {
             string key = "text:" + path;
@@ -111,7 +90,7 @@ namespace UnityEngine
             Object cached;
             if (s_cache.TryGetValue(key, out cached) && cached != null)
                 return cached;
-            Object made = MakePlaceholder(path, type);
+            Object made = MakePlaceholder(type);
             if (made != null)
             {
                 made.name = Path.GetFileName(path);
@@ -120,22 +99,13 @@ namespace UnityEngine
             return made;
         }
 
-        private static Object MakePlaceholder(string path, Type type)
+        // A placeholder is a new instance made by the type's parameterless constructor.
+        private static Object MakePlaceholder(Type type)
         {
-            for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
-            {
-                Func<string, Object> factory;
-                if (s_placeholderFactories.TryGetValue(t, out factory) && (t == type || type.IsAssignableFrom(t)))
-                    return factory(path);
-            }
             if (type.IsAbstract)
                 return null;
-            MethodInfo create = type.GetMethod("CreatePlaceholder", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic,
-                null, new Type[] { typeof(string) }, null);
             try
             {
-                if (create != null && type.IsAssignableFrom(create.ReturnType))
-                    return (Object)create.Invoke(null, new object[] { path });
                 if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
                     return (Object)Activator.CreateInstance(type, true);
             }

@@ -1,7 +1,5 @@
 // Part of the engine stand-in (Unity is not rebuilt): a 3-D rigidbody that holds its state; there is
 // no simulation (forces change the velocity as one physics step would, nothing moves).
-using System;
-
 namespace UnityEngine
 {
     public enum ForceMode
@@ -22,7 +20,6 @@ namespace UnityEngine
         private bool _isKinematic;
         private Vector3 _velocity;
         private Vector3 _angularVelocity;
-        private bool _sleeping;
 
         public Vector3 velocity
         {
@@ -52,7 +49,6 @@ namespace UnityEngine
         {
             if (_isKinematic)
                 return;
-            _sleeping = false;
             float m = _mass > 0f ? _mass : 1f;
             switch (mode)
             {
@@ -86,12 +82,10 @@ namespace UnityEngine
 
         public void Sleep()
         {
-            _sleeping = true;
         }
 
         public void WakeUp()
         {
-            _sleeping = false;
         }
     }
 }

@@ -15,11 +15,13 @@ namespace UnityEngine
     {
         None = 0,
         FreezePosition = 3,
-        FreezeRotation = 4    }
+        FreezeRotation = 4
+    }
 
     public enum RigidbodyInterpolation2D
     {
-        Interpolate = 1    }
+        Interpolate = 1
+    }
 
     public enum CollisionDetectionMode2D
     {
@@ -29,7 +31,8 @@ namespace UnityEngine
     public enum RigidbodyType2D
     {
         Dynamic = 0,
-        Kinematic = 1    }
+        Kinematic = 1
+    }
 
     public sealed class Rigidbody2D : Component
     {
@@ -51,7 +54,6 @@ namespace UnityEngine
         private CollisionDetectionMode2D _collisionDetectionMode;
         private Vector2 _velocity;
         private float _angularVelocity;
-        private bool _sleeping;
 
         public bool isKinematic
         {
@@ -117,7 +119,6 @@ namespace UnityEngine
         {
             if (_bodyType != RigidbodyType2D.Dynamic)
                 return;
-            _sleeping = false;
             float m = _mass > 0f ? _mass : 1f;
             _velocity += mode == ForceMode2D.Impulse ? force / m : force * (Time.fixedDeltaTime / m);
         }

@@ -1,13 +1,13 @@
 // Part of the engine stand-in (Unity is not rebuilt): scenes are builders that the host registers
 // (EngineHost.RegisterScene). A load happens at the end of the current frame, or at once outside a frame.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single = 0    }
+        Single = 0
+    }
 
     public struct Scene : IEquatable<Scene>
     {

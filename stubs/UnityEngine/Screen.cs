@@ -4,7 +4,8 @@ namespace UnityEngine
     public enum ScreenOrientation
     {
         LandscapeLeft = 3,
-        LandscapeRight = 4    }
+        LandscapeRight = 4
+    }
 
     public static class Screen
     {

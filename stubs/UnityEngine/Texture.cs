@@ -1,9 +1,10 @@
-// Part of the engine stand-in (Unity is not rebuilt): base of the textures (size, wrap and filter mode).
+// Part of the engine stand-in (Unity is not rebuilt): base of the textures (size, wrap mode).
 namespace UnityEngine
 {
     public enum TextureWrapMode
     {
-        Clamp = 1    }
+        Clamp = 1
+    }
 
     public class Texture : Object
     {

@@ -16,7 +16,6 @@ namespace UnityEngine
         private byte[] _pixels;
         private TextureFormat _format;
         private bool _mipChain;
-        private bool _readable = true;
 
         public Texture2D() : this(PlaceholderSize, PlaceholderSize)
         {
@@ -118,8 +117,6 @@ namespace UnityEngine
 
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false)
         {
-            if (makeNoLongerReadable)
-                _readable = false;
         }
 
         // Copies the active render texture (or the screen) into this texture at (destX, destY). Nothing
@@ -231,8 +228,6 @@ namespace UnityEngine
                 Debug.LogError("Texture2D.LoadImage: " + e.Message);
                 return false;
             }
-            if (markNonReadable)
-                _readable = false;
             return true;
         }
 
@@ -274,8 +269,6 @@ namespace UnityEngine
                 }
                 result[i] = new Rect((float)px[i] / atlasW, (float)py[i] / atlasH, (float)w / atlasW, (float)h / atlasH);
             }
-            if (makeNoLongerReadable)
-                _readable = false;
             return result;
         }
 

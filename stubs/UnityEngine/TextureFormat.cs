@@ -11,5 +11,6 @@ namespace UnityEngine
         R16 = 9,
         DXT1 = 10,
         RFloat = 18,
-        ETC_RGB4 = 34    }
+        ETC_RGB4 = 34
+    }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
         internal static double s_time;
         internal static double s_unscaledTime;
         internal static double s_fixedTime;
-        internal static double s_sceneLoadTime;
         internal static float s_deltaTime;
         internal static float s_unscaledDeltaTime;
         internal static int s_frameCount;
@@ -23,11 +22,6 @@ namespace UnityEngine
         public static float deltaTime
         {
             get { return s_inFixedUpdate ? s_fixedDeltaTime : s_deltaTime; }
-        }
-
-        public static float unscaledTime
-        {
-            get { return (float)s_unscaledTime; }
         }
 
         public static float unscaledDeltaTime
@@ -63,7 +57,6 @@ namespace UnityEngine
             s_time = 0;
             s_unscaledTime = 0;
             s_fixedTime = 0;
-            s_sceneLoadTime = 0;
             s_deltaTime = 0f;
             s_unscaledDeltaTime = 0f;
             s_frameCount = 0;

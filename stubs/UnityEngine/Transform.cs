@@ -24,8 +24,6 @@ namespace UnityEngine
         {
         }
 
-        public bool hasChanged { get; set; }
-
         // ---- hierarchy ----
 
         public Transform parent
@@ -67,7 +65,6 @@ namespace UnityEngine
                 rotation = worldRot;
                 _localScale = new Vector3(SafeDiv(worldScale.x, parentScale.x), SafeDiv(worldScale.y, parentScale.y), SafeDiv(worldScale.z, parentScale.z));
             }
-            hasChanged = true;
             if (gameObject != null)
                 gameObject.RefreshLifecycleTree();
         }
@@ -200,7 +197,6 @@ namespace UnityEngine
             set
             {
                 _localPosition = value;
-                hasChanged = true;
             }
         }
 
@@ -210,7 +206,6 @@ namespace UnityEngine
             set
             {
                 _localRotation = Quaternion.Normalize(value);
-                hasChanged = true;
             }
         }
 
@@ -220,7 +215,6 @@ namespace UnityEngine
             set
             {
                 _localScale = value;
-                hasChanged = true;
             }
         }
 

@@ -4,10 +4,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 
-namespace UnityEditor
-{
-}
-
 namespace UnityEditor.Events
 {
     public static class UnityEventTools

@@ -13,21 +13,16 @@ namespace UnityEngine
     public sealed class WWW : CustomYieldInstruction, IDisposable
     {
         private static readonly HttpClient s_client = new HttpClient();
-
-        private readonly string _url;
         private readonly CancellationTokenSource _cancel = new CancellationTokenSource();
-        private readonly Task _task;
         private readonly object _lock = new object();
         private volatile bool _done;
         private float _progress;
         private byte[] _bytes = new byte[0];
         private string _error;
-        private Dictionary<string, string> _responseHeaders = new Dictionary<string, string>();
         private bool _disposed;
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            _url = url;
             HttpRequestMessage request;
             try
             {
@@ -36,7 +31,6 @@ namespace UnityEngine
             catch (Exception e)
             {
                 Fail(e.Message);
-                _task = Task.CompletedTask;
                 return;
             }
             string contentType = null;
@@ -55,7 +49,7 @@ namespace UnityEngine
                 request.Content = new ByteArrayContent(postData);
                 request.Content.Headers.TryAddWithoutValidation("Content-Type", contentType ?? "application/x-www-form-urlencoded");
             }
-            _task = Send(request);
+            _ = Send(request);
         }
 
         private async Task Send(HttpRequestMessage request)
@@ -75,7 +69,6 @@ namespace UnityEngine
                     lock (_lock)
                     {
                         _bytes = body;
-                        _responseHeaders = headers;
                         if (!response.IsSuccessStatusCode)
                             _error = (int)response.StatusCode + " " + response.ReasonPhrase;
                         _progress = 1f;

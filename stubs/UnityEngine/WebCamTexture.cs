@@ -1,15 +1,13 @@
 // Part of the engine stand-in (Unity is not rebuilt): the device cameras as a list the host sets (one
-// back camera by default) and a webcam texture that only keeps its play state.
+// back camera by default) and a webcam texture of the requested size.
 namespace UnityEngine
 {
     public struct WebCamDevice
     {
-        private readonly string _name;
         private readonly bool _isFrontFacing;
 
         public WebCamDevice(string name, bool isFrontFacing)
         {
-            _name = name;
             _isFrontFacing = isFrontFacing;
         }
 
@@ -29,7 +27,6 @@ namespace UnityEngine
 
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight)
         {
-            this.deviceName = deviceName;
             width = requestedWidth > 0 ? requestedWidth : 640;
             height = requestedHeight > 0 ? requestedHeight : 480;
         }
@@ -49,7 +46,5 @@ namespace UnityEngine
         {
             return new WebCamDevice[] { new WebCamDevice("Back Camera", false) };
         }
-
-        public string deviceName { get; set; }
     }
 }

@@ -15,14 +15,14 @@ namespace Vuforia
         {
             FOCUS_MODE_NORMAL,
             FOCUS_MODE_TRIGGERAUTO,
-            FOCUS_MODE_CONTINUOUSAUTO        }
+            FOCUS_MODE_CONTINUOUSAUTO
+        }
 
         private static CameraDevice s_instance;
 
         private bool _initialized;
         private bool _started;
         private CameraDirection _direction = CameraDirection.CAMERA_DEFAULT;
-        private FocusMode _focusMode = FocusMode.FOCUS_MODE_NORMAL;
 
         public static CameraDevice Instance
         {
@@ -86,7 +86,6 @@ namespace Vuforia
             {
                 return false;
             }
-            _focusMode = mode;
             return true;
         }
 

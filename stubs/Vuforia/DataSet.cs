@@ -4,8 +4,6 @@ namespace Vuforia
 {
     public class DataSet
     {
-        public string Name { get; private set; }
-
         internal bool IsLoaded { get; private set; }
 
         public bool Load(string name)
@@ -14,7 +12,6 @@ namespace Vuforia
             {
                 return false;
             }
-            Name = name;
             IsLoaded = true;
             return true;
         }

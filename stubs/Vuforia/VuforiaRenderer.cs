@@ -20,9 +20,7 @@ namespace Vuforia
 
         public struct VideoBGCfgData
         {
-            public Vec2I position;
             public Vec2I size;
-            public int enabled;
         }
 
         public struct VideoTextureInfo
@@ -78,10 +76,7 @@ namespace Vuforia
             float scale = Mathf.Max(Screen.width / imageWidth, Screen.height / imageHeight);
             return new VideoBGCfgData
             {
-                position = new Vec2I(0, 0),
-                size = new Vec2I(Mathf.RoundToInt(imageWidth * scale), Mathf.RoundToInt(imageHeight * scale)),
-                enabled = 1
-            };
+                size = new Vec2I(Mathf.RoundToInt(imageWidth * scale), Mathf.RoundToInt(imageHeight * scale))            };
         }
 
         internal static void ResetInstance()

@@ -5,6 +5,7 @@ namespace Vuforia
     {
         public enum InitError
         {
-            INIT_NO_CAMERA_ACCESS = -3        }
+            INIT_NO_CAMERA_ACCESS = -3
+        }
     }
 }

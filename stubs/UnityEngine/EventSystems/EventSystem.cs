@@ -3,7 +3,6 @@
 // host's touches into pointer events: down/up/click and enter/exit, sent to the handlers of the UI
 // graphic whose RectTransform rectangle on the screen is under the finger (topmost first).
 using System.Collections.Generic;
-using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
@@ -92,18 +91,13 @@ namespace UnityEngine.EventSystems
         {
             p.eligibleForClick = true;
             p.delta = Vector2.zero;
-            p.dragging = false;
             p.pressPosition = p.position;
-            p.pointerPressRaycast = p.pointerCurrentRaycast;
             if (p.pointerEnter != over)
                 HandleEnterExit(p, over);
             GameObject pressed = ExecuteEvents.ExecuteHierarchy(over, p, ExecuteEvents.pointerDownHandler);
             if (pressed == null)
                 pressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
             p.pointerPress = pressed;
-            p.rawPointerPress = over;
-            p.clickTime = Time.unscaledTime;
-            p.clickCount = 1;
         }
 
         private void Release(PointerEventData p, GameObject over, bool allowClick)
@@ -115,7 +109,6 @@ namespace UnityEngine.EventSystems
                 ExecuteEvents.Execute(p.pointerPress, p, ExecuteEvents.pointerClickHandler);
             p.eligibleForClick = false;
             p.pointerPress = null;
-            p.rawPointerPress = null;
             HandleEnterExit(p, null);
         }
 

@@ -7,7 +7,8 @@ namespace UnityEngine.EventSystems
     {
         public enum InputButton
         {
-            Left = 0        }
+            Left = 0
+        }
 
         public List<GameObject> hovered = new List<GameObject>();
 
@@ -18,23 +19,12 @@ namespace UnityEngine.EventSystems
             position = Vector2.zero;
             delta = Vector2.zero;
             pressPosition = Vector2.zero;
-            clickTime = 0f;
-            clickCount = 0;
-            scrollDelta = Vector2.zero;
-            useDragThreshold = true;
-            dragging = false;
             button = InputButton.Left;
         }
 
         public GameObject pointerEnter { get; set; }
 
-        public GameObject lastPress { get; private set; }
-
-        public GameObject rawPointerPress { get; set; }
-
         public RaycastResult pointerCurrentRaycast { get; set; }
-
-        public RaycastResult pointerPressRaycast { get; set; }
 
         public bool eligibleForClick { get; set; }
 
@@ -45,16 +35,6 @@ namespace UnityEngine.EventSystems
         public Vector2 delta { get; set; }
 
         public Vector2 pressPosition { get; set; }
-
-        public float clickTime { get; set; }
-
-        public int clickCount { get; set; }
-
-        public Vector2 scrollDelta { get; set; }
-
-        public bool useDragThreshold { get; set; }
-
-        public bool dragging { get; set; }
 
         public InputButton button { get; set; }
 
@@ -67,7 +47,6 @@ namespace UnityEngine.EventSystems
             {
                 if (_pointerPress == value)
                     return;
-                lastPress = _pointerPress;
                 _pointerPress = value;
             }
         }

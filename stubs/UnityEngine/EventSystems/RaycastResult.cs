@@ -10,11 +10,6 @@ namespace UnityEngine.EventSystems
             get { return _gameObject; }
             set { _gameObject = value; }
         }
-        public float index;
-        public int depth;
-        public int sortingOrder;
-        public Vector3 worldPosition;
-        public Vector3 worldNormal;
         public Vector2 screenPosition;
 
         public bool isValid

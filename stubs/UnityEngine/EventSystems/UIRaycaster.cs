@@ -1,6 +1,6 @@
 // Part of the engine stand-in (Unity is not rebuilt): finds the UI graphics under a screen point, as the
-// canvases' graphic raycasters do: enabled graphics with raycastTarget, on an enabled canvas, not in a
-// CanvasGroup that blocks raycasts, whose RectTransform rectangle on the screen holds the point.
+// canvases' graphic raycasters do: enabled graphics with raycastTarget, on an enabled canvas, whose
+// RectTransform rectangle on the screen holds the point.
 // Topmost first: overlay canvases above camera and world canvases, then higher sorting order, then
 // later in the hierarchy (drawn later).
 using System.Collections.Generic;
@@ -27,8 +27,6 @@ namespace UnityEngine.EventSystems
                 Canvas canvas = g.canvas;
                 if (canvas == null || !canvas.isActiveAndEnabled)
                     continue;
-                if (!CanvasGroup.AllowsRaycasts(g.transform))
-                    continue;
                 RectTransform rt = g.rectTransform;
                 if (rt == null || !RectTransformUtility.RectangleContainsScreenPoint(rt, screenPoint))
                     continue;
@@ -44,12 +42,7 @@ namespace UnityEngine.EventSystems
             {
                 RaycastResult r = new RaycastResult();
                 r.gameObject = found[i].Graphic.gameObject;
-                r.index = i;
-                r.depth = found[i].Path.Count;
-                r.sortingOrder = found[i].Root.sortingOrder;
                 r.screenPosition = screenPoint;
-                r.worldPosition = found[i].Graphic.transform.position;
-                r.worldNormal = -found[i].Graphic.transform.forward;
                 results.Add(r);
             }
             return results;

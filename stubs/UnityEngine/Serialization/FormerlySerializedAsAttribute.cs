@@ -7,11 +7,8 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true, Inherited = false)]
     public class FormerlySerializedAsAttribute : Attribute
     {
-        private readonly string _oldName;
-
         public FormerlySerializedAsAttribute(string oldName)
         {
-            _oldName = oldName;
         }
     }
 }

@@ -1,5 +1,5 @@
-// Part of the engine stand-in (Unity is not rebuilt): base of the interactive UI controls (interactable,
-// target graphic). No transition visuals.
+// Part of the engine stand-in (Unity is not rebuilt): base of the interactive UI controls (interactable).
+// No transition visuals.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -15,10 +15,9 @@ namespace UnityEngine.UI
             set { _interactable = value; }
         }
 
-        // Interactable, and no enclosing CanvasGroup forbids it.
         public virtual bool IsInteractable()
         {
-            return _interactable && CanvasGroup.AllowsInteraction(transform);
+            return _interactable;
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)

@@ -1,7 +1,5 @@
 // Stand-in for the publisher SDK's game settings (not rebuilt): the player of the "how to" video that the settings
 // screen shows.
-using System;
-
 namespace DRATEREX.Base.GameSettings
 {
     public interface IHowToVideoPlayer

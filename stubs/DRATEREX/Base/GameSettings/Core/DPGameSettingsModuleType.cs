@@ -3,5 +3,6 @@ namespace DRATEREX.Base.GameSettings.Core
 {
     public enum DPGameSettingsModuleType
     {
-        MUSIC    }
+        MUSIC
+    }
 }
