@@ -11,7 +11,7 @@ namespace Example
     /// scene refers to (the house model, HouseSelection/HouseModel_0&lt;skin&gt;, is the house selection's).
     /// Placeholder art: every renderer has a material, nothing more.
     /// </summary>
-    public static class HousePrefabs
+    public static partial class HousePrefabs
     {
         public const string TilePath = "HouseScene/Tile";
         public const string EffectsPath = "HouseScene/Effects/";
@@ -73,6 +73,8 @@ namespace Example
                 object[] kind = s;
                 EngineHost.RegisterPrefab("SmallObjects/" + kind[0], () => SmallObject((SmallObjectType)kind[0], (Type)kind[1]));
             }
+            RegisterToggableFurniture();
+            RegisterRoomFurniture();
             EngineHost.RegisterPrefab(TilePath, () => new GameObject("Tile", typeof(TileVisualizer)));
             foreach (EffectsType effect in Enum.GetValues(typeof(EffectsType)))
             {
@@ -80,6 +82,12 @@ namespace Example
                 EngineHost.RegisterPrefab(EffectsPath + type, () => Effect(type));
             }
         }
+
+        /// <summary>Furniture that toggles on a tap (HousePrefabs.Toggables.cs).</summary>
+        static partial void RegisterToggableFurniture();
+
+        /// <summary>Furniture that animals and small objects interact with (HousePrefabs.Interactions.cs).</summary>
+        static partial void RegisterRoomFurniture();
 
         /// <summary>A prefab the scene refers to, as the scene file's prefab reference.</summary>
         public static GameObject Get(string path)
