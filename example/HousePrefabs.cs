@@ -75,6 +75,7 @@ namespace Example
             }
             RegisterToggableFurniture();
             RegisterRoomFurniture();
+            RegisterHoldingFurniture();
             EngineHost.RegisterPrefab(TilePath, () => new GameObject("Tile", typeof(TileVisualizer)));
             foreach (EffectsType effect in Enum.GetValues(typeof(EffectsType)))
             {
@@ -86,8 +87,11 @@ namespace Example
         /// <summary>Furniture that toggles on a tap (HousePrefabs.Toggables.cs).</summary>
         static partial void RegisterToggableFurniture();
 
-        /// <summary>Furniture that animals and small objects interact with (HousePrefabs.Interactions.cs).</summary>
+        /// <summary>Kitchen and bathroom furniture that animals and small objects use (HousePrefabs.Interactions.cs).</summary>
         static partial void RegisterRoomFurniture();
+
+        /// <summary>Shelves, drawers and wardrobes that hold small objects (HousePrefabs.Holders.cs).</summary>
+        static partial void RegisterHoldingFurniture();
 
         /// <summary>A prefab the scene refers to, as the scene file's prefab reference.</summary>
         public static GameObject Get(string path)
