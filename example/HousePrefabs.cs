@@ -262,8 +262,9 @@ namespace Example
         /// </summary>
         private static GameObject SmallObject(SmallObjectType type, Type smallObjectType)
         {
+            // A click transferer: on a shelf or a wardrobe the object passes taps to its furniture.
             GameObject root = new GameObject(type.ToString(), smallObjectType, typeof(Attachable), typeof(DPDragOnPlane),
-                typeof(DPRaycastReceiver), typeof(Rigidbody), typeof(HouseObjectSoundPlayer), typeof(SavableSO));
+                typeof(DPRaycastReceiver), typeof(Rigidbody), typeof(HouseObjectSoundPlayer), typeof(SavableSO), typeof(ClickTransferer));
             SceneKit.Box(root, new Vector3(0.5f, 0.5f, 0.5f));
             SmallObject smallObject = (SmallObject)root.GetComponent(smallObjectType);
             SceneKit.Set(smallObject, "_smallObjectType", type);

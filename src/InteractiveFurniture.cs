@@ -12,6 +12,11 @@ public class InteractiveFurniture : MonoBehaviour, IInteractiveFurniture
 {
     [SerializeField]
     private int maxAnimals = 1;
+    /// <summary>
+    /// A shower or a bath: the animals in it have a shower (and may dance under it).
+    /// </summary>
+    [SerializeField]
+    private bool animalsHaveShower;
 
     private readonly List<IAnimalObject> _animals = new List<IAnimalObject>();
     private readonly List<AnimalOnGrid> _interactingAnimals = new List<AnimalOnGrid>();
@@ -218,6 +223,10 @@ public class InteractiveFurniture : MonoBehaviour, IInteractiveFurniture
 
     protected void SendOnInteractionStart(AnimalOnGrid animal)
     {
+        if (animalsHaveShower)
+        {
+            animal.GetAnimal().ChangeState(new HavingShowerState());
+        }
         if (OnInteractionStart != null)
         {
             OnInteractionStart(animal);

@@ -51,7 +51,7 @@ public class ToggableBath : ToggableFurniture
         base.InitializeInternal();
         // Speed-based with auto-kill off, so the same tween is reused for every fill and drain;
         // completing forward marks the bath full, rewinding to the start marks it empty.
-        _tween = DOTween.To(SetWaterLevel, MinimumLevel, 1, 0.5f).SetSpeedBased().SetAutoKill(false).OnComplete(OnBathFull).OnRewind(OnBathEmpty);
+        _tween = DOTween.To(SetWaterLevel, MinimumLevel, 1, 0.5f).SetSpeedBased().SetEase(Ease.Linear).SetAutoKill(false).OnComplete(OnBathFull).OnRewind(OnBathEmpty);
         // Starts at the bottom level, MinimumLevel, rather than at zero scale.
         _tween.Rewind();
         _particlesColorHandler = GetComponent<ParticlesColorHandler>();
@@ -78,7 +78,10 @@ public class ToggableBath : ToggableFurniture
         if (!IsEmpty)
         {
             _bubbles.SetBubblesEnabled(true);
-            _tween.Goto(level);
+            // Goto takes a time: the level rises linearly at 0.5 a second from MinimumLevel.
+            _tween.Goto((level - MinimumLevel) / 0.5f);
+            // Goto calls no OnComplete: a bath loaded full is marked full, so a tap drains it.
+            _full = level >= 1f;
         }
         else
         {

@@ -92,6 +92,8 @@ public class Wardrobe : SmallObjectHolder, ISOSpawner
         currentClothe.ShowModelOutsideWardrobe();
         currentClothe.transform.parent = null;
         UnregisteredCurrentClothe();
+        // It is no longer the displayed clothe, so hanging another one must not destroy it.
+        currentClothe = null;
     }
 
     private void HandleOnDestroyEvent(SmallObject so)
