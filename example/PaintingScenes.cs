@@ -226,7 +226,7 @@ namespace Example
             return block;
         }
 
-        private static PaintProperties Paint(Transform parent, string name, DrawingType type, float size, Color color, bool alphaBlend)
+        public static PaintProperties Paint(Transform parent, string name, DrawingType type, float size, Color color, bool alphaBlend)
         {
             PaintProperties paint = SceneKit.Object(name, parent, Vector3.zero, typeof(PaintProperties)).GetComponent<PaintProperties>();
             SceneKit.Set(paint, "drawingType", type);

@@ -183,13 +183,8 @@ namespace Game.Tests
 
         private static PaintProperties NewBrush(DrawingType type, float size, Color color, bool drawLine = true, bool alphaBlend = false, bool drawOnEmpty = false)
         {
-            PaintProperties brush = new GameObject("Brush").AddComponent<PaintProperties>();
-            SceneKit.Set(brush, "drawingType", type);
-            SceneKit.Set(brush, "stampWidth", size);
-            SceneKit.Set(brush, "stampHeight", size);
-            SceneKit.Set(brush, "brushColor", color);
+            PaintProperties brush = PaintingScenes.Paint(null, "Brush", type, size, color, alphaBlend);
             SceneKit.Set(brush, "drawLine", drawLine);
-            SceneKit.Set(brush, "alphaBlend", alphaBlend);
             SceneKit.Set(brush, "drawOnEmpty", drawOnEmpty);
             brush.Initialize();
             return brush;
