@@ -15,7 +15,7 @@ public class TruckBackgroundAnimation : MonoBehaviour
     private void GoRight()
     {
         // Rotating to 90° first makes transform.forward point along +x, so the move goes 60 units
-        // right; GoLeft faces -x and moves 80.
+        // right; GoLeft faces -x and moves the same 60 back.
         transform.rotation = Quaternion.Euler(new Vector3(0, 90, 0));
         Vector3 targetPosition = transform.position + transform.forward * 60;
         transform.DOMove(targetPosition, time).SetEase(Ease.Linear).OnComplete(WaitToGoLeft);
@@ -24,7 +24,7 @@ public class TruckBackgroundAnimation : MonoBehaviour
     private void GoLeft()
     {
         transform.rotation = Quaternion.Euler(new Vector3(0, 270, 0));
-        Vector3 targetPosition = transform.position + transform.forward * 80;
+        Vector3 targetPosition = transform.position + transform.forward * 60;
         transform.DOMove(targetPosition, 10f).SetEase(Ease.Linear);
         transform.DOMove(targetPosition, time).SetEase(Ease.Linear).OnComplete(WaitToGoRight);
     }

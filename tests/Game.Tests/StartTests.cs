@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Example;
 using UnityEngine;
@@ -102,6 +103,25 @@ namespace Game.Tests
             EventSystem.current = null;
             EngineHost.RunFrames(1);
             Assert.Same(Find("EventSystem").GetComponent<EventSystem>(), EventSystem.current);
+
+            // Two round trips (10 s each way, 2 to 9 s of wait at each end) end where they began, a
+            // frame's move (0.2) left of the first reading.
+            List<float> leftwardPassEnds = new List<float>();
+            float lastX = backgroundTruck.position.x;
+            bool goingLeft = false;
+            for (int frame = 0; frame < 30 * 80 && leftwardPassEnds.Count < 2; frame++)
+            {
+                EngineHost.RunFrames(1);
+                float x = backgroundTruck.position.x;
+                if (goingLeft && x >= lastX)
+                {
+                    leftwardPassEnds.Add(lastX);
+                }
+                goingLeft = x < lastX;
+                lastX = x;
+            }
+            Assert.Equal(2, leftwardPassEnds.Count);
+            Assert.All(leftwardPassEnds, end => Assert.InRange(end, truckX - 0.21f, truckX - 0.19f));
         }
 
         [Fact]
