@@ -304,8 +304,8 @@ public class QuestionController : MonoBehaviour
 
     /// <summary>
     /// Splits the enum name at capitals, for example "GrandfatherClock" becomes "grandfather
-    /// clock". The character's hash is used as its code; 91 is '[' rather than a letter, but enum
-    /// names cannot contain it.
+    /// clock". The character's code is compared; 91 is '[' rather than a letter, but enum names
+    /// cannot contain it.
     /// </summary>
     private string ChangeStringLowerAndAddSpace(CardId cardId)
     {
@@ -314,9 +314,9 @@ public class QuestionController : MonoBehaviour
         for(var i = 1; i < returnStr.Length; i++)
         {
             var currentChar = returnStr[i];
-            if (currentChar.GetHashCode() >= 65)
+            if (currentChar >= 65)
             {
-                if (returnStr[i].GetHashCode() <= 91)
+                if (returnStr[i] <= 91)
                 {
                     // Inserting into result shifts later positions, so this only lines up for
                     // names with at most one capital after the first character.

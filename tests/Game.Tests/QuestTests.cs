@@ -34,6 +34,12 @@ namespace Game.Tests
             get { return UnityEngine.Object.FindObjectsOfType<Text>().First(t => t.name == "QuestText").text; }
         }
 
+        /// <summary>A card's name as the quest words it: split at its capitals, lower case.</summary>
+        private static string Words(CardId card)
+        {
+            return System.Text.RegularExpressions.Regex.Replace(card.ToString(), "(?<=.)([A-Z])", " $1").ToLowerInvariant();
+        }
+
         private static GameObject Find(string name)
         {
             return UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == name).gameObject;
@@ -87,7 +93,7 @@ namespace Game.Tests
 
             WaitForTheRightCardToBeTaken();
             CardId first = Answers[0];
-            Assert.Contains(first.ToString().ToLowerInvariant(), Banner);
+            Assert.Contains(Words(first), Banner);
             int houseRounds = 0;
             while (ARLoader.CurrentScene == SceneType.QuestModeScreen)
             {
@@ -134,6 +140,8 @@ namespace Game.Tests
         [Fact]
         public void LevelZeroAsksWithAPictureAndThreeQuickRightAnswersRaiseTheLevel()
         {
+            // A seed whose fourth question asks for a two-word card.
+            UnityEngine.Random.InitState(1);
             StartScene("QuestModeScreen");
             for (int question = 0; question < 3; question++)
             {
@@ -144,9 +152,9 @@ namespace Game.Tests
             }
 
             WaitForTheRightCardToBeTaken();
-            string name = Answers[0].ToString().ToLowerInvariant();
-            Assert.Equal("Search for a <color=#EE8E00ff>" + name + "</color>", Banner);
-            Assert.Equal(name, Find("BubbleText").GetComponent<Text>().text);
+            Assert.Equal(CardId.GrandfatherClock, Answers[0]);
+            Assert.Equal("Search for a <color=#EE8E00ff>grandfather clock</color>", Banner);
+            Assert.Equal("grandfather clock", Find("BubbleText").GetComponent<Text>().text);
             Assert.False(Find("FurniturePictures").transform.Find(Answers[0].ToString()).gameObject.activeSelf);
         }
 
@@ -200,7 +208,7 @@ namespace Game.Tests
 
             Driver.Press("SkipButton");
             Assert.NotEqual(asked, Answers[0]);
-            Assert.Contains(Answers[0].ToString().ToLowerInvariant(), Banner);
+            Assert.Contains(Words(Answers[0]), Banner);
         }
     }
 }
