@@ -2,8 +2,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A saved grid object: its kind (the prefab it is loaded from), its tile, its scanned texture and
-/// the small objects its holders carry. Furniture adds its toggle state and bath level, animals
-/// their clothe and the furniture they sit in.
+/// the small objects its holders carry. Furniture adds its toggle state, bath level and
+/// television or drawer state, animals their clothe and the furniture they sit in.
 /// </summary>
 [System.Serializable]
 public class GridObjectData
@@ -20,6 +20,8 @@ public class GridObjectData
     // Furniture
     public bool Opened;
     public float BathLevel;
+    public ToggableTelevision.TelevisionState TelevisionState;
+    public ToggableDrawer.DrawerState DrawerState;
 
     // Animals
     /// <summary>

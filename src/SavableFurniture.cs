@@ -2,7 +2,7 @@ using System;
 
 /// <summary>
 /// Saves a piece of furniture: besides the grid object's state, whether its toggle is open (doors,
-/// lamps, machines) and how full its bath is.
+/// lamps, machines), how full its bath is and which state its television or drawers are in.
 /// </summary>
 public class SavableFurniture : SavableGridObject
 {
@@ -12,15 +12,19 @@ public class SavableFurniture : SavableGridObject
 
         ToggableBath bath = GetComponent<ToggableBath>();
         ToggableFurniture toggable = GetComponent<ToggableFurniture>();
+        ToggableTelevision television = GetComponent<ToggableTelevision>();
+        ToggableDrawer drawer = GetComponent<ToggableDrawer>();
 
         // A bath's toggle is its running tap, which is not kept; its water level is.
         Data.Opened = toggable != null && bath == null && toggable.Opened;
         Data.BathLevel = bath != null ? bath.BathLevel : 0f;
+        Data.TelevisionState = television != null ? television.CurrentState : ToggableTelevision.TelevisionState.FrontOne;
+        Data.DrawerState = drawer != null ? drawer.CurrentState : ToggableDrawer.DrawerState.Closed;
     }
 
     /// <summary>
-    /// The toggle is set without animation. A furniture state that fails to apply is logged and
-    /// the furniture is still placed.
+    /// The toggle is set without animation, a television's or drawer's state through its LoadState.
+    /// A furniture state that fails to apply is logged and the furniture is still placed.
     /// </summary>
     public override void LoadGridObjectState()
     {
@@ -29,11 +33,27 @@ public class SavableFurniture : SavableGridObject
         try
         {
             ToggableBath bath = GetComponent<ToggableBath>();
+            ToggableTelevision television = GetComponent<ToggableTelevision>();
+            ToggableDrawer drawer = GetComponent<ToggableDrawer>();
             if (bath != null)
             {
                 if (Data.BathLevel > 0f)
                 {
                     bath.LoadBathLevel(Data.BathLevel);
+                }
+            }
+            else if (television != null)
+            {
+                if (Data.TelevisionState != ToggableTelevision.TelevisionState.FrontOne)
+                {
+                    television.LoadState(Data.TelevisionState);
+                }
+            }
+            else if (drawer != null)
+            {
+                if (Data.DrawerState != ToggableDrawer.DrawerState.Closed)
+                {
+                    drawer.LoadState(Data.DrawerState);
                 }
             }
             else if (Data.Opened)

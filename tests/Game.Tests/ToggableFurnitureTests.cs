@@ -75,16 +75,16 @@ namespace Game.Tests
             Assert.True(fridgeShelf.Activated);
             Assert.True(fridge.transform.Find("Dragger/Model/Skin/Door").GetComponent<Animation>()["Open"].enabled);
 
-            // The drawer steps closed, top open, bottom open, closed; only the open drawer's shelf is in use.
+            // The drawer steps closed, top open, bottom open, closed, top open; only the open drawer's shelf is in use.
             ToggableDrawer drawer = Toggle<ToggableDrawer>(GridObjectType.Drawer);
             Shelve[] drawers = drawer.GetComponentsInChildren<Shelve>();
             List<string> steps = new List<string>();
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 4; i++)
             {
                 TapOn(drawer.GetComponent<GridObject>());
                 steps.Add(drawer.CurrentState + " " + drawers[0].Activated + " " + drawers[1].Activated);
             }
-            Assert.Equal(new[] { "FirstOpen True False", "SecondOpen False True", "Closed False False" }, steps);
+            Assert.Equal(new[] { "FirstOpen True False", "SecondOpen False True", "Closed False False", "FirstOpen True False" }, steps);
 
             Assert.True(Example.Driver.Press("TopArrow"));
             EngineHost.RunFrames(40);
@@ -130,6 +130,9 @@ namespace Game.Tests
             FurnitureOnGrid loaded = RoomHolding(GridObjectType.Fridge).GridObjects.OfType<FurnitureOnGrid>().First(g => g.GridObjectType == GridObjectType.Fridge);
             Assert.True(loaded.GetComponent<ToggableOpenClose>().Opened);
             Assert.True(loaded.GetComponentInChildren<Shelve>().Activated);
+            drawer = RoomHolding(GridObjectType.Drawer).GridObjects.First(g => g.GridObjectType == GridObjectType.Drawer).GetComponent<ToggableDrawer>();
+            Assert.Equal(ToggableDrawer.DrawerState.FirstOpen, drawer.CurrentState);
+            Assert.True(drawer.GetComponentsInChildren<Shelve>()[0].Activated);
             Assert.Empty(Errors);
         }
 
@@ -159,6 +162,15 @@ namespace Game.Tests
             Assert.False(tv.IsOn);
             Assert.True(Playing(ziggy, "Idle"));
             Assert.False(tv.SoundPlaying);
+
+            // On again, facing the player: the state is saved and comes back with the house.
+            TapOn(tv.GetComponent<GridObject>());
+            TapOn(tv.GetComponent<GridObject>());
+            EngineHost.ApplicationQuit();
+            Restart("DesignerModeScreen");
+            tv = RoomHolding(GridObjectType.Television).GridObjects.First(g => g.GridObjectType == GridObjectType.Television).GetComponent<ToggableTelevision>();
+            Assert.Equal(ToggableTelevision.TelevisionState.FrontTwo, tv.CurrentState);
+            Assert.True(tv.IsOn);
             Assert.Empty(Errors);
         }
 
