@@ -158,6 +158,12 @@ namespace Game.Tests
             return null;
         }
 
+        /// <summary>The first grid object of the type, in whichever room holds it.</summary>
+        protected static GridObject InHouse(GridObjectType type)
+        {
+            return RoomHolding(type).GridObjects.First(g => g.GridObjectType == type);
+        }
+
         /// <summary>Each room's grid objects and loose small objects, as "Room: Type (x, y) ...".</summary>
         protected static string DescribeHouse()
         {
@@ -216,7 +222,7 @@ namespace Game.Tests
                 Assert.Equal(roomData.WallData.WallId.ToString(), room.GetWallsTexture().name);
             }
             // Each object stands on its tile of its room's grid.
-            GridObject fridge = RoomHolding(GridObjectType.Fridge).GridObjects.First(g => g.GridObjectType == GridObjectType.Fridge);
+            GridObject fridge = InHouse(GridObjectType.Fridge);
             Assert.Equal(new Vector3(5f, 0f, -3f), fridge.transform.position);
             Assert.Same(fridge, RoomHolding(GridObjectType.Fridge).GridController.Grid.GetTileAtPos(new Grid.Position(5, 3)).GridObject);
             Assert.Empty(Errors);
@@ -226,7 +232,7 @@ namespace Game.Tests
         public void EnteringTheHouseOpensTheDoorsZoomsIntoRoomsAndOutAgain()
         {
             StartDesigner();
-            Animal ziggy = RoomHolding(GridObjectType.Ziggy).GridObjects.First(g => g.GridObjectType == GridObjectType.Ziggy).GetComponent<Animal>();
+            Animal ziggy = InHouse(GridObjectType.Ziggy).GetComponent<Animal>();
 
             Tap(OnScreen(GameObject.Find("Doors").transform.position));
             Assert.True(Within(60, () => ziggy.GetComponent<HouseObjectSoundPlayer>().IsPlaying("HiZiggy")));

@@ -127,10 +127,10 @@ namespace Game.Tests
                 SavedHouse().RoomDataList.SelectMany(r => r.GridObjectDataList).Where(g => g.Opened).Select(g => g.GridObjectType).OrderBy(t => t));
 
             Restart("DesignerModeScreen");
-            FurnitureOnGrid loaded = RoomHolding(GridObjectType.Fridge).GridObjects.OfType<FurnitureOnGrid>().First(g => g.GridObjectType == GridObjectType.Fridge);
+            GridObject loaded = InHouse(GridObjectType.Fridge);
             Assert.True(loaded.GetComponent<ToggableOpenClose>().Opened);
             Assert.True(loaded.GetComponentInChildren<Shelve>().Activated);
-            drawer = RoomHolding(GridObjectType.Drawer).GridObjects.First(g => g.GridObjectType == GridObjectType.Drawer).GetComponent<ToggableDrawer>();
+            drawer = InHouse(GridObjectType.Drawer).GetComponent<ToggableDrawer>();
             Assert.Equal(ToggableDrawer.DrawerState.FirstOpen, drawer.CurrentState);
             Assert.True(drawer.GetComponentsInChildren<Shelve>()[0].Activated);
             Assert.Empty(Errors);
@@ -168,7 +168,7 @@ namespace Game.Tests
             TapOn(tv.GetComponent<GridObject>());
             EngineHost.ApplicationQuit();
             Restart("DesignerModeScreen");
-            tv = RoomHolding(GridObjectType.Television).GridObjects.First(g => g.GridObjectType == GridObjectType.Television).GetComponent<ToggableTelevision>();
+            tv = InHouse(GridObjectType.Television).GetComponent<ToggableTelevision>();
             Assert.Equal(ToggableTelevision.TelevisionState.FrontTwo, tv.CurrentState);
             Assert.True(tv.IsOn);
             Assert.Empty(Errors);
