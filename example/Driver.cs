@@ -15,11 +15,19 @@ namespace Example
         public const int ScreenWidth = 1920;
         public const int ScreenHeight = 1080;
 
-        public static void Start(string sceneName, string dataPath)
+        /// <summary>
+        /// With testers, the Blackboard that the scenes find has testersEnabled set, as a scene's
+        /// inspector value would set it: the tester panels are on.
+        /// </summary>
+        public static void Start(string sceneName, string dataPath, bool testers = false)
         {
             EngineHost.Reset();
             EngineHost.SetScreenSize(ScreenWidth, ScreenHeight);
             EngineHost.SetPersistentDataPath(dataPath);
+            if (testers)
+            {
+                SceneKit.Set(Blackboard.Instance, "testersEnabled", true);
+            }
             // The device of a run has a back and a front camera, so the camera can be flipped.
             WebCamTexture.SetDevices(new WebCamDevice("Back Camera", false), new WebCamDevice("Front Camera", true));
             Builders.RegisterAll();
@@ -88,6 +96,14 @@ namespace Example
                     break;
                 case "press":
                     Press(words[1]);
+                    break;
+                case "gui":
+                    string label = line.Trim().Substring(3).Trim();
+                    if (!GUI.PressButton(label))
+                    {
+                        Debug.LogWarning("No GUI button " + label);
+                    }
+                    EngineHost.RunFrames(1);
                     break;
                 case "show":
                     VuforiaHost.ShowTarget(words[1]);

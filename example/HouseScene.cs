@@ -10,9 +10,9 @@ namespace Example
     /// <summary>
     /// The house scenes: DesignerModeScreen and PaintableModeScreen. Both hold the house (four rooms of
     /// 6x6 one-unit tiles, grid corners at x 0 or 10 and y 0 or 5, tiles going +x and -z), its camera,
-    /// the house UI and the house action; the designer adds the scan parts, the paintable mode the
-    /// inventory. The scene controller is on "SceneRoot", made after the house's parts so that they
-    /// are awake when the controller starts them.
+    /// the house UI, the house action and the tester panel; the designer adds the scan parts, the
+    /// paintable mode the inventory. The scene controller is on "SceneRoot", made after the house's
+    /// parts so that they are awake when the controller starts them.
     /// </summary>
     public static class HouseScene
     {
@@ -122,7 +122,48 @@ namespace Example
             houseAction = SceneKit.Object("HouseAction", null, Vector3.zero, typeof(HouseAction)).GetComponent<HouseAction>();
             SceneKit.Set(houseAction, "houseController", houseController);
             SceneKit.Set(houseAction, "doorsReceiver", doors.GetComponent<DPRaycastReceiver>());
+            AddHouseTester();
             return ui;
+        }
+
+        /// <summary>
+        /// The tester panel (on only when the Blackboard's testers are): a button group of the
+        /// registered furniture, of the animals, of the consumables (eatables and drinkables) and of
+        /// the other small objects.
+        /// </summary>
+        private static void AddHouseTester()
+        {
+            List<GameObject> furniture = new List<GameObject>();
+            List<GameObject> animals = new List<GameObject>();
+            foreach (GridObjectType type in Enum.GetValues(typeof(GridObjectType)))
+            {
+                (GridObjectDataConverter.IsAnimal(type) ? animals : furniture).Add(HousePrefabs.Get(GridObjectDataConverter.GetPrefabPath(type)));
+            }
+            List<GameObject> consumables = new List<GameObject>();
+            List<GameObject> smallObjects = new List<GameObject>();
+            foreach (SmallObjectType type in Enum.GetValues(typeof(SmallObjectType)))
+            {
+                GameObject prefab = HousePrefabs.Get("SmallObjects/" + type);
+                if (prefab != null)
+                {
+                    bool consumable = prefab.GetComponent<EatableSmallObject>() != null || prefab.GetComponent<DrinkableSmallObject>() != null;
+                    (consumable ? consumables : smallObjects).Add(prefab);
+                }
+            }
+            HouseTester tester = SceneKit.Object("HouseTester", null, Vector3.zero, typeof(HouseTester)).GetComponent<HouseTester>();
+            SceneKit.Set(tester, "furnitureInstantiators", new List<HouseTester.Instantiator>
+            {
+                Instantiator("Furniture", InstantiatorType.GridObject, furniture), Instantiator("Animals", InstantiatorType.GridObject, animals)
+            });
+            SceneKit.Set(tester, "consumableInstantiators", new List<HouseTester.Instantiator> { Instantiator("Consumables", InstantiatorType.SmallObject, consumables) });
+            SceneKit.Set(tester, "smallObjectsInstantiators", new List<HouseTester.Instantiator> { Instantiator("SmallObjects", InstantiatorType.SmallObject, smallObjects) });
+            GameObject gridTester = SceneKit.Object("GridTester", null, Vector3.zero, typeof(EnableIfTesterEnabled), typeof(ObjectAdder), typeof(GridTester));
+            SceneKit.Set(gridTester.GetComponent<ObjectAdder>(), "gridObjects", furniture.ConvertAll(f => f.GetComponent<GridObject>()));
+        }
+
+        private static HouseTester.Instantiator Instantiator(string id, InstantiatorType type, List<GameObject> prefabs)
+        {
+            return new HouseTester.Instantiator { id = id, type = type, list = prefabs.ToArray() };
         }
 
         /// <summary>

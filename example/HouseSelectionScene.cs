@@ -9,7 +9,8 @@ namespace Example
     /// <summary>
     /// The HouseSelectionScreen scene and its prefabs: the houses grid over three tiers seen by an
     /// orthographic camera (the second row of a tier stands 1 unit nearer the camera), the add-house
-    /// button in slot 0 of the first tier, the tier dots, and the UI with BackButton and TrashButton.
+    /// button in slot 0 of the first tier, the tier dots, the UI with BackButton and TrashButton, and the
+    /// tester panel (on only when the Blackboard's testers are).
     /// </summary>
     public static class HouseSelectionScene
     {
@@ -91,6 +92,8 @@ namespace Example
             SceneKit.Set(controller, "tierIndicators", tierIndicators);
             SceneKit.Set(controller, "addHouseButtonParams", new HouseSelectionSceneController.AddHouseButtonParams());
             SceneKit.Set(controller, "smokePrefab", Resources.Load(SmokePrefabPath));
+
+            SceneKit.Object("HouseSelectionTester", null, Vector3.zero, typeof(EnableIfTesterEnabled), typeof(HouseSelectionTester));
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ using System.IO;
 namespace Example
 {
     /// <summary>
-    /// dotnet run --project example -- &lt;SceneName&gt; [--data &lt;folder&gt;], then input lines on standard input.
+    /// dotnet run --project example -- &lt;SceneName&gt; [--data &lt;folder&gt;] [--testers], then input lines on standard input.
     /// </summary>
     public static class Program
     {
@@ -12,7 +12,7 @@ namespace Example
         {
             if (args.Length == 0)
             {
-                Console.WriteLine("usage: Example <SceneName> [--data <folder>]");
+                Console.WriteLine("usage: Example <SceneName> [--data <folder>] [--testers]");
                 return 1;
             }
             string dataPath = Path.GetFullPath("data");
@@ -23,7 +23,7 @@ namespace Example
                     dataPath = Path.GetFullPath(args[i + 1]);
                 }
             }
-            Driver.Start(args[0], dataPath);
+            Driver.Start(args[0], dataPath, Array.IndexOf(args, "--testers") > 0);
 
             string line;
             while ((line = Console.ReadLine()) != null)

@@ -14,7 +14,7 @@ namespace Example
     /// (one image target per furniture card) lie 10 units before it, the truck and the quest animal
     /// stand between. The house round's scene (its own camera and a single-room house) is a separate
     /// root that the scene controller switches on and off. The UI holds BackButton, FlipCameraButton,
-    /// SkipButton, the quest banner and the texture extraction panel.
+    /// SkipButton, the quest banner and the texture extraction panel; the tester panels stand apart.
     /// </summary>
     public static class QuestScene
     {
@@ -57,7 +57,8 @@ namespace Example
 
             GameObject questWorld = SceneKit.Object("QuestWorld", null, Vector3.zero);
             TruckController truck = AddTruck(questWorld.transform);
-            QuestModeAnimalController animal = AddQuestAnimal(questWorld.transform, arCamera, scanHandler);
+            GameObject animals = SceneKit.Object("Animals", questWorld.transform, Vector3.zero);
+            QuestModeAnimalController animal = AddQuestAnimal(animals.transform, arCamera, scanHandler);
 
             GameObject actions = SceneKit.Object("Actions", null, Vector3.zero);
             GameObject questionObject = SceneKit.Object("QuestionController", actions.transform, Vector3.zero, typeof(QuestionController));
@@ -74,6 +75,7 @@ namespace Example
             questionController.m_currentQuestionAnswerCards = new List<CardId>();
 
             AddQuestModeUI(canvas.transform, extractPanel, questionController);
+            AddTesters(animals.transform);
 
             GameObject houseScene = SceneKit.Object("HouseScene", null, new Vector3(0f, 0f, 200f));
             HouseController house = AddHouse(houseScene.transform);
@@ -91,6 +93,21 @@ namespace Example
             SceneKit.Set(controller, "_actionByDefault", QuestModeActions.None);
             SceneKit.Set(controller, "_houseScene", houseScene);
             SceneKit.Set(controller, "_truckLoadTimes", 3);
+        }
+
+        /// <summary>
+        /// The tester panels (on only when the Blackboard's testers are): the scan and camera buttons,
+        /// and the voice tests of the animals under their parent.
+        /// </summary>
+        private static void AddTesters(Transform animals)
+        {
+            SceneKit.Set(SceneKit.Object("QuestModeTester", null, Vector3.zero, typeof(QuestModeTester)).GetComponent<QuestModeTester>(),
+                "showOnGUIButtons", true);
+            GameObject voiceTests = SceneKit.Object("VoiceTestsUI", null, Vector3.zero, typeof(EnableIfTesterEnabled), typeof(VoiceTestsUI));
+            VoiceTestsUI voiceTestsUI = voiceTests.GetComponent<VoiceTestsUI>();
+            SceneKit.Set(voiceTestsUI, "animalsParent", animals);
+            SceneKit.Set(voiceTestsUI, "arrowLeft", new Texture2D(1, 1) { name = "ArrowLeft" });
+            SceneKit.Set(voiceTestsUI, "arrowRight", new Texture2D(1, 1) { name = "ArrowRight" });
         }
 
         /// <summary>The card list: each card with its type (animal, furniture, floor, wall).</summary>

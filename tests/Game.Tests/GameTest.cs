@@ -19,6 +19,12 @@ namespace Game.Tests
         {
             DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataPath);
+            ResetGame();
+        }
+
+        /// <summary>A fresh engine and the game's static state as at start, as a new run of the program has.</summary>
+        protected void ResetGame()
+        {
             EngineHost.Reset();
             EngineHost.SetPersistentDataPath(DataPath);
             // FilesParserV1 keeps the path it read first, as persistentDataPath never changes in a game run.

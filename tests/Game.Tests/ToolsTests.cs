@@ -50,26 +50,37 @@ namespace Game.Tests
         [InlineData(true)]
         public void TesterPanelsShowAndActOnlyWhenTestersAreEnabled(bool enabled)
         {
-            string house = Path.Combine(SavedHousesPath, "House_0");
-            Directory.CreateDirectory(house);
-            File.WriteAllText(Path.Combine(house, "content.json"), "{\"HouseSkinID\":2}");
-            SceneKit.Set(Blackboard.Instance, "testersEnabled", enabled);
-
-            GameObject panel = new GameObject("HouseSelectionTester");
-            panel.AddComponent<EnableIfTesterEnabled>();
-            panel.AddComponent<HouseSelectionTester>();
-            HouseTester houseTester = new GameObject("HouseTester").AddComponent<HouseTester>();
-            foreach (string list in new[] { "furnitureInstantiators", "consumableInstantiators", "smallObjectsInstantiators" })
+            // The example's --testers: the panels that the scenes hold act only with it.
+            Directory.CreateDirectory(SavedHousesPath);
+            File.WriteAllText(Path.Combine(SavedHousesPath, "lastID.json"), "{\"lastID\":4}");
+            Driver.Start("HouseSelectionScreen", DataPath, enabled);
+            Assert.Equal(enabled, GUI.PressButton("New House"));
+            EngineHost.RunFrames(3);
+            // The unpaid version goes on to paintable mode, with the id after the last one made.
+            Assert.Equal(enabled ? SceneType.PaintableModeScreen : SceneType.HouseSelectionScreen, ARLoader.CurrentScene);
+            Assert.Equal(enabled ? 5 : 0, Blackboard.Instance.currentHouseID);
+            if (!enabled)
             {
-                SceneKit.Set(houseTester, list, new List<HouseTester.Instantiator>());
+                ResetGame();
+                Driver.Start("PaintableModeScreen", DataPath, false);
             }
 
-            Assert.Equal(enabled, panel.activeSelf);
-            Assert.Equal(enabled, houseTester.enabled);
             Assert.Equal(enabled, GUI.PressButton("Go To Room"));
-            // The panel's id field holds "0": deleting removes that house's folder.
-            Assert.Equal(enabled, GUI.PressButton("Delete House"));
-            Assert.Equal(!enabled, Directory.Exists(house));
+            Assert.Equal(enabled, GUI.PressButton("Top right"));
+            Assert.Equal(enabled, GUI.PressButton("Furniture"));
+            Assert.Equal(enabled, GUI.PressButton("Sofa"));
+            RoomController room = HouseController.Instance.CurrentRoom;
+            Assert.Equal(enabled, room != null && room.RoomPosition == RoomPosition.TopRightRoom
+                && room.GridObjects.Any(g => g.GridObjectType == GridObjectType.Sofa));
+
+            ResetGame();
+            Driver.Start("QuestModeScreen", DataPath, enabled);
+            // The quest's own scan runs from the start.
+            ScanHandler scanHandler = UnityEngine.Object.FindObjectOfType<ScanHandler>();
+            Assert.Equal(enabled, GUI.PressButton("Stop Scan"));
+            Assert.Equal(enabled ? ScanState.Deactivated : ScanState.Tracking, scanHandler.CurrentState);
+            Assert.Equal(enabled, GUI.PressButton("Start Scan"));
+            Assert.Equal(ScanState.Tracking, scanHandler.CurrentState);
         }
 
         // ---- job 26: editor tools ----
