@@ -10,7 +10,7 @@ namespace Example
     /// <summary>
     /// The house scenes: DesignerModeScreen and PaintableModeScreen. Both hold the house (four rooms of
     /// 6x6 one-unit tiles, grid corners at x 0 or 10 and y 0 or 5, tiles going +x and -z), its camera,
-    /// the house UI, the house action and the tester panel; the designer adds the scan parts, the
+    /// the house UI, the house action and the tester panels; the designer adds the scan parts, the
     /// paintable mode the inventory. The scene controller is on "SceneRoot", made after the house's
     /// parts so that they are awake when the controller starts them.
     /// </summary>
@@ -127,9 +127,9 @@ namespace Example
         }
 
         /// <summary>
-        /// The tester panel (on only when the Blackboard's testers are): a button group of the
-        /// registered furniture, of the animals, of the consumables (eatables and drinkables) and of
-        /// the other small objects.
+        /// The tester panels (on only when the Blackboard's testers are): HouseTester, with a button
+        /// group of the registered furniture, of the animals, of the consumables (eatables and
+        /// drinkables) and of the other small objects; GridTester, whose ObjectAdder lists the furniture.
         /// </summary>
         private static void AddHouseTester()
         {

@@ -39,10 +39,10 @@ namespace Game.Tests
             ZenvoRix.DPRaycaster.EnableRaycast();
         }
 
-        /// <summary>Starts the program on a scene, as the example does.</summary>
-        protected void StartScene(string sceneName)
+        /// <summary>Starts the program on a scene, as the example does (with --testers when asked).</summary>
+        protected void StartScene(string sceneName, bool testers = false)
         {
-            Example.Driver.Start(sceneName, DataPath);
+            Example.Driver.Start(sceneName, DataPath, testers);
         }
 
         protected string SavedHousesPath

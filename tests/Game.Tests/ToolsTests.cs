@@ -53,7 +53,7 @@ namespace Game.Tests
             // The example's --testers: the panels that the scenes hold act only with it.
             Directory.CreateDirectory(SavedHousesPath);
             File.WriteAllText(Path.Combine(SavedHousesPath, "lastID.json"), "{\"lastID\":4}");
-            Driver.Start("HouseSelectionScreen", DataPath, enabled);
+            StartScene("HouseSelectionScreen", enabled);
             Assert.Equal(enabled, GUI.PressButton("New House"));
             EngineHost.RunFrames(3);
             // The unpaid version goes on to paintable mode, with the id after the last one made.
@@ -62,7 +62,7 @@ namespace Game.Tests
             if (!enabled)
             {
                 ResetGame();
-                Driver.Start("PaintableModeScreen", DataPath, false);
+                StartScene("PaintableModeScreen");
             }
 
             Assert.Equal(enabled, GUI.PressButton("Go To Room"));
@@ -74,7 +74,7 @@ namespace Game.Tests
                 && room.GridObjects.Any(g => g.GridObjectType == GridObjectType.Sofa));
 
             ResetGame();
-            Driver.Start("QuestModeScreen", DataPath, enabled);
+            StartScene("QuestModeScreen", enabled);
             // The quest's own scan runs from the start.
             ScanHandler scanHandler = UnityEngine.Object.FindObjectOfType<ScanHandler>();
             Assert.Equal(enabled, GUI.PressButton("Stop Scan"));
