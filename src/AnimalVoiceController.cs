@@ -409,7 +409,6 @@ public class AnimalVoiceController : MonoBehaviour
     {
         currentIndex = 0;
         m_soundPlayer.OnSoundComplete += OnSoundCompleteHandler;
-        PlayInfoFromSeq();
 
 		m_isAnimalTaklkingNow = true;
 
@@ -421,6 +420,8 @@ public class AnimalVoiceController : MonoBehaviour
 				OnStartTalking ();
 			}
 		}
+
+        PlayInfoFromSeq();
     }
 
     private void PlayInfoFromSeq()
@@ -481,7 +482,8 @@ public class AnimalVoiceController : MonoBehaviour
 
 	public void PlayComplimentVoice(CardId cardId){
 		TryStopWrongVoiceCoroutine ();
-		StartCoroutine (PlayComplimentVoiceCoroutine (cardId));
+		// Kept like the wrong voice's, so that a new question or feedback can stop it.
+		_wrongVoiceCoroutine = StartCoroutine (PlayComplimentVoiceCoroutine (cardId));
 	}
 
 	private IEnumerator PlayComplimentVoiceCoroutine(CardId card_id)
@@ -497,30 +499,33 @@ public class AnimalVoiceController : MonoBehaviour
 		// OnEndPlayingWrongVoice does not fire afterwards.
 		ChangeVoiceState(VoiceState.Playing);
 		ReadFeedbackWithSoundInfo(m_questionVoiceInfo.complimentVoice[UnityEngine.Random.Range(0, m_questionVoiceInfo.complimentVoice.Count)]);
+		_wrongVoiceCoroutine = null;
 	}
 
 	public void PlayThanksVoice()
 	{ 
+        ForceStopSequence();
         ChangeVoiceState(VoiceState.Playing);
         ReadFeedbackWithSoundInfo(m_questionVoiceInfo.thanksVoice[UnityEngine.Random.Range(0, m_questionVoiceInfo.thanksVoice.Count)]);
 	}
 
     public void PlayHighFiveVoice()
     {
-        ChangeVoiceState(VoiceState.Playing);
         ForceStopSequence();
+        ChangeVoiceState(VoiceState.Playing);
         ReadFeedbackWithSoundInfo(m_questionVoiceInfo.highFiveVoice[UnityEngine.Random.Range(0, m_questionVoiceInfo.highFiveVoice.Count)]);
     }
 
 	public void PlayMoveInVoice()
 	{ 
-        ChangeVoiceState(VoiceState.Playing);
         ForceStopSequence();
+        ChangeVoiceState(VoiceState.Playing);
         ReadFeedbackWithSoundInfo(m_questionVoiceInfo.moveInVoice[UnityEngine.Random.Range(0, m_questionVoiceInfo.moveInVoice.Count)]);
 	}
 
 	public void PlayMoveFurnitureVoice()
 	{ 
+        ForceStopSequence();
         ChangeVoiceState(VoiceState.Playing);
         ReadFeedbackWithSoundInfo(m_questionVoiceInfo.moveFurnitureVoice[UnityEngine.Random.Range(0, m_questionVoiceInfo.moveFurnitureVoice.Count)]);
 	}

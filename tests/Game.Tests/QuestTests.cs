@@ -187,6 +187,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NoQuestionPlaysOverTheMoveInVoice()
+        {
+            // The voice tester's PLAY is ignored while the animal is talking.
+            StartScene("QuestModeScreen", true);
+            Assert.True(RunUntil(() => PlayingSounds("QM_MoveIn_01") + PlayingSounds("QM_MoveIn_02") == 1, 5f));
+            Driver.Execute("gui QuestAnimal");
+            Driver.Execute("gui Level 1 2");
+            Driver.Execute("gui PLAY");
+            Assert.Equal(0, PlayingSounds("QM_SearchForA"));
+
+            Driver.Execute("wait 1");
+            Driver.Execute("gui PLAY");
+            Assert.Equal(1, PlayingSounds("QM_SearchForA"));
+        }
+
+        [Fact]
         public void SkipButtonAndTapsOnTheAnimalWorkOnlyOnceTheQuestionWasAsked()
         {
             StartScene("QuestModeScreen");
