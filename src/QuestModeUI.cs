@@ -97,6 +97,7 @@ public class QuestModeUI : ARGameUI, IScanUI
 		// Three pulse cycles of 1.1, 1.2, 1.21 and back to 1, then a settle. Each of the first two
 		// cycles lasts 1.6 s and the last 1.5 s, so about 4.7 s in all. The scale tweens target
 		// the RectTransform, so OnDestroy can kill them there.
+		skipButton.GetComponent<SVGImage> ().vectorGraphics = lightenSkipButton;
 		var seq = DOTween.Sequence ();
 		seq.Append(skipButton.GetComponent<RectTransform>().DOScale(1.1f, 0.1f));
 		seq.Append(skipButton.GetComponent<RectTransform>().DOScale(1.2f, 0.2f));

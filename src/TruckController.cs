@@ -54,6 +54,8 @@ public class TruckController : MonoBehaviour
 
     private void PlayChangeNumAniamtion()
     {
+        // A change still running is completed first, so the steps below start from the resting scale.
+        changeNumSequence.Kill(true);
         changeNumSequence = DOTween.Sequence();
 
         changeNumSequence.Append(m_furnitureNum.transform.DOScale(1.1f * m_originalTransform.transform.localScale,  0.03f));
