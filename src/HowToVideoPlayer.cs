@@ -27,12 +27,17 @@ public class HowToVideoPlayer : IHowToVideoPlayer
     public void Play()
     {
         _isPlaying = true;
+        // A finished video left the player disabled and faded out; a replay shows it again.
+        _videoPlayer.enabled = true;
+        _videoPlayer.targetCameraAlpha = 1f;
         
+        _videoPlayer.loopPointReached -= VideoPlayer_EndReached;
         _videoPlayer.loopPointReached += VideoPlayer_EndReached;
         
         // The first audio track goes to the player's own AudioSource, so fading and stopping below
         // can reach it through GetTargetAudioSource(0).
         _videoPlayer.SetTargetAudioSource(0, _videoPlayer.GetComponent<AudioSource>());
+        _videoPlayer.GetTargetAudioSource(0).volume = 1f;
         
         // The source is only started when the music module is on; otherwise the video plays
         // without starting the sound.
@@ -41,8 +46,14 @@ public class HowToVideoPlayer : IHowToVideoPlayer
             _videoPlayer.GetTargetAudioSource(0).Play();
         }
         
-        _videoPlayer.started += videoPlayer => { OnVideoStarted?.Invoke(); };
+        _videoPlayer.started -= VideoPlayer_Started;
+        _videoPlayer.started += VideoPlayer_Started;
         _videoPlayer.Play();
+    }
+
+    private void VideoPlayer_Started(VideoPlayer source)
+    {
+        OnVideoStarted?.Invoke();
     }
 
     /// <summary>

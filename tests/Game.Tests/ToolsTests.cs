@@ -350,7 +350,7 @@ namespace Game.Tests
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void HowToVideoPlaysWithSoundOnlyWhenMusicIsOnAndFadesOutAtTheEnd(bool music)
+        public void HowToVideoPlaysWithSoundOnlyWhenMusicIsOnFadesOutAtTheEndAndPlaysAgain(bool music)
         {
             DPGameSettings.Instance.SetModuleState(DPGameSettingsModuleType.MUSIC, music);
             try
@@ -380,6 +380,12 @@ namespace Game.Tests
                 Assert.False(player.IsPlaying());
                 Assert.False(video.enabled || video.isPlaying || sound.isPlaying);
                 Assert.True(sound.volume < 0.1f);
+
+                // Played again, it shows and sounds as the first time.
+                player.Play();
+                EngineHost.RunFrames(1);
+                Assert.True(video.isPlaying && video.targetCameraAlpha == 1f && sound.volume == 1f);
+                Assert.Equal(music, sound.isPlaying);
             }
             finally
             {
