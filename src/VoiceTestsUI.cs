@@ -6,6 +6,7 @@ public class VoiceTestsUI : MonoBehaviour
     int index;
     AnimalVoiceController currentAnimalVoiceController;
     bool isEndPart;
+    Texture2D texBlue;
 
     [SerializeField]
     Transform animalsParent;
@@ -37,10 +38,13 @@ public class VoiceTestsUI : MonoBehaviour
         btnPlayStyle.fontSize = 50;
         btnPlayStyle.normal.textColor = Color.white;
 
-        // A new texture is made on every OnGUI call and is never destroyed.
-        Texture2D texBlue = new Texture2D(1, 1, TextureFormat.ARGB32, false);
-        texBlue.SetPixel(0, 0, new Color(0, 0.8f, 0));
-        texBlue.Apply();
+        // The play button's texture is made on the first OnGUI call and kept for the later ones.
+        if (texBlue == null)
+        {
+            texBlue = new Texture2D(1, 1, TextureFormat.ARGB32, false);
+            texBlue.SetPixel(0, 0, new Color(0, 0.8f, 0));
+            texBlue.Apply();
+        }
 
         btnPlayStyle.normal.background = texBlue;
 
