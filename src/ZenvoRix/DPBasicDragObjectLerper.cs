@@ -85,10 +85,11 @@ namespace ZenvoRix
 				nextStepVector = vectorToTarget.normalized * (Time.fixedDeltaTime * speedToSurface);
 			else if(constantSpeed)
 			{
+				// The step has a fixed length of fixedDeltaTime * dragSpeed, whatever the distance.
 				// Within 0.01 units it snaps onto the target, and lastProgress keeps its previous
 				// value.
 				if(vectorToTarget.magnitude > 0.01f)
-					nextStepVector = vectorToTarget.normalized * vectorToTarget.magnitude * (Time.fixedDeltaTime * dragSpeed);
+					nextStepVector = vectorToTarget.normalized * (Time.fixedDeltaTime * dragSpeed);
 				else
 					return currentPos + vectorToTarget;
 			}

@@ -156,7 +156,7 @@ namespace ZenvoRix
 
 		public void OnEndDrag(DPTouch touchScreenPos)
 		{
-			// The average is computed but not used; only the clearing of the queue has an effect.
+			// Limits the release drift to the average recent step, then to maxSpeedOnRelease.
 			float num = 0f;
 			if (draggingProgressAverages.Count > 0)
 			{
@@ -166,7 +166,9 @@ namespace ZenvoRix
 					num += num2;
 				}
 				num /= (float)draggingProgressAverages.Count;
+				lastProgress = Vector3.ClampMagnitude(lastProgress, num);
 			}
+			lastProgress = Vector3.ClampMagnitude(lastProgress, maxSpeedOnRelease);
 			draggingProgressAverages.Clear();
 		}
 

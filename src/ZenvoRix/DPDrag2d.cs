@@ -199,8 +199,8 @@ namespace ZenvoRix
 		}
 
 		/// <summary>
-		/// Runs once; later calls are ignored. A DPRaycastReceiver2d must exist on this object, or
-		/// customTouchReceiver must be set.
+		/// Runs once; later calls are ignored. A lerper is created only when none was serialized. A
+		/// DPRaycastReceiver2d must exist on this object, or customTouchReceiver must be set.
 		/// </summary>
 		public void Init(IDPRaycastReceiver2dLayerProxy layerProxy = null)
 		{
@@ -208,7 +208,10 @@ namespace ZenvoRix
 			{
 				dragTransform = base.transform;
 				dragRigidbody = GetComponent<Rigidbody2D>();
-				dragObjectLerper = new DPBasicDragObjectLerper2d();
+				if (dragObjectLerper == null)
+				{
+					dragObjectLerper = new DPBasicDragObjectLerper2d();
+				}
 				dragObjectLerper.Init();
 				touchReceiver = ((!customTouchReceiver) ? GetComponent<DPRaycastReceiver2d>() : customTouchReceiver);
 				touchReceiver.sortingLayerProxy = layerProxy;
@@ -301,16 +304,16 @@ namespace ZenvoRix
 		{
 			if (!isLocked && draggingEnabled)
 			{
-				// Movement runs for every touching event, but only the finger that started the
-				// drag updates currentTouch.
+				// Only the finger that started the drag moves the object; other fingers' events
+				// are ignored.
 				if (touch.fingerId == currentTouch.fingerId)
 				{
 					currentTouch = touch;
-				}
-				ApplySpecificBehaviourOnUpdateWhileDragging();
-				if (OnDragging != null)
-				{
-					OnDragging(this);
+					ApplySpecificBehaviourOnUpdateWhileDragging();
+					if (OnDragging != null)
+					{
+						OnDragging(this);
+					}
 				}
 			}
 		}

@@ -134,6 +134,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LetterFlungAwayDriftsOnNoFasterThanTheReleaseLimit()
+        {
+            StartScanInRoom();
+            ShowCard("Bed");
+            ConfirmCard("Bed");
+            Transform letter = Letters()[0];
+            Vector3 from = GameObject.Find("SpellingCamera").GetComponent<Camera>().WorldToScreenPoint(letter.position);
+
+            // A one-frame flick up and right, away from the slots: the letter drifts on after the
+            // finger is lifted, at most 1 unit (the release limit) a frame.
+            Driver.Drag(from.x, from.y, from.x + 700f, from.y + 500f, 1);
+            Vector3 released = letter.position;
+            EngineHost.RunFrames(1);
+            Assert.InRange(Vector3.Distance(released, letter.position), 0.01f, 1f);
+        }
+
+        [Fact]
         public void ConfirmedFurniturePopsIntoTheRoomWithItsArTextureSaved()
         {
             StartScanInRoom();
