@@ -172,11 +172,18 @@ namespace ZenvoRix
         }
 
         /// <summary>
-        /// Stops every painting under the final ray, then releases the id only if this drawer holds
-        /// it. Clearing the list means the next start begins fresh.
+        /// Stops every painting under the final ray and any the ray has left, then releases the id
+        /// only if this drawer holds it. Clearing the list means the next start begins fresh.
         /// </summary>
         private void HandleDrawStop(Dictionary<Painting, Vector2> involvedPaintings, int touchId)
         {
+            foreach (var painting in lasttouchedPaintings)
+            {
+                if (!involvedPaintings.ContainsKey(painting))
+                {
+                    painting.StopDrawing(touchId);
+                }
+            }
             foreach (var involvedPainting in involvedPaintings)
             {
                 involvedPainting.Key.StopDrawing(touchId);
@@ -222,9 +229,17 @@ namespace ZenvoRix
                         var raycastDataList = GetRaycastData(hitPainting, ray, rayOrientation);
                         foreach (var raycastData in raycastDataList)
                         {
-                            if (Physics.Raycast(raycastData.ray, out hit))
+                            if (Physics.Raycast(raycastData.ray, out hit, 1000, raycastMask.value))
                             {
                                 hitPainting = hit.transform.GetComponent<Painting>();
+                                if (hitPainting == null)
+                                {
+                                    PaintingAdditionalMesh additionalMesh = hit.transform.GetComponent<PaintingAdditionalMesh>();
+                                    if (additionalMesh != null)
+                                    {
+                                        hitPainting = additionalMesh.Painting;
+                                    }
+                                }
                                 paintingNotNullInitializedAndContainsDrawer = hitPainting != null && hitPainting.IsInitialized && hitPainting.PaintingDrawers.Contains(this);
                                 if (paintingNotNullInitializedAndContainsDrawer)
                                 {
