@@ -25,7 +25,6 @@ public class TruckBackgroundAnimation : MonoBehaviour
     {
         transform.rotation = Quaternion.Euler(new Vector3(0, 270, 0));
         Vector3 targetPosition = transform.position + transform.forward * 60;
-        transform.DOMove(targetPosition, 10f).SetEase(Ease.Linear);
         transform.DOMove(targetPosition, time).SetEase(Ease.Linear).OnComplete(WaitToGoRight);
     }
 
