@@ -183,8 +183,9 @@ public class ArTarget : MonoBehaviour, ITrackableEventHandler
         {
             shadow.SetActive(false);
         }
-        // Kills a running pop-in scale tween, otherwise it would keep scaling the model after it
-        // moves to the confirm pose.
+        // Kills a running or pending pop-in scale tween, otherwise it would keep scaling the model
+        // after it moves to the confirm pose.
+        CancelInvoke("PlayPopOutAnimation");
         model.transform.DOKill();
         model.parent = confirmModelHolder;
         model.localPosition = pointOnConfirm.localPosition;

@@ -96,6 +96,8 @@ public class BackgroundCharacterController : MonoBehaviour
 	{
 		if (underlineState != UnderlineState.NotUnderlined)
 		{
+			// A flash still running is stopped first, so its reference is not lost.
+			TryStopHighlightCoroutine();
 			highlightCoroutine = StartCoroutine(HighlightCoroutine());
 		}
 	}

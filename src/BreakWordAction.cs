@@ -225,10 +225,20 @@ public class BreakWordAction : TAction
     {
         int totalWordLength = _currentWord.GetTotalWordLength();
         SpellingDifficultyManager.Instance.ReadSpellingDifficultyParams(out _numCharactersToRestore, out _underlinedCharacters);
-        // Clamped so the random draw cannot ask for more distinct indices than the word holds.
-        if (_numCharactersToRestore > totalWordLength)
+        // Clamped so the random draw cannot ask for more distinct indices than the word holds
+        // characters it may draw (dots, hashes and spaces are never drawn).
+        int drawableLength = 0;
+        for (int i = 0; i < totalWordLength; i++)
         {
-            _numCharactersToRestore = totalWordLength;
+            char c = _currentWord.GetCharByIndex(i);
+            if (c != '.' && c != '#' && c != ' ')
+            {
+                drawableLength++;
+            }
+        }
+        if (_numCharactersToRestore > drawableLength)
+        {
+            _numCharactersToRestore = drawableLength;
         }
         // Capacity is the target count read by FillDraggableIndexsList, so it must equal
         // _numCharactersToRestore.
@@ -239,8 +249,8 @@ public class BreakWordAction : TAction
 
     /// <summary>
     /// Draws distinct random indices until the list reaches its capacity, which
-    /// CreateDraggableIndexsList set to the clamped restore count; if fewer eligible characters
-    /// exist than that count, this loop never ends.
+    /// CreateDraggableIndexsList set to the restore count clamped to the eligible characters, so
+    /// the loop ends.
     /// </summary>
     private void FillDraggableIndexsList(ref List<int> draggableIndexs, int wordLength)
     {

@@ -46,11 +46,10 @@ public class CardToFollowLogic : MonoBehaviour
         // Get the screen position of the object following the AR marker in the origin camera
         Vector3 objectPos = originCam.WorldToScreenPoint(arTarget.transform.position);
         // Set the dummy's position at that distance from the destination camera
-        Vector3 dummyPos = new Vector3(objectPos.x, objectPos.y, destCam.nearClipPlane) + (destCam.transform.forward * 0.5f);
+        Vector3 dummyPos = new Vector3(objectPos.x, objectPos.y, destCam.nearClipPlane + 0.5f);
         // Calculate the world position in the destination camera
         Vector3 dummyPosInDestCam = destCam.ScreenToWorldPoint(dummyPos);
-        // Resolves to about nearClipPlane plus 0.5 units in front of destCam, at the card's screen
-        // x and y, because forward is added in world units.
+        // Lies nearClipPlane plus 0.5 units in front of destCam, at the card's screen x and y.
         dummy.transform.position = dummyPosInDestCam;
 
         headController.FollowTarget(dummy.transform);

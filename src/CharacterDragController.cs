@@ -345,6 +345,8 @@ public class CharacterDragController : MonoBehaviour {
             OnCharacterPlayAnimation(this);
         }
 
+        // The previous sequence, paused by a drag, is killed rather than left in the tween engine.
+        _characterIdleAnimaiton.Kill(false);
         _characterIdleAnimaiton = DOTween.Sequence();
         _characterIdleAnimaiton.Append(cacheTransform.DOScaleX(1.1f * _startLocalScale.x, 0.4f));
         _characterIdleAnimaiton.Join(cacheTransform.DOScaleY(0.8f * _startLocalScale.y, 0.4f));

@@ -23,6 +23,8 @@ public class CharacterToFollowLogic {
     
     public void RegisterCharacterDrag(CharacterDragController characterDragController) {
         characterDragController.OnCharacterDragStart += HandleOnCharacterStartDrag;
+        // Every release is heard, so a character let go while another is followed leaves the list.
+        characterDragController.OnCharacterDragRelease += HandleOnCharacterStopDrag;
     }
 
     public void Init() {
@@ -49,17 +51,21 @@ public class CharacterToFollowLogic {
         Vector3 screenPosition = character.GetScreenPosition();
         // Places the dummy 4 units along the main camera's forward from the near plane at the
         // character's screen point.
-        Vector3 newPos = new Vector3(screenPosition.x, screenPosition.y, Camera.main.nearClipPlane) + Camera.main.transform.forward * 4f;
+        Vector3 newPos = new Vector3(screenPosition.x, screenPosition.y, Camera.main.nearClipPlane + 4f);
         Vector3 positionOnWorld = Camera.main.ScreenToWorldPoint(newPos);
         _dummy.transform.position = positionOnWorld;
     }
 
     /// <summary>
-    /// Does nothing without a head controller, so the list is left unchanged then.
+    /// Does nothing without a head controller, so the list is left unchanged then. A character
+    /// that is not the followed one only leaves the list.
     /// </summary>
     private void HandleOnCharacterStopDrag(CharacterDragController character) {
         if(_headController != null) {
             _charactersBeingDragged.Remove(character);
+            if(character != _currentCharacter) {
+                return;
+            }
             UnlistenToCurrentCharacter();
             _currentCharacter = null;
 
@@ -91,7 +97,6 @@ public class CharacterToFollowLogic {
 
     private void ListenToCharacter(CharacterDragController character) {
         character.OnCharacterDragging += HandleOnCharacterDragging;
-        character.OnCharacterDragRelease += HandleOnCharacterStopDrag;
     }
 
     /// <summary>
@@ -99,6 +104,5 @@ public class CharacterToFollowLogic {
     /// </summary>
     private void UnlistenToCurrentCharacter() {
         _currentCharacter.OnCharacterDragging -= HandleOnCharacterDragging;
-        _currentCharacter.OnCharacterDragRelease -= HandleOnCharacterStopDrag;
     }
 }

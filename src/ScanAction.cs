@@ -124,6 +124,7 @@ public class ScanAction : TAction
 			// start overlapping flips.
 			if (_flipCameraButtonEnabled) {
 				InGameUI.GetCurrentUI().OnUIElementTriggered -= HandleOnUIElementTriggered;
+				InGameUI.GetCurrentUI ().OnBackButtonClicked -= OnBackButtonClicked;
                 _flipCameraButtonEnabled = false;
 				FadeInOut.Instance.FadeInCompleted += HandleFlipCameraFadeIn;
 				FadeInOut.Instance.FadeIn (0.5f);

@@ -80,7 +80,10 @@ public class ScanHandler : MonoBehaviour {
     }
 
     public void StopScan() {
+        _startScanRequested = false;
         SetTrackingEnabled(false);
+        // An extraction cut short drops its handler, so the next one adds it once.
+        _textureExtractor.OnTextureExtracted -= HandleOnTextureExtracted;
         ToggleTextureExtractor(false);
         _vuforiaManager.StopCamera();
         _vuforiaManager.PauseVuforia();
@@ -127,8 +130,9 @@ public class ScanHandler : MonoBehaviour {
         }
 
         _vuforiaManager.SetFocusModeStatus(true);
-        // Subscribed on every detection and removed on the first loss, so the lost handler runs
-        // once per detection.
+        // Subscribed once however many detections come before a loss, and removed on the first
+        // loss, so the lost handler runs once per loss.
+        _vuforiaManager.OnTargetLost -= OnTargetLostHandler;
         _vuforiaManager.OnTargetLost += OnTargetLostHandler;
 
         // Only one target is shown at a time; the previous one is hidden before the new one takes
@@ -197,6 +201,7 @@ public class ScanHandler : MonoBehaviour {
         // A loss during extraction cancels it, so no texture is applied to a target that left
         // view.
         if (_currentState == ScanState.ExtractingTexture) {
+            _textureExtractor.OnTextureExtracted -= HandleOnTextureExtracted;
             _textureExtractor.StopExtractTexture();
         }
 

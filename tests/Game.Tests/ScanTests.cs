@@ -53,6 +53,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BackKeyAfterACameraFlipGoesBackToTheHouseOnce()
+        {
+            StartScanInRoom();
+            Driver.Press("FlipCameraButton");
+            Assert.True(RunUntil(() => CameraDevice.Instance.GetCameraDirection() == CameraDevice.CameraDirection.CAMERA_FRONT));
+            EngineHost.RunFrames(60);
+            Driver.Execute("back");
+            Assert.True(RunUntil(() => IsVisible("StartScanButton")));
+            Assert.Same(Controller.HouseAction, Controller.CurrentAction);
+        }
+
+        [Fact]
+        public void TwoCardsShownTogetherAreLostOnce()
+        {
+            StartScanInRoom();
+            int lost = 0;
+            UnityEngine.Object.FindObjectOfType<ScanHandler>().OnARTargetLostEvent += target => lost++;
+            ShowCard("KitchenFloor");
+            VuforiaHost.ShowTarget("LivingRoomFloor");
+            EngineHost.RunFrames(2);
+            VuforiaHost.HideTarget("LivingRoomFloor");
+            EngineHost.RunFrames(2);
+            Assert.Equal(1, lost);
+        }
+
+        [Fact]
         public void ColourableCardsTextureIsExtractedAndAppliedToItsModel()
         {
             StartScanInRoom();
@@ -85,6 +111,34 @@ namespace Game.Tests
             Assert.False(IsVisible("ConfirmButton"));
             Assert.Null(GameObject.Find("VerticalBackCamera"));
             Assert.Equal(ScanState.Tracking, UnityEngine.Object.FindObjectOfType<ScanHandler>().CurrentState);
+
+            // Shown again, the card is captured once.
+            int captured = 0;
+            UnityEngine.Object.FindObjectOfType<ScanHandler>().OnARTargetCapturedEvent += target => captured++;
+            ShowCard("Bed");
+            EngineHost.RunFrames(30);
+            Assert.Equal(1, captured);
+        }
+
+        [Fact]
+        public void BackWhileATextureIsExtractedLeavesTheNextScanCapturingOnce()
+        {
+            StartScanInRoom();
+            VuforiaHost.ShowTarget("Bed");
+            EngineHost.RunFrames(5);
+            Driver.Press("BackButton");
+            Assert.True(RunUntil(() => IsVisible("StartScanButton")));
+            VuforiaHost.HideTarget("Bed");
+            EngineHost.RunFrames(60);
+            Driver.Press("StartScanButton");
+            Assert.True(RunUntil(() => VuforiaHost.IsTracking && IsVisible("FlipCameraButton")));
+            EngineHost.RunFrames(55);
+
+            int captured = 0;
+            UnityEngine.Object.FindObjectOfType<ScanHandler>().OnARTargetCapturedEvent += target => captured++;
+            ShowCard("Bed");
+            EngineHost.RunFrames(30);
+            Assert.Equal(1, captured);
         }
 
         [Fact]
@@ -109,6 +163,30 @@ namespace Game.Tests
             // The word is said, then the card joins the house.
             Assert.True(RunUntil(() => Controller.CurrentAction == Controller.HouseAction, 300));
             Assert.Equal(1, SpellingDifficultyManager.Instance.UsedCardsCounter[CardId.Bed]);
+        }
+
+        [Fact]
+        public void AnimalsHeadLooksAtTheCameraAgainWhenTwoHeldLettersAreLetGo()
+        {
+            StartScanInRoom();
+            AnimalTarget tao = (AnimalTarget)ShowCard("Tao");
+            ConfirmCard("Tao");
+            Camera camera = GameObject.Find("SpellingCamera").GetComponent<Camera>();
+            Vector2 first = (Vector2)camera.WorldToScreenPoint(Letters()[0].position) + 20f * Vector2.up;
+            Vector2 second = (Vector2)camera.WorldToScreenPoint(Letters()[1].position) + 20f * Vector2.up;
+
+            // The first letter is taken, then the second, the first let go, then the second.
+            EngineHost.SetTouches(new Touch(0, first, TouchPhase.Began));
+            EngineHost.RunFrames(1);
+            EngineHost.SetTouches(new Touch(0, first, TouchPhase.Stationary), new Touch(1, second, TouchPhase.Began));
+            EngineHost.RunFrames(1);
+            EngineHost.SetTouches(new Touch(0, first, TouchPhase.Ended), new Touch(1, second, TouchPhase.Stationary));
+            EngineHost.RunFrames(1);
+            EngineHost.SetTouches(new Touch(1, second, TouchPhase.Ended));
+            EngineHost.RunFrames(2);
+
+            HeadController head = tao.SpellingAnimalController.HeadController;
+            Assert.Same(Field<Camera>(head, "_camera").transform, Field<Transform>(head, "_target"));
         }
 
         [Fact]
