@@ -301,6 +301,8 @@ public class CombineTextureSingleton
                 for (int i = 0; i < roomMaterialData.Count; i++)
                 {
                     roomMaterData = roomMaterialData[i];
+                    if (roomMaterData.render == null)
+                        continue;
                     Material material = roomMaterData.render.sharedMaterial;
                     if (material.HasProperty(SHADER_COLOR_NAME))
                     {
@@ -319,6 +321,11 @@ public class CombineTextureSingleton
         //根据合图数据修改 uv坐标
         for (int i = 0; i < uvList.Count; i++)
         {
+            RoomMaterialData tempData = roomMaterialData[i];
+            // Entries with a null mesh still take a slot in the atlas, which keeps the indices
+            // aligned with packingResult; they have no uv to remap.
+            if (tempData.mesh == null)
+                continue;
             int j = 0;
             Vector2[] uvs = new Vector2[uvList[i].Length];
             foreach (Vector2 uv in uvList[i])
@@ -327,11 +334,6 @@ public class CombineTextureSingleton
                 uvs[j].y = Mathf.Lerp(packingResult[i].yMin, packingResult[i].yMax, uv.y);
                 j++;
             }
-            RoomMaterialData tempData = roomMaterialData[i];
-            // Entries with a null mesh still take a slot in the atlas, which keeps the indices
-            // aligned with packingResult.
-            if (tempData.mesh == null)
-                continue;
             RoomMaterialData materData = roomMaterialData[i];
             materData.render.material = smallObjectMaterial[roomIndex];
             roomMaterialData[i].mesh.sharedMesh.uv = uvs;

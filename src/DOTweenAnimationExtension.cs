@@ -21,9 +21,9 @@ public static class DOTweenAnimationExtension
         List<Tween> tweens = animation.GetTweens();
         for (int i = 0; i < tweens.Count; i++)
         {
-            // This cast expects every tween on the animation to be a Tweener.
+            // A sequence is not a Tweener and a tween may have no id; neither is changed.
             var t = tweens[i] as Tweener;
-            if (t.id.Equals(id))
+            if (t != null && id.Equals(t.id))
             {              
                 t.ChangeStartValue(animation.GetComponent<UnityEngine.RectTransform>().anchoredPosition3D);
             }

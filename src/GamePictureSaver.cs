@@ -60,8 +60,9 @@ public class GamePictureSaver : MonoBehaviour
     }
 
     /// <summary>
-    /// The width is chosen so that width/height equals resolutionReference. For example, a
-    /// 1920x1080 texture gives width (int)(1920 * 2.3603 / 1.7778) = 2549 with height 1080.
+    /// The width or the height is cut so that width/height equals resolutionReference, around the
+    /// texture's centre. For example, a 1920x1080 texture keeps width 1920 and gives height
+    /// (int)(1080 * 0.4237 / 0.5625) = 813.
     /// </summary>
     private Texture2D GetCroppedTexture(Texture texture)
     {
@@ -72,10 +73,11 @@ public class GamePictureSaver : MonoBehaviour
         RenderTexture.active = texture as RenderTexture;
 
         // create new Texture2D cropped to reference resolution ratio
-        Texture2D snappedImg = new Texture2D((int)(texture.width * (resolutionReference.x / resolutionReference.y) / (texture.width / (float)texture.height)), texture.height, TextureFormat.RGB24, false);
+        Texture2D snappedImg = new Texture2D(Mathf.Min(texture.width, (int)(texture.width * (resolutionReference.x / resolutionReference.y) / (texture.width / (float)texture.height))),
+            Mathf.Min(texture.height, (int)(texture.height * (resolutionReference.y / resolutionReference.x) / (texture.height / (float)texture.width))), TextureFormat.RGB24, false);
 
         // read from current RenderTexture , cropped to Texture2D
-        snappedImg.ReadPixels(new Rect((int)((texture.width - snappedImg.width) / 2f), 0, texture.width, texture.height), 0, 0);
+        snappedImg.ReadPixels(new Rect((int)((texture.width - snappedImg.width) / 2f), (int)((texture.height - snappedImg.height) / 2f), snappedImg.width, snappedImg.height), 0, 0);
 
         //save the texture
         snappedImg.Apply();

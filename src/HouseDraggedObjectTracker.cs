@@ -150,7 +150,8 @@ public class HouseDraggedObjectTracker
 
     private void ProcessObjectReachedSide()
     {
-        if (objectsOnSide.Count > 0)
+        if (objectsOnSide.Count > 0 &&
+            HouseController.GetRoomPositionOnSide(objectsOnSide[objectsOnSide.Count - 1].screenSide, HouseController.Instance.CurrentRoom.RoomPosition) != RoomPosition.None)
         {
             // The newest arrival wins; older ones wait in the list until the camera comes back.
             _currentObjectOnSide = objectsOnSide[objectsOnSide.Count - 1];

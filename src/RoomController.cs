@@ -659,6 +659,7 @@ public class RoomController : MonoBehaviour
     public void RemoveGridObject(GridObject gridObject)
     {
         _gridObjects.Remove(gridObject);
+        gridObject.OnDestroyEvent -= OnGridObjectDestroyed;
         if (gridObject.GridObjectType == GridObjectType.Television)
         {
             tvs.Remove(gridObject.GetComponent<ToggableTelevision>());

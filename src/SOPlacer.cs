@@ -87,7 +87,7 @@ public class SOPlacer
         Vector3 center = smallObject.CollisionCollider.Bounds.center - smallObject.transform.position;
 
         if (IsHorizontalSurface(info.normal))
-            newPosition = info.point + info.normal * (smallObject.CollisionCollider.Bounds.extents.y + center.y);
+            newPosition = info.point + info.normal * (smallObject.CollisionCollider.Bounds.extents.y - center.y);
         else
         {
             newPosition = info.point + info.normal * (smallObject.CollisionCollider.Bounds.extents.z + center.z);

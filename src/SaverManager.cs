@@ -364,12 +364,13 @@ public class SaverManager
 
     /// <summary>
     /// Holds one pending path and saver, so a second save before the picture arrives overwrites
-    /// both.
+    /// both, and the first picture that arrives is the one saved.
     /// </summary>
     private void SavePicture(string path, GamePictureSaver gamePictureSaver, bool gameQuitting = false)
     {
         savePicturePath = path;
         this.gamePictureSaver = gamePictureSaver;
+        gamePictureSaver.OnPictureReady -= HandleOnPictureReady;
         gamePictureSaver.OnPictureReady += HandleOnPictureReady;
         gamePictureSaver.TakePicture(gameQuitting);
     }

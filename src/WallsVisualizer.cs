@@ -95,16 +95,14 @@ public class WallsVisualizer : UnityEngine.MonoBehaviour
     {
         var go = new UnityEngine.GameObject("BackWall", typeof(UnityEngine.BoxCollider));
         go.transform.parent = transform;
-        // Rotated 90 degrees about Y, so the collider's Z size spans the grid width in world X; it
-        // still uses the grid depth as its length, so the back wall only matches exactly when
-        // depth equals width.
+        // Rotated 90 degrees about Y, so the collider's Z size spans the grid width in world X.
         var wallPosition = gridPosition + UnityEngine.Vector3.forward * (wallThickness / 2f) +
                            UnityEngine.Vector3.up * wallHeight * 0.5f + UnityEngine.Vector3.right * gridRealWorldWidth * 0.5f;
 
         go.transform.position = wallPosition;
         go.transform.rotation = UnityEngine.Quaternion.Euler(0, 90, 0);
         var wallBoxCollider = go.GetComponent<UnityEngine.BoxCollider>();
-        wallBoxCollider.size = new UnityEngine.Vector3(wallThickness, wallHeight, gridRealWorldHeight);
+        wallBoxCollider.size = new UnityEngine.Vector3(wallThickness, wallHeight, gridRealWorldWidth);
         wallBoxCollider.isTrigger = false;
         wallBoxCollider.gameObject.layer = (int) UnityEngine.LayerMask.NameToLayer("Room");
     }

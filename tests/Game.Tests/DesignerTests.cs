@@ -328,6 +328,42 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASmallObjectWithItsPivotAtItsBottomLandsOnTheFloor()
+        {
+            StartDesigner();
+            OpenDoors();
+            ZoomInto(RoomPosition.TopRightRoom);
+
+            // The collider it rests with sits above its pivot, as a model's with the pivot at its bottom.
+            SmallObject apple = Room.SmallObjects.First(s => s.SmallObjectType == SmallObjectType.Apple);
+            apple.transform.Find("Collision").localPosition = new Vector3(0f, 0.1f, 0f);
+            DragAndHold(OnScreen(apple.transform.position), TileOnScreen(4, 1));
+            Assert.Equal(5f, apple.transform.position.y, 3);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void ASmallObjectWithAMeshFilterBeyondItsRenderersJoinsItsRoomsAtlas()
+        {
+            StartScene("DesignerModeScreen", true);
+            // After the first combine of the rooms' small objects (0.5 s), the apple's model gets a
+            // part with a mesh filter and no renderer of its own; one joins the top left room.
+            EngineHost.RunFrames(20);
+            SceneKit.Object("Leaf", HousePrefabs.Get("SmallObjects/" + SmallObjectType.Apple).transform, Vector3.zero, typeof(MeshFilter));
+            OpenDoors();
+            GUI.PressButton("Go To Room");
+            GUI.PressButton("Top left");
+            EngineHost.RunFrames(45);
+            GUI.PressButton("Consumables");
+            Assert.True(GUI.PressButton("Apple"));
+
+            SmallObject apple = Room.SmallObjects.Single(s => s.SmallObjectType == SmallObjectType.Apple);
+            Assert.Equal(RoomPosition.TopLeftRoom, Room.RoomPosition);
+            Assert.Equal("AR/SimpleUnilt", apple.GetComponentInChildren<MeshRenderer>().sharedMaterial.shader.name);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
         public void ASmallObjectHeldByAnAnimalIsSavedWithItAndHeldAgainOnLoad()
         {
             StartDesigner();
@@ -414,6 +450,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AStereoMovedToAnotherRoomAndThrownAwayLeavesTheHouseMusicToTheStereoPlayingThere()
+        {
+            // House 0 laid out with a stereo in the bottom right room (2, 0) and one in the top right room (5, 0).
+            Func<string, int, int, string> room = (position, window, x) => "{\"RoomPosition\":\"" + position
+                + "\",\"GridObjectDataList\":[{\"GridObjectType\":\"StereoSystem\",\"Position\":{\"X\":" + x + ",\"Y\":0}}],\"SmallObjectDataList\":[],"
+                + "\"WindowDataList\":[{\"ID\":" + window + ",\"WindowState\":\"Closed\",\"CurtainState\":\"Opened\"}],"
+                + "\"FloorData\":{\"FloorId\":\"LivingRoomFloor\"},\"WallData\":{\"WallId\":\"LivingRoomWall\"}}";
+            Directory.CreateDirectory(HouseFolder);
+            File.WriteAllText(Path.Combine(HouseFolder, "content.json"),
+                "{\"HouseSkinID\":0,\"RoomDataList\":[" + room("BottomRightRoom", 2, 2) + "," + room("TopRightRoom", 3, 5) + "]}");
+            StartDesigner();
+            OpenDoors();
+            ZoomInto(RoomPosition.BottomRightRoom);
+
+            // Held at the top of the screen, the bottom right room's stereo goes up to the top right room.
+            GridObject moved = InRoom<GridObject>(GridObjectType.StereoSystem);
+            Drag(OnScreen(moved), new Vector2(960f, 1075f), 30);
+            EngineHost.RunFrames(30);
+            Assert.Equal(RoomPosition.TopRightRoom, Room.RoomPosition);
+            Assert.Contains(moved, Room.GridObjects);
+
+            // The other stereo plays, which mutes the house music, and the moved one is thrown away.
+            StereoSystem playing = Room.GridObjects.Single(g => g.GridObjectType == GridObjectType.StereoSystem && g != moved).GetComponent<StereoSystem>();
+            Tap(OnScreen(playing.GetComponent<GridObject>()));
+            Drag(OnScreen(moved), new Vector2(1800f, 120f));
+            EngineHost.RunFrames(30);
+            Assert.True(moved == null);
+            Assert.True(playing.IsStereoSystemOn);
+            string music = PersistentSoundManager.Instance.CurrentMusic;
+            Assert.Equal(0f, PersistentSoundManager.Instance.GetComponentsInChildren<AudioSource>().Single(a => a.isPlaying && a.clip.name.EndsWith(music)).volume);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
         public void BackSavesTheHouseAndReturnsToTheHouseSelection()
         {
             StartDesigner();
@@ -443,6 +513,22 @@ namespace Game.Tests
             // The saved content loads back the same house.
             Restart("DesignerModeScreen");
             Assert.Equal(house, DescribeHouse());
+        }
+
+        [Fact]
+        public void APauseThenAQuitSaveOnePictureCutToTheThumbnailsRatio()
+        {
+            StartDesigner();
+            // The pause's picture waits for the end of a frame; the quit's is taken at once.
+            EngineHost.ApplicationPause(true);
+            EngineHost.ApplicationQuit();
+            EngineHost.RunFrames(2);
+
+            // The 1920x1080 screen cut to 583:247 around its centre (1920x813), saved at a fifth.
+            Texture2D picture = DataStorage.LoadTexture(Path.Combine(HouseFolder, "picture.png"));
+            Assert.Equal(384, picture.width);
+            Assert.Equal(162, picture.height);
+            Assert.Empty(Errors);
         }
 
         [Fact]
