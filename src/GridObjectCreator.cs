@@ -121,6 +121,7 @@ public class GridObjectCreator : MonoBehaviour
                 // mesh; the copy is destroyed right after being measured.
                 GameObject newGameObject = GetUnskinnedGameObject(skin);
                 modelBounds.Encapsulate(newGameObject.GetComponent<Renderer>().bounds);
+                DestroyImmediate(newGameObject.GetComponent<MeshFilter>().sharedMesh);
                 DestroyImmediate(newGameObject);
             }
             else {
@@ -136,14 +137,14 @@ public class GridObjectCreator : MonoBehaviour
             // Animals are pulled back by half a tile depth, while furniture on the next branch
             // uses its own depth extent so its back sits on the tile edge.
             localPosition =
-            (0.5f * tileVisualizer.Bounds.size.x * model.size - boundsCenterMinusPosition.x) * Vector3.right //centering on x
+            (0.5f * tileVisualizer.Bounds.size.x * model.size + boundsCenterMinusPosition.x) * Vector3.right //centering on x
             - (0.5f * tileVisualizer.Bounds.size.z - boundsCenterMinusPosition.z) * Vector3.forward //not doing this for squared prefab
             + (modelBounds.extents.y - boundsCenterMinusPosition.y) * Vector3.up; //not letting the object go through the ground
         }
         else
         {
             localPosition =
-                (0.5f * tileVisualizer.Bounds.size.x * model.size - boundsCenterMinusPosition.x) * Vector3.right //centering on x
+                (0.5f * tileVisualizer.Bounds.size.x * model.size + boundsCenterMinusPosition.x) * Vector3.right //centering on x
                 - (modelBounds.extents.z - boundsCenterMinusPosition.z) * Vector3.forward //not doing this for squared prefab
                 + (modelBounds.extents.y - boundsCenterMinusPosition.y) * Vector3.up; //not letting the object go through the ground
         }
@@ -151,7 +152,8 @@ public class GridObjectCreator : MonoBehaviour
         modelInstance.transform.parent = gridObjectModel.transform;
         modelInstance.transform.localPosition = localPosition;
         // Rotated 180 degrees around Y after the offset is set, so the model faces the other way
-        // from how it was imported.
+        // from how it was imported; the turn puts the bounds centre's x and z offsets on the other
+        // side of the pivot, which the offsets above allow for.
         modelInstance.transform.rotation = Quaternion.Euler(0f, 180f, 0f);        
         
 

@@ -136,7 +136,7 @@ public class ServerCaller : MonoBehaviour {
 		
 		Dictionary<string, string> headers = new Dictionary<string, string>();
 		headers.Add("Content-Type", "text/json");
-		headers.Add("Content-Length", currentJSONstring.Length.ToString());
+		headers.Add("Content-Length", encoding.GetByteCount(currentJSONstring).ToString());
 		
 		return new WWW(currentCallUrl, encoding.GetBytes(currentJSONstring), headers);
 	}

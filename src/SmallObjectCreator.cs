@@ -89,9 +89,9 @@ public class SmallObjectCreator : MonoBehaviour
     private void SetUpRaycaster()
     {
         SORaycaster raycaster = smallObject.GetComponentInChildren<SORaycaster>();
-        // The center is local to the model, but bounds.extents is in world space, so scale changes
-        // the offset. For example, a center of (0,0.5,0) and extents.y of 0.5 give (0,0,0).
-        raycaster.transform.localPosition = boxCollider.center - Vector3.up * boxCollider.bounds.extents.y;
+        // The bounds are in world space, so the raycaster goes to the bottom of the model wherever
+        // the model sits. For example, a world center of (0,0.7,0) and extents.y of 0.5 give (0,0.2,0).
+        raycaster.transform.position = boxCollider.bounds.center - Vector3.up * boxCollider.bounds.extents.y;
     }
 
     [Serializable]

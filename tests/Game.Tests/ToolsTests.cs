@@ -102,8 +102,9 @@ namespace Game.Tests
             });
             EngineHost.RegisterPrefab("Tools/Sofa", () =>
             {
+                // Its pivot at its left end, not under its middle.
                 GameObject sofa = new GameObject("Sofa", typeof(MeshFilter), typeof(MeshRenderer));
-                sofa.GetComponent<MeshFilter>().sharedMesh = Box(new Vector3(-1f, 0f, -0.5f), new Vector3(1f, 1f, 0.5f));
+                sofa.GetComponent<MeshFilter>().sharedMesh = Box(new Vector3(0f, 0f, -0.5f), new Vector3(2f, 1f, 0.5f));
                 return sofa;
             });
             EngineHost.RegisterPrefab("Tools/Shadow", () => new GameObject("Shadow"));
@@ -130,6 +131,10 @@ namespace Game.Tests
             GridFurnitureModel model = sofaObject.GetComponentInChildren<GridFurnitureModel>();
             Assert.Equal(new Vector3(-1f, 0f, 0f), model.transform.localPosition);
             ModelSkin skin = model.GetComponentInChildren<ModelSkin>();
+            // Turned to face the other way, it stands over the middle of its two tiles, its back on the first tile's far edge.
+            Bounds bounds = skin.GetComponent<Renderer>().bounds;
+            Assert.True(model.transform.position + new Vector3(1f, 0.5f, -0.5f) == bounds.center, "centre " + bounds.center);
+            Assert.True(new Vector3(1f, 0.5f, 0.5f) == bounds.extents, "extents " + bounds.extents);
             Assert.True(skin.GetComponent<Rigidbody>().isKinematic);
             Assert.NotNull(skin.GetComponent<GhostShader>());
 
@@ -180,8 +185,9 @@ namespace Game.Tests
             BoxCollider box = model.GetComponent<BoxCollider>();
             Assert.Equal(new Vector3(0.5f, 0.5f, 0.5f), box.size);
             Assert.NotNull(model.GetComponent<SOCollisionCollider>());
-            // At the bottom of the model's box: its centre (0, 0.25, 0) less half its height.
-            Assert.Equal(Vector3.zero, apple.GetComponentInChildren<SORaycaster>().transform.localPosition);
+            // At the bottom of the model's box, which ModelSkin raises 0.2: its centre (0, 0.45, 0) less half its height.
+            Vector3 raycaster = apple.GetComponentInChildren<SORaycaster>().transform.localPosition;
+            Assert.True(new Vector3(0f, 0.2f, 0f) == raycaster, "raycaster at " + raycaster);
         }
 
         [Fact]
