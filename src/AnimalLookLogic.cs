@@ -38,8 +38,12 @@ public class AnimalLookLogic
 		HouseController.Instance.HouseDraggedObjectTracker.OnStopDragSO += OnSmallObjectNotDragged; 
 	}
 
-	private void UnlistentToSmallObjectEvents()
+	public void UnlistentToSmallObjectEvents()
 	{
+		// A house already gone at the scene's end took its tracker along.
+		if (HouseController.Instance == null)
+			return;
+
 		HouseController.Instance.HouseDraggedObjectTracker.OnStartDragSO -= OnSmallObjectToFollowHandler;
 		HouseController.Instance.HouseDraggedObjectTracker.OnStopDragSO -= OnSmallObjectNotDragged;
 	}

@@ -236,6 +236,8 @@ public class AnimalOnGrid : GridObject, IAnimalObject
     private void OnDeleteBeforeDestroyHandler(GridObject gridObject)
     {
         animal.OnDisable();
+        // The house's drag tracker outlives the animal: its head stops following dragged objects.
+        animal.AnimalObjectToFollowLogic.UnlistentToSmallObjectEvents();
     }
 	#endregion
 }

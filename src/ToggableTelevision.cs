@@ -303,11 +303,11 @@ public class ToggableTelevision : ToggableFurniture
 
     private void OnDragEndHandler(GridObject go)
     {
-        // IsWatchable is reset while animalCanWatchTV reports a watchable state; a TV in any other
-        // state keeps its old value.
+        // IsWatchable, cleared when the drag started, comes back while animalCanWatchTV reports a
+        // watchable state; a TV in any other state keeps its old value.
         if (animalCanWatchTV())
         {
-            IsWatchable = false;
+            IsWatchable = true;
         }
 
         HouseController.Instance.DoTVCheckAnimalsInRoom();

@@ -53,8 +53,8 @@ public class ToggableWaterTap : ToggableFurniture, IShelveListener
         
         particlesColorHandler.OnPlayParticlesAtPosition(particlePosition);
         // A container already under the tap is filled, but unlike DoOnShelveReceive it is not
-        // cleaned here, and a Juice container is not skipped.
-        if (currentContainer != null) GetWater();
+        // cleaned here; a Juice container is skipped as there.
+        if (currentContainer != null && currentContainer.SmallObjectType != SmallObjectType.Juice) GetWater();
         m_soundPlayer.Play("SO_F@SinkWateron");
     }
     

@@ -393,6 +393,7 @@ namespace Game.Tests
             ZoomInto(RoomPosition.TopRightRoom);
 
             AnimalOnGrid ziggy = InRoom<AnimalOnGrid>(GridObjectType.Ziggy);
+            AnimalLookLogic look = ziggy.GetAnimal().AnimalObjectToFollowLogic;
             SmallObject apple = Room.SmallObjects.First(s => s.SmallObjectType == SmallObjectType.Apple);
             Drag(OnScreen(ziggy), new Vector2(1800f, 120f));
             EngineHost.RunFrames(30);
@@ -400,6 +401,8 @@ namespace Game.Tests
             EngineHost.RunFrames(30);
 
             Assert.True(ziggy == null);
+            // The deleted animal's head no longer follows dragged objects.
+            Assert.DoesNotContain(House.HouseDraggedObjectTracker.OnStartDragSO.GetInvocationList(), h => h.Target == look);
             Assert.True(apple == null);
             Assert.Equal(new[] { GridObjectType.Lamp, GridObjectType.Television }, Room.GridObjects.Select(g => g.GridObjectType).OrderBy(t => t));
             Assert.Empty(Room.SmallObjects);

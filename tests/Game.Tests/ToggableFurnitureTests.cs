@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// Furniture toggled by a tap (job 10), in a saved house laid out with them: bottom left (kitchen)
-    /// Table (2, 0), Fridge (5, 3), Sink (0, 0), Drawer (3, 3) and a Cup; top left NightStand (0, 0),
+    /// Table (2, 0), Fridge (5, 3), Sink (0, 0), Drawer (3, 3), a Cup and a Juice; top left NightStand (0, 0),
     /// GrandfatherClock (5, 0), Fan (5, 5), Heater (2, 0); bottom right Bathtub (4, 0), MeiMeiJr (0, 3);
     /// top right Lamp (0, 0), Television (1, 3) with Ziggy (1, 2) behind it, two StereoSystems (4, 0),
     /// (5, 0) and Richy (3, 5).
@@ -21,10 +21,10 @@ namespace Game.Tests
                 "{\"GridObjectType\":\"" + o[0] + "\",\"Position\":{\"X\":" + o[1] + ",\"Y\":" + o[2] + "}}"));
         }
 
-        private static string RoomJson(string position, int window, string floor, string objects, string smallObject = null)
+        private static string RoomJson(string position, int window, string floor, string objects, string smallObjects = null)
         {
-            string small = smallObject == null ? "" : "{\"SmallObjectType\":\"" + smallObject.Split(' ')[0] + "\",\"LocalPosition\":{\"x\":"
-                + smallObject.Split(' ')[1] + ",\"y\":0.1,\"z\":" + smallObject.Split(' ')[2] + "},\"_transformParentId\":-1,\"_holderId\":-1}";
+            string small = smallObjects == null ? "" : string.Join(",", smallObjects.Split(',').Select(o => o.Trim().Split(' ')).Select(o =>
+                "{\"SmallObjectType\":\"" + o[0] + "\",\"LocalPosition\":{\"x\":" + o[1] + ",\"y\":0.1,\"z\":" + o[2] + "},\"_transformParentId\":-1,\"_holderId\":-1}"));
             return "{\"RoomPosition\":\"" + position + "\",\"GridObjectDataList\":[" + Objects(objects) + "],\"SmallObjectDataList\":[" + small
                 + "],\"WindowDataList\":[{\"ID\":" + window + ",\"WindowState\":\"Closed\",\"CurtainState\":\"Opened\"}],\"FloorData\":{\"FloorId\":\""
                 + floor + "Floor\"},\"WallData\":{\"WallId\":\"" + floor + "Wall\"}}";
@@ -35,7 +35,7 @@ namespace Game.Tests
         {
             Directory.CreateDirectory(HouseFolder);
             File.WriteAllText(Path.Combine(HouseFolder, "content.json"), "{\"HouseSkinID\":0,\"RoomDataList\":["
-                + RoomJson("BottomLeftRoom", 0, "Kitchen", "Table 2 0, Fridge 5 3, Sink 0 0, Drawer 3 3", "Cup 1.5 -2.5") + ","
+                + RoomJson("BottomLeftRoom", 0, "Kitchen", "Table 2 0, Fridge 5 3, Sink 0 0, Drawer 3 3", "Cup 1.5 -2.5, Juice 3.5 -4.5") + ","
                 + RoomJson("TopLeftRoom", 1, "BedRoom", "NightStand 0 0, GrandfatherClock 5 0, Fan 5 5, Heater 2 0") + ","
                 + RoomJson("BottomRightRoom", 2, "BathRoom", "Bathtub 4 0, MeiMeiJr 0 3") + ","
                 + RoomJson("TopRightRoom", 3, "LivingRoom", "Lamp 0 0, Television 1 3, Ziggy 1 2, StereoSystem 4 0, StereoSystem 5 0, Richy 3 5") + "]}");
@@ -157,6 +157,13 @@ namespace Game.Tests
             Assert.False(Playing(richy, "WatchTV"));
             Assert.True(tv.SoundPlaying);
 
+            // Dragged one tile on, with Ziggy still behind it: he watches again once it is dropped.
+            GridObject set = tv.GetComponent<GridObject>();
+            DragAndHold(OnScreen(set), PlaceOnScreen(set, 2, 3));
+            Assert.Equal(new Grid.Position(2, 3), set.Position);
+            Assert.True(tv.IsWatchable);
+            Assert.True(Playing(ziggy, "WatchTV"));
+
             // Off: Ziggy goes back to idle.
             TapOn(tv.GetComponent<GridObject>());
             Assert.False(tv.IsOn);
@@ -272,6 +279,15 @@ namespace Game.Tests
             Assert.Equal(LiquidType.Water, cup.LiquidContainer.CurrentLiquid);
             TapOn(tap.GetComponent<GridObject>());
             Assert.False(tap.Opened);
+
+            // A juice under the tap is left as it is when the tap is turned on (the cup is taken by
+            // its top, above the shelf's drop zone).
+            DragAndHold(OnScreen(cup.transform.position + new Vector3(0f, 0.2f, 0f)), TileOnScreen(1, 4));
+            SmallObject juice = Room.SmallObjects.Single(s => s.SmallObjectType == SmallObjectType.Juice);
+            DragAndHold(OnScreen(juice.transform.position), OnScreen(anchor.position));
+            Assert.Same(anchor, juice.transform.parent);
+            TapOn(tap.GetComponent<GridObject>());
+            Assert.True(tap.Opened);
             Assert.Empty(Errors);
         }
     }
