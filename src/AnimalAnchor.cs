@@ -108,7 +108,7 @@ public class AnimalAnchor : MonoBehaviour, ISOAnchor
 		currentSmallObject = so;
 		// With overrideEnabled, the object moves under parentOverride first and is put under the
 		// real parent when the tween ends.
-		currentSmallObject.transform.parent = !overrideEnabled ? parent : parentOverride;
+		currentSmallObject.transform.parent = !overrideEnabled ? parent : ParentOverride;
 		// The scale is reset to one so the object does not take on the scale of its new parent.
 		currentSmallObject.transform.localScale = Vector3.one;
 
@@ -118,10 +118,13 @@ public class AnimalAnchor : MonoBehaviour, ISOAnchor
 		{
 			if(overrideEnabled)
 			{
-				// The parent is only switched when a tween exists. Without interpolate the object
-				// stays under parentOverride.
+				// The parent is switched when the tween ends; without interpolate, at once.
 				moveTweener.OnComplete(() => {SwitchSOParent(parent);});
 			}
+		}
+		else if(overrideEnabled)
+		{
+			SwitchSOParent(parent);
 		}
 				
 		currentSmallObject.DisablePhysic();
@@ -238,13 +241,14 @@ public class AnimalAnchor : MonoBehaviour, ISOAnchor
 
 		currentSmallObject.DoOnStopInteractingWithAnimal();
 
+		// Kept here: with no drop point, or without interpolate, currentSmallObject is already
+		// null once the translation is applied.
+		SmallObject removedObject = currentSmallObject;
 		ApplyTranslationOnDetach(dropPoint,interpolate);
 
 		if(ActionOnRemovingObject != null)
 		{
-			// With no drop point, or without interpolate, currentSmallObject is already null here,
-			// so this callback gets null.
-			ActionOnRemovingObject(currentSmallObject);
+			ActionOnRemovingObject(removedObject);
 		}
 
 		setDroppedPoint = null;

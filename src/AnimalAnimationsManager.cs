@@ -174,12 +174,12 @@ public class AnimalAnimationsManager
         }
     }
 
-    public bool IsHeadAnimationPlaying(string animationName, int layerId = -1)
+    public bool IsHeadAnimationPlaying(string animationName, int layerId = 0)
     {
         return headAnimator.GetCurrentAnimatorStateInfo(layerId).IsName(animationName);
     }
 
-    public bool IsBodyAnimationPlaying(string animationName, int layerId = -1)
+    public bool IsBodyAnimationPlaying(string animationName, int layerId = 0)
     {
         return bodyAnimator.GetCurrentAnimatorStateInfo(layerId).IsName(animationName);
     }

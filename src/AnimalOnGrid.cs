@@ -84,8 +84,12 @@ public class AnimalOnGrid : GridObject, IAnimalObject
         if(PreviousFurnitureInUse != null && (InteractiveFurniture)FurnitureInUse != PreviousFurnitureInUse)
         {
             // The saved link to furniture is cleared before DoAnimalOut, so a save taken
-            // afterwards no longer places the animal in the old furniture.
-            animal.GetComponent<SavableAnimal>().InteractiveFurnitureData = null;
+            // afterwards no longer places the animal in the old furniture; an animal that moved
+            // on to other furniture keeps the link that furniture gave it.
+            if (FurnitureInUse == null)
+            {
+                animal.GetComponent<SavableAnimal>().InteractiveFurnitureData = null;
+            }
             PreviousFurnitureInUse.DoAnimalOut(this);
         }
     }

@@ -75,7 +75,7 @@ public class Attachable : MonoBehaviour, IInitializable {
 		if(this.childAttachable != null)
 		{
 			SOCollisionCollider collider = collision.collider.GetComponent<SOCollisionCollider>();
-			if(collider != null && collider.smallObject == childAttachable)
+			if(collider != null && collider.smallObject.Attachable == childAttachable)
 			{
 				// Leaving contact detaches the child and everything stacked above it.
 				collider.smallObject.Attachable.DetachFromChain();

@@ -71,7 +71,10 @@ public class Bottle : MonoBehaviour, IInitializable
 
         private void HandleOnDragStart(SmallObject so)
         {
-                ActivateRaycast();
+                // Mid-pour, raycasting resumes once the bottle is back (HandleOnBottleTweenedBack).
+                if (!pouring) {
+                        ActivateRaycast();
+                }
         }
 
         private void HandleOnDragStop(SmallObject so)
@@ -124,7 +127,7 @@ public class Bottle : MonoBehaviour, IInitializable
 				liquidContainerBeingFilled = liquidContainer;
 				Transform fillPoint = liquidContainerBeingFilled.FillPoint;
 
-				Vector3 desiredPosition = liquidContainer.transform.position + fillPoint.localPosition 
+				Vector3 desiredPosition = fillPoint.position 
 					+ horizontalPosition*Vector3.right - verticalPosition * Vector3.up;
 
 				originalParent = bottleModelPoint.parent;
@@ -181,8 +184,10 @@ public class Bottle : MonoBehaviour, IInitializable
 	private void ResetPosition(bool immediately)
 	{
 			soundPlayer.Stop("SO_SM@PourLiquid");
-			// Cancels any pending ResetAfterPouring and StopSound before restoring the bottle.
+			// Cancels any pending ResetAfterPouring and StopSound before restoring the bottle, so the
+			// pour ends here.
 			CancelInvoke();
+			pouring = false;
 			if(bottleModelPoint.parent == null)
 			{
 					bottleModelPoint.parent = originalParent;

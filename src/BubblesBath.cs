@@ -43,6 +43,7 @@ public class BubblesBath : MonoBehaviour
             for (int i = 0; i < bubblesEffectsList.Count; ++i) {
                 HouseController.Instance.EffectManager.StopPoolingEffect(bubblesEffectsList[i]);
             }
+            bubblesEffectsList.Clear();
         }
     }
 

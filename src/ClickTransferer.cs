@@ -84,6 +84,11 @@ public class ClickTransferer : MonoBehaviour, IInitializable
     }
     private void HandleOnTouchUp(ZenvoRix.DPTouch touch)
     {
+        // Another finger lifted: tracking goes on for the touch that started it.
+        if (this._raycastHit.touch != touch)
+        {
+            return;
+        }
         ZenvoRix.DPInput.Instance.OnTouching -= HandleOnTouching;
         ZenvoRix.DPInput.Instance.OnTouchUp -= HandleOnTouchUp;
 

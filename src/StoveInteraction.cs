@@ -74,14 +74,14 @@ public class StoveInteraction : MonoBehaviour, IShelveListener, IInitializable
         stoveFurniture.Unlock();
         stoveFurniture.Trigger();
 
+        stoveFX.Stop();
+        stoveFX.transform.localScale = Vector3.zero;
         // If the food was taken out during cooking, the door still reopens but no ready sound or
-        // smoke plays, and stoveFX keeps playing.
+        // smoke plays.
         if (currentSO != null)
         {
             m_soundPlayer.Play("SO_F@OvenReady");
             currentSmoke = SOSmoke.AddSmokeTo(currentSO);
-            stoveFX.Stop();
-            stoveFX.transform.localScale = Vector3.zero;
         }
     }
 }

@@ -23,20 +23,24 @@ public class ToggableLamp : ToggableFurniture
 
     protected override void Open(bool immediatly = false)
     {
-        TurnOn();
+        TurnOn(!immediatly);
     }
 
     protected override void Close(bool immediatly = false)
     {
-        TurnOff();
+        TurnOff(!immediatly);
     }
 
     /// <summary>
-    /// Open and Close both click: the same clip plays on switching on and off.
+    /// Open and Close both click: the same clip plays on switching on and off, but not when a saved
+    /// state is set at once.
     /// </summary>
-    private void TurnOn()
+    private void TurnOn(bool playSound = true)
     {
-        m_soundPlayer.Play("SO_F@Lamp");
+        if (playSound)
+        {
+            m_soundPlayer.Play("SO_F@Lamp");
+        }
 
         // Each renderer's material is tinted through "_TintableColor", and all-zero off colour
         // clears both.
