@@ -188,11 +188,11 @@ public class ConfirmAction : TAction
 			case CardType.Floor:
 				// A customizable floor is stored at half size and a wall at full size. Regular
 				// cards reuse the inventory texture unchanged.
-				Texture2D floorTexture = LastTrackedTarget.IsCustomizable ? CloneLastTrackedTargetTexture(0.5f) : _lastTrackedTargetTexture;
+				Texture2D floorTexture = LastTrackedTarget.IsCustomizable && _lastTrackedTargetTexture != null ? CloneLastTrackedTargetTexture(0.5f) : _lastTrackedTargetTexture;
 				HouseController.Instance.CurrentRoom.SetFloorTexture(floorTexture, false);
 				break;
 			case CardType.Wall:
-				Texture2D wallTexture = LastTrackedTarget.IsCustomizable ? CloneLastTrackedTargetTexture(1f) : _lastTrackedTargetTexture;
+				Texture2D wallTexture = LastTrackedTarget.IsCustomizable && _lastTrackedTargetTexture != null ? CloneLastTrackedTargetTexture(1f) : _lastTrackedTargetTexture;
 				HouseController.Instance.CurrentRoom.SetWallsTexture(wallTexture, false);
 				break;
 		}
