@@ -113,11 +113,7 @@ namespace Game.Tests
             Assert.Equal(ScanState.Tracking, UnityEngine.Object.FindObjectOfType<ScanHandler>().CurrentState);
 
             // Shown again, the card is captured once.
-            int captured = 0;
-            UnityEngine.Object.FindObjectOfType<ScanHandler>().OnARTargetCapturedEvent += target => captured++;
-            ShowCard("Bed");
-            EngineHost.RunFrames(30);
-            Assert.Equal(1, captured);
+            Assert.Equal(1, TimesCaptured("Bed"));
         }
 
         [Fact]
@@ -133,12 +129,7 @@ namespace Game.Tests
             Driver.Press("StartScanButton");
             Assert.True(RunUntil(() => VuforiaHost.IsTracking && IsVisible("FlipCameraButton")));
             EngineHost.RunFrames(55);
-
-            int captured = 0;
-            UnityEngine.Object.FindObjectOfType<ScanHandler>().OnARTargetCapturedEvent += target => captured++;
-            ShowCard("Bed");
-            EngineHost.RunFrames(30);
-            Assert.Equal(1, captured);
+            Assert.Equal(1, TimesCaptured("Bed"));
         }
 
         [Fact]
@@ -386,6 +377,16 @@ namespace Game.Tests
             VuforiaHost.ShowTarget(card);
             Assert.True(RunUntil(() => IsVisible("ConfirmButton")));
             return GameObject.Find(card).GetComponent<ArTarget>();
+        }
+
+        /// <summary>Shows the card and counts the captures that the scan handler raises for it.</summary>
+        private static int TimesCaptured(string card)
+        {
+            int captured = 0;
+            UnityEngine.Object.FindObjectOfType<ScanHandler>().OnARTargetCapturedEvent += target => captured++;
+            ShowCard(card);
+            EngineHost.RunFrames(30);
+            return captured;
         }
 
         /// <summary>Takes the card away, confirms it and waits for the word to break.</summary>
